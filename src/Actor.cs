@@ -13,6 +13,18 @@ public class Actor : StateManager
     public const int SUPER_STATE_RECOVER = 99995;
     public const int SUPER_STATE_REPATROL = 99994;
     public const int SUPER_STATE_NO_REACHEABLE_TARGET = 99993;
+    // A plain walk (WorldEngine.RunActionGo passes -1) and the player's final stop.
+    public const int SUPER_STATE_PAUSE = -1;
+
+    // Chest rewards, as the chest data names them.
+    public const string ACTION_JUMPS = GameDataManager.STRING_JUMPS;
+    public const string ACTION_CRACKERS = GameDataManager.STRING_CRACKERS;
+    public const string ACTION_GRANADES = GameDataManager.STRING_GRANADES;
+    public const string ACTION_INVISIBILITY = GameDataManager.STRING_INVISIBILITY;
+    public const string ACTION_SHURIKENS = GameDataManager.STRING_SHURIKENS;
+    public const string ACTION_INVINCIBLE = GameDataManager.STRING_INVINCIBLE;
+    public const string ACTION_GOLD = GameDataManager.STRING_GOLD;
+    public const string ACTION_TELEPORT = GameDataManager.STRING_TELEPORT;
 
     public const float HEIGHT = 0.0f;
 

@@ -158,7 +158,7 @@ public class Block : Actor, IUnit {
 		m_targetBlock = new Vector3(Character.transform.position.x + distanceTarget.x,
 		                            Character.transform.position.y,
 		                            Character.transform.position.z + distanceTarget.y);
-		SetTarget(m_targetBlock);
+		SetTarget(m_targetBlock, SUPER_STATE_STOP);
 
 		ChangeState(STATE_GO);
 

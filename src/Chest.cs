@@ -10,6 +10,7 @@ public class Chest : Actor, IUnit {
 	public const int 	ANIMATION_ON					= 1;
 
 	public const string GOLD_CHEST						= "GOLD";
+	public const string ACTOR_SUBTYPE_TELEPORT			= GameDataManager.STRING_TELEPORT;
 	public const string TAG_CHEST						= "CHEST";
 
 	#region Properties

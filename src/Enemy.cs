@@ -62,6 +62,45 @@ public class Enemy : Actor, IUnit
 	public const int ANIMATION_DAMAGE = 5;
 	public const int ANIMATION_ATTACK_2=6;
 
+	/****************************
+ * States of the kinds (Skeleton, Wolf, Warlock), as super state values
+ */
+	public const int STATE_LOAD = Actor.SUPER_STATE_ACTIONS;	// first frames on its actions
+	public const int STATE_IDLE = SUPER_STATE_CHECK;
+	public const int STATE_FOLLOW = SUPER_STATE_ATTACK;		// the chase (Warlock: the cast)
+	public const int STATE_ATTACK = SUPER_STATE_GAMEOVER;	// the player is already dead
+	public const int STATE_DIE = SUPER_STATE_DIE;
+	public const int STATE_RECOVER = SUPER_STATE_LOOK;		// waits in place, then recovers
+	public const int STATE_SUFER_ATTACK = SUPER_STATE_DAMAGE;
+
+	/****************************
+ * States of the kinds (Ghost, Minotaur, Orc)
+ */
+	public const int StateDetection = SUPER_STATE_CHECK;
+	public const int StateAttack = SUPER_STATE_ATTACK;
+	public const int StateDamage = SUPER_STATE_DAMAGE;
+	public const int StateOnlySmash = SUPER_STATE_FREE;		// thrown by a wave: it only smashes
+	public const int StateWait = SUPER_STATE_LOOK;
+
+	/****************************
+ * States of the Boss
+ */
+	public const int SUPERSTATE_CRAZY = SUPER_STATE_FREE;
+	public const int SUPERSTATE_GOTHITED = SUPER_STATE_DAMAGE;
+	public const int SUPERSTATE_GAME_OVER = SUPER_STATE_ATTACK;	// the chase that ends the game
+	public const int SUPERSTATE_DEAD = SUPER_STATE_DIE;
+
+	/****************************
+ * Animation indexes of the kinds' AnimationStates
+ */
+	public const int STATE_ENEMY_IDLE = ANIMATION_IDLE;
+	public const int STATE_ENEMY_RUN = ANIMATION_RUN;
+	public const int STATE_ENEMY_HIT = ANIMATION_ATTACK;
+	public const int AnimationStateRun = ANIMATION_RUN;
+	public const int AnimationStateCharge = ANIMATION_RUN;
+	public const int AnimationStateHit = ANIMATION_ATTACK;
+	public const int AnimationStateShield = ANIMATION_ATTACK;
+
 
 
 

@@ -44,7 +44,7 @@ public class FontsBitmaps
         return height;
     }		
 	
-	public static Vector2 TexturedGUILabel( Rect r1, string s, Font f, float scale, int align ) {
+	public static Vector2 TexturedGUILabel( Rect r1, string s, Font f, float scale, int align = 0 ) {
         return TexturedGUILabelBackground( r1, s, f, scale, align, Color.yellow );
     }	
 	

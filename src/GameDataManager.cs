@@ -82,6 +82,10 @@ public class GameDataManager : StateManager
 	public const int ID_INVINCIBLE = 6;
 	public const int ID_VORTEX = 7;
 
+	public const int ACTION_SELECTED_NORMAL = ID_GO;
+	// Waiting for a platform; no ID_* uses it.
+	public const int ACTION_SELECTED_CALL_PLATFORM = 8;
+
 	//ENEMIES
 	public const int ENEMY_ID_FIRE = 100;
 	public const int ENEMY_ID_WAVE = 101;

@@ -202,6 +202,10 @@ public class GameLevelManager : StateManager
         return m_height * m_cellwidth * FactorScale - _z;
     }
 
+    public void Init(string _levelFile)
+    {
+    }
+
     public void UpdatePathfinding()
     {
 

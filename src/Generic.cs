@@ -9,6 +9,8 @@ public class Generic:Actor,IUnit
 	public const string TAG_GENERIC="GENERIC";
 	public const int ANIMATION_IDLE=0;
 	public const int ANIMATION_OPEN=1;
+	// Area marker of a lit cracker (Actor.DrawAreaItem type).
+	public const int TYPE_SUBITEM_FIRE=Skill.SKILL_CRACKERS;
 
 	protected Actor m_targetActor;
 

@@ -82,6 +82,10 @@ public class Global
 	public const int DIRECTION_UP = 100;
 	public const int DIRECTION_DOWN = 200;
 	public const int DIRECTION_NONE = -1;
+	public const int LEFT = DIRECTION_LEFT;
+	public const int RIGHT = DIRECTION_RIGHT;
+	public const int UP = DIRECTION_UP;
+	public const int DOWN = DIRECTION_DOWN;
 	
 	// Configuracions audio
 	public const string KEY_SOUND = "KEY_SOUND";

@@ -247,7 +247,7 @@ public class Minotaur : Enemy, IUnit {
 				}
 				
 				// Falls when the current cell is a hole, even mid-charge.
-				if(PathFindingMatrix.Instance.GetCellContentByRealPosition(Character.transform.position.x,Character.transform.position.y,Character.transform.position.z) == PathFindingMatrix.CELL_TYPE_HOLE) {
+				if(PathFindingMatrix.Instance.GetCellContentByRealPosition(Character.transform.position.x,Character.transform.position.y,Character.transform.position.z) == PathFindingMatrix.CELL_COLLISION_HOLE) {
 					FallMe();
 				}
 				

@@ -40,7 +40,7 @@ public class PathFindingMatrix : MonoBehaviour
 	
 	private void CreateDotPath(Vector3 _position)
 	{
-		GameObject dot = (GameObject) Instantiate(PhysicsManager.Instance.dotPath, _position, new Quaternion(0f, 0f, 0f, 0f));
+		GameObject dot = (GameObject) Instantiate(WorldEngine.Instance.dotPath, _position, new Quaternion(0f, 0f, 0f, 0f));
 		// The marker height is the terrain height at the point plus 3, truncated to a whole
 		// number, so markers sit just above the ground.
 		int height = (int)(WorldEngine.Instance.GetHeightTerrain(_position) + 3);
@@ -103,6 +103,27 @@ public class PathFindingMatrix : MonoBehaviour
 	public const int 	CELL_COLLISION_TRANSPORT		= 9;
 	
 	public const int	CELL_OUT						= -1;
+	
+	// Contenido de una celda de colision, segun el tag que entra en ella
+	public enum CE_MatrixStates
+	{
+		PFMS_EMPTY			= CELL_EMPTY,
+		PFMS_OBJECT			= CELL_COLLISION_DYNAMIC,
+		PFMS_OBJECTSTATIC	= CELL_COLLISION_STATIC,
+		PFMS_DOOR			= CELL_COLLISION_DOOR,
+		PFMS_CHEST			= CELL_COLLISION_CHEST,
+		PFMS_HOLE			= CELL_COLLISION_HOLE,
+		PFMS_SPIKES			= CELL_COLLISION_SPIKES,
+		PFMS_BLOCK			= CELL_COLLISION_BLOCK,
+		PFMS_TRANSPORT		= CELL_COLLISION_TRANSPORT
+	}
+	
+	// Contenido del suelo: 0 = sin suelo; una plataforma encima hace de suelo
+	public enum CE_MatrixFloorStates
+	{
+		PFMST_EMPTY			= CELL_EMPTY,
+		PFMST_PLATFORM		= CELL_COLLISION
+	}
 	
 	private int m_cols;						// Number of cols
 	private int m_rows;						// Number of rows
@@ -187,7 +208,7 @@ public class PathFindingMatrix : MonoBehaviour
 	}
 
 	// Get Content from specific cell
-	public int GetCellContent(int x, int y, int z)
+	public int GetCellContent(int x, int y, int z = 0)
 	{
 		if(y < 0)
 		{
@@ -216,7 +237,7 @@ public class PathFindingMatrix : MonoBehaviour
 		return m_cells[z][x*m_cols+y];
 	}
 	
-	public bool OutOfBoundaries(int x, int y, int z)
+	public bool OutOfBoundaries(int x, int y, int z = 0)
 	{
 		if(y < 0)
 		{

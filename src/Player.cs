@@ -19,6 +19,8 @@ public class Player : Actor, IUnit {
 	public const int SUPER_STATE_FREE = 6;
 	public const int SUPER_STATE_VORTEX = 7;
 	public const int SUPER_STATE_ITEM = 8;
+	// Carried by a conveyor: its case runs Actor's transport logic.
+	public const int SUPER_STATE_JUMP_DESTROY = Actor.SUPER_STATE_TRANSPORT;
 	
 	public const int ANIMATION_IDLE = 0;
 	public const int ANIMATION_WALK = 1;

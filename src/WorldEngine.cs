@@ -29,6 +29,9 @@ public class WorldEngine : StateManager
 	public const int STATE_EXIT_DOOR 		= 14;
 	public const int STATE_THEME 			= 15;
 	public const int STATE_CONFIRMATION 	= 16;
+	public const int STATE_ROTATION_CAMERA 	= 17;
+	public const int STATE_WAKE_UP 			= 18;
+	public const int STATE_GAME_OVER 		= 19;
 
 	public const float SIZE_BIG_TEXT 		= 1.0f;
 	public const float HEIGHT_BIG_TEXT 		= 61.27f;
@@ -1572,6 +1575,12 @@ public class WorldEngine : StateManager
 	public bool GameIsQuiet()
 	{
 		return m_state == WorldEngine.STATE_QUIET;
+	}
+	
+	// The board is flat: every floor tile has its top face at y = 0 (GameBoard.InitStaticLayout).
+	public float GetHeightTerrain(Vector3 _position)
+	{
+		return 0.0f;
 	}
 	
 	public void DestroyLineVectrosity()

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+// The player's input lines. Screen points are pixels from the top left corner, as the screen print
+// gives them:
+//   press PATH            taps the UI button at that object path (e.g. CanvasMain/Content/Button_Play)
+//   touch X Y             taps the screen there (IMGUI buttons, and the finger on the board)
+//   drag X1 Y1 X2 Y2      drags a finger from one point to the other (scroll views follow it)
+//   key NAME              presses a key (Escape, Space, UpArrow...)
+//   wait SECONDS          lets that much game time go by
+//   show                  prints what the screen shows now
+//   quit                  ends the program
+public static class Commands
+{
+	public static string Run(string line)
+	{
+		string[] w = line.Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return "";
+		try
+		{
+			switch (w[0].ToLowerInvariant())
+			{
+				case "press": return Press(line.Trim().Substring(5).Trim());
+				case "touch": Touch(F(w[1]), F(w[2])); return "";
+				case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); return "";
+				case "key":
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+					EngineLoop.Frames(1);
+					return "";
+				case "wait": EngineLoop.Seconds(F(w[1])); return "";
+				case "show": return ScreenPrint.Describe();
+				case "quit": Application.Quit(); return "";
+				default: return "Unknown command: " + w[0] + " (press, touch, drag, key, wait, show, quit)\n";
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+		{
+			return "Bad input line: " + line + "\n";
+		}
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static string Press(string path)
+	{
+		GameObject go = Existing(path);
+		Button button = go == null ? null : go.GetComponent<Button>();
+		if (button == null) return "No active button at " + path + "\n";
+		string answer = button.Press() ? "" : "The button " + path + " does not answer\n";
+		EngineLoop.Frames(1);
+		return answer;
+	}
+
+	// The active object at a path, without making blank children on placeholders.
+	static GameObject Existing(string path)
+	{
+		string[] parts = path.Split('/');
+		foreach (GameObject root in EngineLoop.SceneObjects())
+		{
+			if (root.transform.parent != null || root.name != parts[0] || !root.activeInHierarchy) continue;
+			Transform t = root.transform;
+			for (int i = 1; i < parts.Length && t != null; i++)
+			{
+				Transform next = null;
+				foreach (Transform child in t) if (child.name == parts[i] && child.gameObject.activeSelf) next = child;
+				t = next;
+			}
+			if (t != null) return t.gameObject;
+		}
+		return null;
+	}
+
+	static Vector3 ToInput(float x, float y) { return new Vector3(x, Screen.height - y, 0); }
+
+	public static void Touch(float x, float y)
+	{
+		Input.mousePosition = ToInput(x, y);
+		GUI.Click(new Vector2(x, y));
+		EngineLoop.Frames(1);
+	}
+
+	public static void Drag(float x1, float y1, float x2, float y2)
+	{
+		Input.mousePosition = ToInput(x1, y1);
+		EngineLoop.Frames(1);
+		Input.mousePosition = ToInput(x2, y2);
+		PointerEventData drag = new PointerEventData();
+		drag.position = new Vector2(x2, Screen.height - y2);
+		drag.delta = new Vector2(x2 - x1, y1 - y2);
+		foreach (GameObject go in EngineLoop.SceneObjects())
+		{
+			if (!go.activeInHierarchy) continue;
+			ScrollRect scroll = go.GetComponent<ScrollRect>();
+			if (scroll != null && scroll.enabled) scroll.OnDrag(drag);
+		}
+		EngineLoop.Frames(1);
+	}
+}

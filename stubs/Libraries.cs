@@ -1,0 +1,120 @@
+// Stand-ins for the outside libraries that src/ calls, written for this project from their callers:
+// Vectrosity (VectorLine keeps its points; nothing is drawn), FingerGestures (the finger and pinch
+// events), NGUI (NGUITools.AddChild/Destroy), the in-app purchase SDK (SmartIAP, a billing stand-in
+// that answers unpaid), and the namespaces that src names by `using` only.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Vectrosity
+{
+	public enum LineType { Continuous = 0, Discrete = 1 }
+
+	public class VectorLine
+	{
+		public string name;
+		public Vector3[] points3;
+		public Material material;
+		public float lineWidth;
+		public LineType lineType;
+		public bool active { get; set; } = true;
+
+		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType)
+		{
+			this.name = name; points3 = points; this.material = material; lineWidth = width; this.lineType = lineType;
+		}
+
+		// Fills the points with a circle of segments (pairs of points for the line's segments) around origin,
+		// in the plane whose normal is up.
+		public void MakeCircle(Vector3 origin, Vector3 up, float radius)
+		{
+			Quaternion turn = Quaternion.FromToRotation(Vector3.up, up.normalized);
+			int segments = points3.Length / 2;
+			for (int i = 0; i < segments; i++)
+			{
+				points3[i * 2] = origin + turn * Point(i, segments, radius);
+				points3[i * 2 + 1] = origin + turn * Point(i + 1, segments, radius);
+			}
+		}
+		static Vector3 Point(int i, int segments, float radius)
+		{
+			float a = 2f * Mathf.PI * i / segments;
+			return new Vector3(Mathf.Cos(a) * radius, 0, Mathf.Sin(a) * radius);
+		}
+
+		public void Draw3D() { }
+		public void Draw3DAuto() { }
+
+		public static void Destroy(ref VectorLine line) { line = null; }
+	}
+}
+
+public class FingerEvent
+{
+	public Vector2 Position { get; set; }
+}
+public class FingerDownEvent : FingerEvent { }
+public class FingerMotionEvent : FingerEvent { }
+public class FingerUpEvent : FingerEvent { }
+
+public enum ContinuousGesturePhase { None = 0, Started = 1, Updated = 2, Ended = 3 }
+
+public class ContinuousGesture
+{
+	public ContinuousGesturePhase Phase { get; set; }
+}
+
+public class PinchGesture : ContinuousGesture
+{
+	public float Delta { get; set; }
+	public float Gap { get; set; }
+}
+
+public static class NGUITools
+{
+	// A copy of prefab as a child of parent, at the parent's place and on its layer.
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = Object.Instantiate<GameObject>(prefab);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localRotation = Quaternion.identity;
+			go.transform.localScale = new Vector3(1, 1, 1);
+			go.layer = parent.layer;
+		}
+		return go;
+	}
+
+	public static void Destroy(Object obj)
+	{
+		if (obj == null) return;
+		GameObject go = obj as GameObject;
+		if (go != null) go.transform.SetParent(null, true);
+		Object.Destroy(obj);
+	}
+}
+
+// The purchase SDK: no store is reached, every purchase answers unpaid. Only a test's own call may
+// set the answer to paid.
+public class SmartIAP
+{
+	static readonly SmartIAP s_instance = new SmartIAP();
+	public static bool PaidForTests;
+	public readonly List<string> Requests = new List<string>();
+
+	public static SmartIAP Instance() { return s_instance; }
+
+	public bool Purchase(string productId)
+	{
+		Requests.Add(productId);
+		Debug.Log("SmartIAP: purchase of " + productId + (PaidForTests ? " paid" : " not paid"));
+		return PaidForTests;
+	}
+}
+
+// A namespace is seen from another assembly only through a type in it: each holds one empty marker.
+namespace Tacticsoft { static class Namespace { } }
+namespace IAPLib { static class Namespace { } }
+namespace GameSocial { static class Namespace { } }
+namespace GameChallenge { static class Namespace { } }

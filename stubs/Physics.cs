@@ -1,0 +1,305 @@
+// Stand-in for UnityEngine's physics (colliders, Rigidbody, CharacterController, Physics, LayerMask):
+// written for this project. Plain box physics on the colliders' world bounds: raycasts and overlaps,
+// gravity for non-kinematic bodies that come to rest on the colliders below them, and the trigger
+// and collision messages when bounds start and stop touching.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+	[Flags]
+	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+	public class PhysicMaterial : Object
+	{
+		public float bounciness { get; set; }
+		public float dynamicFriction { get; set; }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public PhysicMaterial material { get; set; }
+		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 1)); } }
+		// The world box that holds the collider, as turned and scaled by its transform.
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds local = LocalBounds;
+				Vector3 c = transform.TransformPoint(local.center);
+				Vector3 e = local.extents, s = transform.lossyScale;
+				e = new Vector3(Mathf.Abs(e.x * s.x), Mathf.Abs(e.y * s.y), Mathf.Abs(e.z * s.z));
+				Quaternion r = transform.rotation;
+				Vector3 ax = r * new Vector3(e.x, 0, 0), ay = r * new Vector3(0, e.y, 0), az = r * new Vector3(0, 0, e.z);
+				Vector3 w = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+				return new Bounds(c, w * 2f);
+			}
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = new Vector3(1, 1, 1);
+		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(1, 1, 1) * radius * 2); } }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2, height, radius * 2)); } }
+	}
+
+	public class BoxCollider2D : Behaviour { }
+	public class CircleCollider2D : Behaviour { }
+	public class Rigidbody2D : Component { }
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public bool freezeRotation { get; set; }
+		public float mass { get; set; } = 1f;
+		public Vector3 velocity { get; set; }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public void MovePosition(Vector3 position) { transform.position = position; }
+		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic) return;
+			switch (mode)
+			{
+				case ForceMode.Force: velocity += force * (Time.deltaTime / mass); break;
+				case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
+				case ForceMode.Impulse: velocity += force / mass; break;
+				default: velocity += force; break;
+			}
+		}
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
+		{
+			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
+		}
+		// The push falls off linearly with the distance and is zero beyond the radius.
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+		{
+			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
+			Vector3 d = position - from;
+			float distance = d.magnitude;
+			if (explosionRadius > 0 && distance > explosionRadius) return;
+			float scale = explosionRadius > 0 ? 1f - distance / explosionRadius : 1f;
+			AddForce((distance > 0 ? d / distance : Vector3.up) * explosionForce * scale, mode);
+		}
+	}
+
+	public class CharacterController : Collider
+	{
+		public float height { get; set; } = 2f;
+		public float radius { get; set; } = 0.5f;
+		public bool isGrounded { get; private set; }
+		internal override Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(radius * 2, height, radius * 2)); } }
+
+		// Moves unless the move would sink it into a solid collider; resting on one below is grounded.
+		public CollisionFlags Move(Vector3 motion)
+		{
+			CollisionFlags flags = CollisionFlags.None;
+			Vector3 start = transform.position;
+			transform.position = start + new Vector3(motion.x, 0, motion.z);
+			if (Physics.Blocked(this)) { transform.position = start; flags |= CollisionFlags.Sides; }
+			Vector3 mid = transform.position;
+			transform.position = mid + new Vector3(0, motion.y, 0);
+			isGrounded = false;
+			if (Physics.Blocked(this))
+			{
+				transform.position = mid;
+				if (motion.y <= 0) { isGrounded = true; flags |= CollisionFlags.Below; } else flags |= CollisionFlags.Above;
+			}
+			return flags;
+		}
+		public bool SimpleMove(Vector3 speed)
+		{
+			Move(speed * Time.deltaTime + Physics.gravity * Time.deltaTime);
+			return isGrounded;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+	}
+
+	public class Collision
+	{
+		internal Collider m_collider;
+		public Collider collider { get { return m_collider; } }
+		public Component other { get { return m_collider; } }
+		public GameObject gameObject { get { return m_collider.gameObject; } }
+		public Transform transform { get { return m_collider.transform; } }
+	}
+
+	public static class LayerMask
+	{
+		static readonly List<string> s_layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+		// Layers of the project that the engine does not name get the next free number from 8 on.
+		public static int NameToLayer(string layerName)
+		{
+			int i = s_layers.IndexOf(layerName);
+			if (i >= 0) return i;
+			if (s_layers.Count >= 32) return -1;
+			s_layers.Add(layerName);
+			return s_layers.Count - 1;
+		}
+		public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : ""; }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public const int DefaultRaycastLayers = -5;
+		static readonly HashSet<(Collider, Collider)> s_ignored = new HashSet<(Collider, Collider)>();
+		static readonly HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
+
+		internal static List<Collider> Colliders()
+		{
+			List<Collider> list = new List<Collider>();
+			foreach (GameObject go in EngineLoop.SceneObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.m_components)
+					if (c is Collider && !c.m_destroyed && ((Collider)c).enabled) list.Add((Collider)c);
+			}
+			return list;
+		}
+
+		public static void IgnoreCollision(Collider a, Collider b)
+		{
+			if (a == null || b == null) return;
+			s_ignored.Add((a, b));
+			s_ignored.Add((b, a));
+		}
+		static bool Ignored(Collider a, Collider b) { return s_ignored.Contains((a, b)); }
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool found = false;
+			float best = maxDistance;
+			foreach (Collider c in Colliders())
+			{
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				float d;
+				if (c.bounds.IntersectRay(ray, out d) && d <= best)
+				{
+					best = d;
+					found = true;
+					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+				}
+			}
+			return found;
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
+		{
+			List<Collider> list = new List<Collider>();
+			foreach (Collider c in Colliders())
+				if ((c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) list.Add(c);
+			return list.ToArray();
+		}
+
+		static bool Touch(Bounds a, Bounds b) { return a.Intersects(b); }
+
+		// True when a collider overlaps a solid collider of another object (by more than a skin).
+		internal static bool Blocked(Collider self)
+		{
+			Bounds b = self.bounds;
+			b.Expand(-0.02f);
+			foreach (Collider c in Colliders())
+				if (c.gameObject != self.gameObject && !c.isTrigger && !Ignored(self, c) && Touch(b, c.bounds)) return true;
+			return false;
+		}
+
+		internal static void Step(float dt)
+		{
+			List<Collider> colliders = Colliders();
+			foreach (Collider c in colliders)
+			{
+				Rigidbody body = c.GetComponent<Rigidbody>();
+				if (body == null || body.isKinematic || c.isTrigger) continue;
+				Vector3 v = body.velocity;
+				if (body.useGravity) v += gravity * dt;
+				Vector3 start = body.position;
+				body.position = start + new Vector3(v.x * dt, 0, v.z * dt);
+				if (Blocked(c)) { body.position = start; v.x = 0; v.z = 0; }
+				Vector3 mid = body.position;
+				body.position = mid + new Vector3(0, v.y * dt, 0);
+				if (Blocked(c)) { body.position = mid; v.y = 0; }
+				body.velocity = v;
+			}
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if (a.gameObject == b.gameObject || Ignored(a, b)) continue;
+					if (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null && !(a is CharacterController) && !(b is CharacterController)) continue;
+					if (Touch(a.bounds, b.bounds)) now.Add((a, b));
+				}
+			foreach ((Collider, Collider) pair in now)
+				if (!s_touching.Contains(pair)) Notify(pair.Item1, pair.Item2, "Enter");
+			foreach ((Collider, Collider) pair in s_touching)
+				if (!now.Contains(pair) && pair.Item1 && pair.Item2) Notify(pair.Item1, pair.Item2, "Exit");
+			s_touching.Clear();
+			s_touching.UnionWith(now);
+		}
+
+		static void Notify(Collider a, Collider b, string phase)
+		{
+			if (a.isTrigger || b.isTrigger)
+			{
+				SendAll(a.gameObject, "OnTrigger" + phase, b);
+				SendAll(b.gameObject, "OnTrigger" + phase, a);
+			}
+			else
+			{
+				SendAll(a.gameObject, "OnCollision" + phase, new Collision { m_collider = b });
+				SendAll(b.gameObject, "OnCollision" + phase, new Collision { m_collider = a });
+			}
+		}
+
+		static void SendAll(GameObject go, string message, object arg)
+		{
+			foreach (Component c in go.m_components.ToArray())
+			{
+				MonoBehaviour b = c as MonoBehaviour;
+				if (b != null && !b.m_destroyed && b.enabled && go.activeInHierarchy) b.Send(message, arg);
+			}
+		}
+	}
+}
