@@ -97,7 +97,7 @@ namespace UnityEngine
 		{
 			if (b.m_destroyed || !b.gameObject.activeInHierarchy) return;
 			if (!b.m_awoken) { b.m_awoken = true; b.Send("Awake"); }
-			if (b.enabled && !b.m_destroyed) b.Send("OnEnable");
+			if (b.enabled && !b.m_destroyed && b.gameObject.activeInHierarchy) b.Send("OnEnable");
 		}
 
 		internal static void ActiveChanged(GameObject go, bool nowActive)
