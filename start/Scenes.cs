@@ -8,6 +8,7 @@ public static class Scenes
 	public static void Register()
 	{
 		EngineLoop.RegisterScene("Menus", BuildMenus);
+		EngineLoop.RegisterScene("VisualDebugging", VisualDebuggingScene.Build);
 	}
 
 	// A canvas that the scripts find by name; its children are blank placeholders made when looked up.
