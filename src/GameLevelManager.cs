@@ -202,8 +202,119 @@ public class GameLevelManager : StateManager
         return m_height * m_cellwidth * FactorScale - _z;
     }
 
+    /// <summary>
+    /// Loads the level file named _levelFile from WorldEngine.levelsData (the XML format is in the
+    /// README) and builds it: the map record, the static layout, the actors and objects, and the
+    /// pathfinding grid, in that order.
+    /// </summary>
     public void Init(string _levelFile)
     {
+        TextAsset levelData = null;
+        foreach (TextAsset level in WorldEngine.Instance.levelsData)
+        {
+            if (level.name == _levelFile)
+                levelData = level;
+        }
+        if (levelData == null)
+            throw new System.ArgumentException("GameLevelManager::Init::There is no level file named '" + _levelFile + "'");
+
+        m_xmlLevel = new XmlDocument();
+        m_xmlLevel.LoadXml(levelData.text);
+        XmlElement root = m_xmlLevel.DocumentElement;
+
+        m_width = int.Parse(root.GetAttribute("width"));
+        m_height = int.Parse(root.GetAttribute("height"));
+        m_layers = int.Parse(root.GetAttribute("layers"));
+        m_cellwidth = int.Parse(root.GetAttribute("cell"));
+        m_cellheight = m_cellwidth;
+        m_theme = int.Parse(root.GetAttribute("theme"));
+        m_experience = int.Parse(root.GetAttribute("experience"));
+
+        XmlElement walls = (XmlElement)root.SelectSingleNode("walls");
+        m_orientationWallsDesert = ReadRanges(walls, "desert");
+        m_orientationWallsForest = ReadRanges(walls, "forest");
+        m_orientationWallsCave = ReadRanges(walls, "cave");
+        m_orientationWallsTemple = ReadRanges(walls, "temple");
+
+        // Each layer is a text of rows: a row per z (j), a number per x (i).
+        XmlNodeList layers = root.SelectNodes("layer");
+        m_map = new int[m_layers][][];
+        for (int l = 0; l < m_layers; l++)
+        {
+            string[] rows = layers[l].InnerText.Trim().Split('\n');
+            m_map[l] = new int[m_width][];
+            for (int i = 0; i < m_width; i++)
+                m_map[l][i] = new int[m_height];
+            for (int j = 0; j < m_height; j++)
+            {
+                string[] values = rows[j].Trim().Split(new char[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < m_width; i++)
+                    m_map[l][i][j] = int.Parse(values[i]);
+            }
+        }
+
+        m_waypoints = new List<Waypoint>();
+        foreach (XmlNode node in root.SelectNodes("waypoint"))
+            m_waypoints.Add(new Waypoint(node));
+        m_conexions = new List<Conexion>();
+        foreach (XmlNode node in root.SelectNodes("conexion"))
+            m_conexions.Add(new Conexion(node));
+
+        // What the map keeps of the level: its doors, chests and goals.
+        m_doors = new List<Vector3>();
+        m_chests = new List<Vector3>();
+        m_enemies = new List<Vector3>();
+        List<DoorData> doors = new List<DoorData>();
+        List<ChestData> chests = new List<ChestData>();
+        List<GoalData> goals = new List<GoalData>();
+        foreach (XmlElement obj in root.SelectNodes("object"))
+        {
+            XmlElement point = (XmlElement)obj.SelectSingleNode("point");
+            Vector3 position = new Vector3(int.Parse(point.GetAttribute("x")), 0, int.Parse(point.GetAttribute("y")));
+            string[] data = obj.GetAttribute("data").Split(',');
+            string id = obj.GetAttribute("id");
+            switch (obj.GetAttribute("type"))
+            {
+                case GeneratorEngine.TYPE_DOOR:
+                    m_doors.Add(position);
+                    doors.Add(new DoorData(int.Parse(id.Substring(id.IndexOf(Door.TAG_DOOR) + Door.TAG_DOOR.Length)), position,
+                        data.Length == 2 ? data[0] : string.Empty, data.Length == 2 ? int.Parse(data[1].Substring(data[1].IndexOf(Door.TAG_DOOR) + Door.TAG_DOOR.Length)) : -1));
+                    break;
+                case GeneratorEngine.TYPE_CHEST:
+                    m_chests.Add(position);
+                    chests.Add(new ChestData(id, position, 0, data.Length > 1 ? int.Parse(data[1]) : 0, 0, 0, 1));
+                    break;
+            }
+        }
+        foreach (XmlElement actor in root.SelectNodes("actor"))
+        {
+            if (actor.GetAttribute("type") != GeneratorEngine.TYPE_PLAYER)
+                m_enemies.Add(new Vector3(float.Parse(actor.GetAttribute("x")), 0, float.Parse(actor.GetAttribute("y"))));
+        }
+        foreach (XmlElement goal in root.SelectNodes("goal"))
+            goals.Add(new GoalData(goal.GetAttribute("type"), goal.GetAttribute("value"), false, new List<string>()));
+
+        GameMapManager.Instance.Init();
+        GameMapManager.Instance.AddLevel(_levelFile, m_width, m_height, m_theme, root.GetAttribute("message"), doors, chests, goals);
+
+        WorldEngine.Instance.MyGameBoard.InitStaticLayout();
+        GeneratorEngine.Generate(root);
+        UpdatePathfinding();
+        GameMapManager.Instance.DestroyChestOpened();
+    }
+
+    // "min-max min-max ...": the inclusive ranges of wall values of a theme.
+    private List<Vector2> ReadRanges(XmlElement _walls, string _theme)
+    {
+        List<Vector2> ranges = new List<Vector2>();
+        if (_walls == null)
+            return ranges;
+        foreach (string range in _walls.GetAttribute(_theme).Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] limits = range.Split('-');
+            ranges.Add(new Vector2(int.Parse(limits[0]), int.Parse(limits[1])));
+        }
+        return ranges;
     }
 
     public void UpdatePathfinding()

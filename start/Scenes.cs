@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,6 +13,7 @@ public static class Scenes
 	{
 		EngineLoop.RegisterScene("Menus", BuildMenus);
 		EngineLoop.RegisterScene("VisualDebugging", VisualDebuggingScene.Build);
+		EngineLoop.RegisterScene("Engine", BuildEngine);
 	}
 
 	// A canvas that the scripts find by name; its children are blank placeholders made when looked up.
@@ -39,5 +44,83 @@ public static class Scenes
 		Canvas("CanvasStory");
 		Canvas("CanvasMessageAcceptCancel");
 		Canvas("CanvasMessageText");
+	}
+
+	// The level files shipped with the game (src/Levels), as the scene's TextAssets.
+	public static string LevelsFolder = Path.Combine(AppContext.BaseDirectory, "Levels");
+
+	// The prefabs whose game script the code takes from their copies.
+	static readonly Dictionary<string, Type> s_prefabScripts = new Dictionary<string, Type>
+	{
+		{ "canvasShop", typeof(cShop) }, { "canvasPause", typeof(cPause) }, { "screenMap", typeof(cMap) },
+		{ "canvasLoading", typeof(LoadingController) }, { "presentationTheme", typeof(PresentationTheme) },
+		{ "screenLose", typeof(cScreenLose) }, { "canvasChallenge", typeof(cChallenges) },
+		{ "canvasConfirmation", typeof(cConfirmation) }, { "canvasBloodEffect", typeof(BloodEffect) },
+		{ "popUpInfoText", typeof(PopUpInfoText) }, { "popUpInfoImage", typeof(PopUpInfoImage) },
+		{ "popUpFeebackText", typeof(PopUpFeedbackText) }, { "screenMessage", typeof(cScreenMessage) },
+		{ "screenPresentation", typeof(cScreenPresentation) }, { "screenPause", typeof(cScreenPause) },
+		{ "CanvasReportChallenge", typeof(PopUpReportChallenge) }, { "CanvasReportTroll", typeof(PopUpReportTroll) },
+		{ "emptyCollider", typeof(EmptyCollider) }, { "floorCollider", typeof(EmptyCollider) }, { "holeCollider", typeof(HoleCollider) },
+		{ "PlaneAreaVision", typeof(PlaneFromPoly) },
+		{ "itemCracker", typeof(Cracker) }, { "itemGranade", typeof(Granade) }, { "itemShuriken", typeof(Shuriken) },
+		{ "itemVortex", typeof(Vortex) }, { "itemEnemyFireWarlock", typeof(FireWarlock) }, { "itemEnemyOrcWave", typeof(OrcWave) },
+		{ "itemEnemyMeteor", typeof(FireBoss) }, { "itemGold", typeof(Generic) }, { "itemJump", typeof(Generic) },
+		{ "itemInvisibility", typeof(Generic) }, { "itemIndestructible", typeof(Generic) }, { "itemCompleted", typeof(Generic) },
+		{ "itemSteam", typeof(Generic) },
+	};
+
+	// A blank prefab: a canvas for the 2D screens, else a unit cube with a box collider.
+	static GameObject BlankPrefab(string name)
+	{
+		GameObject prefab = EngineLoop.PlaceholderPrefab(name);
+		Type script;
+		if (name.StartsWith("canvas", StringComparison.OrdinalIgnoreCase) || name.StartsWith("screen") || name.StartsWith("popUp") || name.StartsWith("presentation"))
+			prefab.AddComponent<Canvas>();
+		else
+			prefab.AddComponent<BoxCollider>();
+		if (s_prefabScripts.TryGetValue(name, out script))
+			FillAssets((MonoBehaviour)prefab.AddComponent(script));
+		return prefab;
+	}
+
+	// Fills a script's asset fields as the scene would: prefabs, textures, fonts, materials, sounds.
+	static void FillAssets(MonoBehaviour script)
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+		{
+			if (f.GetValue(script) != null) continue;
+			if (f.FieldType == typeof(GameObject)) f.SetValue(script, BlankPrefab(f.Name));
+			else if (f.FieldType == typeof(GameObject[]))
+			{
+				GameObject[] prefabs = new GameObject[8];
+				for (int i = 0; i < prefabs.Length; i++) prefabs[i] = BlankPrefab(f.Name);
+				f.SetValue(script, prefabs);
+			}
+			else if (f.FieldType == typeof(Texture2D)) f.SetValue(script, new Texture2D(1, 1) { name = f.Name });
+			else if (f.FieldType == typeof(Font)) f.SetValue(script, new Font { name = f.Name, material = new Material { mainTexture = new Texture2D(1, 1) } });
+			else if (f.FieldType == typeof(Material)) f.SetValue(script, new Material { name = f.Name });
+			else if (f.FieldType == typeof(PhysicMaterial)) f.SetValue(script, new PhysicMaterial { name = f.Name });
+			else if (f.FieldType == typeof(GUISkin)) f.SetValue(script, new GUISkin { name = f.Name });
+			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, new AudioClip { name = f.Name });
+			else if (f.FieldType == typeof(Sprite[])) f.SetValue(script, new Sprite[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() });
+		}
+	}
+
+	static void BuildEngine()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioListener>();
+		WorldEngine engine = camera.AddComponent<WorldEngine>();
+		List<TextAsset> levels = new List<TextAsset>();
+		foreach (string file in Directory.GetFiles(LevelsFolder, "*.txt"))
+			levels.Add(new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(file) });
+		engine.levelsData = levels.ToArray();
+		FillAssets(engine);
+
+		GameObject ui = EngineLoop.Placeholder("CanvasInterface");
+		ui.AddComponent<Canvas>();
+		FillAssets(ui.AddComponent<cInterface>());
 	}
 }

@@ -13,13 +13,72 @@ public static class ScreenPrint
 		StringBuilder b = new StringBuilder();
 		b.AppendLine("== screen: scene " + EngineLoop.CurrentScene + ", time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s ==");
 		foreach (GameObject go in EngineLoop.SceneObjects())
-			if (go.transform.parent == null && go.activeInHierarchy && go.GetComponent<Canvas>() != null) Canvas(b, go.transform, 0);
+			if (go.transform.parent == null && go.activeInHierarchy && go.GetComponents<Canvas>().Length > 0) Canvas(b, go.transform, 0);
+		Board(b);
 		foreach (GUI.Drawn d in GUI.LastFrame)
 		{
 			if (d.kind == "Texture" || string.IsNullOrEmpty(d.text) && d.kind != "Button") continue;
 			b.AppendLine(d.kind + " \"" + d.text.Replace("\n", " / ") + "\" at " + Rect(d.rect));
 		}
 		return b.ToString();
+	}
+
+	// What stands on each cell, by tag; the first found in this order shows.
+	static readonly string[][] s_marks =
+	{
+		new string[] { "PLAYER", "P" }, new string[] { "ENEMY", "E" }, new string[] { "DOOR", "D" }, new string[] { "CHEST", "C" },
+		new string[] { "SWITCH", "S" }, new string[] { "SPIKES", "^" }, new string[] { "BLOCK", "B" }, new string[] { "PLATFORM", "=" },
+		new string[] { "TRANSPORT", ">" }, new string[] { "SPEED", "+" }, new string[] { "FIRE_THING", "F" }, new string[] { "OBJECT", "O" },
+		new string[] { "OBJECTSTATIC", "O" }, new string[] { "WALL", "#" }, new string[] { "TARGET", "x" }, new string[] { "FLOOR", "." },
+		new string[] { "HoleCollider", "o" },
+	};
+
+	// The board seen from above: a row per cell row (y), a mark per cell (x), as in the level file.
+	static void Board(StringBuilder b)
+	{
+		WorldEngine engine = Object.FindObjectOfType<WorldEngine>();
+		if (engine == null || engine.MyGameBoard == null || GameLevelManager.Instance.Map == null) return;
+		GameLevelManager level = GameLevelManager.Instance;
+		int w = level.Width, h = level.Height;
+		int[,] marks = new int[w, h];
+		for (int i = 0; i < w; i++) for (int j = 0; j < h; j++) marks[i, j] = s_marks.Length;
+		foreach (GameObject go in EngineLoop.SceneObjects())
+		{
+			if (!go.activeInHierarchy || go.transform.parent != null) continue;
+			string tag = go == engine.MyGameBoard.TargetArea ? "TARGET" : go.tag;
+			int mark = System.Array.FindIndex(s_marks, m => m[0] == tag);
+			Vector3 p = go.transform.position;
+			int i = Mathf.FloorToInt(level.AdaptXCoordinate(p.x) / level.CellSize), j = Mathf.FloorToInt(p.z / level.CellSize);
+			if (mark >= 0 && i >= 0 && i < w && j >= 0 && j < h && mark < marks[i, j]) marks[i, j] = mark;
+		}
+		b.AppendLine("engine state " + StateName(engine.State) + ", board " + w + "x" + h + " (P player, E enemy, D door, C chest, S switch, # wall, . floor, o hole, x target):");
+		for (int j = 0; j < h; j++)
+		{
+			b.Append("  ");
+			for (int i = 0; i < w; i++) b.Append(marks[i, j] < s_marks.Length ? s_marks[marks[i, j]][1] : " ").Append(' ');
+			b.AppendLine();
+		}
+		Player player = engine.MyGameBoard.MyPlayer;
+		if (player != null)
+		{
+			Vector3 p = player.Character.transform.position;
+			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "player at cell {0:0.0},{1:0.0} height {2:0.0}, on screen at {3}",
+				level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, p.y, OnScreen(p)));
+		}
+	}
+
+	static string StateName(int state)
+	{
+		foreach (System.Reflection.FieldInfo f in typeof(WorldEngine).GetFields())
+			if (f.IsLiteral && f.Name.StartsWith("STATE_") && f.FieldType == typeof(int) && (int)f.GetRawConstantValue() == state) return f.Name;
+		return state.ToString();
+	}
+
+	// Where a world point shows on the screen, in pixels from the top left.
+	public static string OnScreen(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return string.Format(CultureInfo.InvariantCulture, "{0:0},{1:0}", s.x, Screen.height - s.y);
 	}
 
 	static string Rect(Rect r)

@@ -42,12 +42,21 @@ namespace UnityEngine
 			go.m_placeholder = true;
 			return go;
 		}
-		public static bool IsPlaceholder(GameObject go) { return go.m_placeholder; }
+		public static GameObject PlaceholderPrefab(string name)
+		{
+			GameObject go = Prefab(name);
+			go.m_placeholder = true;
+			return go;
+		}
 
 		// Forgets every object and scene: a new run of the program.
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects) go.m_destroyed = true;
+			foreach (GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			s_objects.Clear(); s_behaviours.Clear(); s_toDestroy.Clear(); s_scenes.Clear();
 			s_loadingQueue = null; s_pendingScene = null; CurrentScene = null; QuitRequested = false;
 			Time.Reset();
