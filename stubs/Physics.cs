@@ -23,7 +23,7 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public PhysicMaterial material { get; set; }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Rigidbody attachedRigidbody { get { return gameObject.Existing<Rigidbody>(); } }
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 1)); } }
 		// The world box that holds the collider, as turned and scaled by its transform.
 		public Bounds bounds
@@ -250,7 +250,7 @@ namespace UnityEngine
 			List<Collider> colliders = Colliders();
 			foreach (Collider c in colliders)
 			{
-				Rigidbody body = c.GetComponent<Rigidbody>();
+				Rigidbody body = c.attachedRigidbody;
 				if (body == null || body.isKinematic || c.isTrigger) continue;
 				Vector3 v = body.velocity;
 				if (body.useGravity) v += gravity * dt;
@@ -262,15 +262,26 @@ namespace UnityEngine
 				if (Blocked(c)) { body.position = mid; v.y = 0; }
 				body.velocity = v;
 			}
+			// Only pairs with a body (or a character controller) in them touch; each bounds is taken once.
+			int n = colliders.Count;
+			Bounds[] bounds = new Bounds[n];
+			bool[] moving = new bool[n];
+			for (int i = 0; i < n; i++)
+			{
+				bounds[i] = colliders[i].bounds;
+				moving[i] = colliders[i].attachedRigidbody != null || colliders[i] is CharacterController;
+			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-			for (int i = 0; i < colliders.Count; i++)
-				for (int j = i + 1; j < colliders.Count; j++)
+			for (int i = 0; i < n; i++)
+			{
+				if (!moving[i]) continue;
+				for (int j = 0; j < n; j++)
 				{
-					Collider a = colliders[i], b = colliders[j];
-					if (a.gameObject == b.gameObject || Ignored(a, b)) continue;
-					if (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null && !(a is CharacterController) && !(b is CharacterController)) continue;
-					if (Touch(a.bounds, b.bounds)) now.Add((a, b));
+					if (j == i || moving[j] && j < i || !Touch(bounds[i], bounds[j])) continue;
+					Collider a = colliders[Math.Min(i, j)], b = colliders[Math.Max(i, j)];
+					if (a.gameObject != b.gameObject && !Ignored(a, b)) now.Add((a, b));
 				}
+			}
 			foreach ((Collider, Collider) pair in now)
 				if (!s_touching.Contains(pair)) Notify(pair.Item1, pair.Item2, "Enter");
 			foreach ((Collider, Collider) pair in s_touching)

@@ -167,6 +167,13 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		// The engine's own lookup: like GetComponent, but never makes a blank one on a placeholder.
+		internal T Existing<T>() where T : Component
+		{
+			foreach (Component c in m_components)
+				if (!c.m_destroyed && c is T) return (T)c;
+			return null;
+		}
 		public Component GetComponent(string type)
 		{
 			foreach (Component c in m_components)
