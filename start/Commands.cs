@@ -14,6 +14,7 @@ using UnityEngine.UI;
 //   key NAME              presses a key (Escape, Space, UpArrow...)
 //   wait SECONDS          lets that much game time go by
 //   show                  prints what the screen shows now
+//   where I J             prints where the centre of board cell I,J shows on the screen
 //   quit                  ends the program
 public static class Commands
 {
@@ -34,8 +35,9 @@ public static class Commands
 					return "";
 				case "wait": EngineLoop.Seconds(F(w[1])); return "";
 				case "show": return ScreenPrint.Describe();
+				case "where": return ScreenPrint.Where(F(w[1]), F(w[2])) + "\n";
 				case "quit": Application.Quit(); return "";
-				default: return "Unknown command: " + w[0] + " (press, touch, drag, key, wait, show, quit)\n";
+				default: return "Unknown command: " + w[0] + " (press, touch, drag, key, wait, show, where, quit)\n";
 			}
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -77,27 +79,40 @@ public static class Commands
 
 	static Vector3 ToInput(float x, float y) { return new Vector3(x, Screen.height - y, 0); }
 
+	// A tap: the finger goes down and up at one point, and IMGUI sees a click there.
 	public static void Touch(float x, float y)
 	{
 		Input.mousePosition = ToInput(x, y);
 		GUI.Click(new Vector2(x, y));
+		FingerGestures.Down(Input.mousePosition);
+		EngineLoop.Frames(1);
+		FingerGestures.Up(Input.mousePosition);
 		EngineLoop.Frames(1);
 	}
 
+	// The finger goes down at one point, moves to the other in a few frames and comes up there.
 	public static void Drag(float x1, float y1, float x2, float y2)
 	{
 		Input.mousePosition = ToInput(x1, y1);
+		FingerGestures.Down(Input.mousePosition);
 		EngineLoop.Frames(1);
-		Input.mousePosition = ToInput(x2, y2);
+		const int steps = 5;
+		for (int i = 1; i <= steps; i++)
+		{
+			Input.mousePosition = ToInput(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+			FingerGestures.Move(Input.mousePosition);
+			EngineLoop.Frames(1);
+		}
 		PointerEventData drag = new PointerEventData();
-		drag.position = new Vector2(x2, Screen.height - y2);
+		drag.position = Input.mousePosition;
 		drag.delta = new Vector2(x2 - x1, y1 - y2);
 		foreach (GameObject go in EngineLoop.SceneObjects())
 		{
 			if (!go.activeInHierarchy) continue;
-			ScrollRect scroll = go.GetComponent<ScrollRect>();
-			if (scroll != null && scroll.enabled) scroll.OnDrag(drag);
+			foreach (ScrollRect scroll in go.GetComponents<ScrollRect>())
+				if (scroll.enabled) scroll.OnDrag(drag);
 		}
+		FingerGestures.Up(Input.mousePosition);
 		EngineLoop.Frames(1);
 	}
 }

@@ -77,7 +77,23 @@ public static class Scenes
 		if (name.StartsWith("canvas", StringComparison.OrdinalIgnoreCase) || name.StartsWith("screen") || name.StartsWith("popUp") || name.StartsWith("presentation"))
 			prefab.AddComponent<Canvas>();
 		else
+		{
 			prefab.AddComponent<BoxCollider>();
+			// The actors, board objects and items that the code moves carry a body.
+			if (name.StartsWith("main") || name.StartsWith("item"))
+			{
+				Rigidbody body = prefab.AddComponent<Rigidbody>();
+				body.isKinematic = true;
+				body.useGravity = false;
+			}
+		}
+		// The triggers that follow what moves over the cells, and the holes, on the layers that the
+		// touch ray leaves out.
+		if (name == "emptyCollider" || name == "floorCollider" || name == "holeCollider")
+		{
+			prefab.GetComponent<Collider>().isTrigger = true;
+			prefab.layer = LayerMask.NameToLayer(name == "holeCollider" ? "Hole" : "Switch");
+		}
 		if (s_prefabScripts.TryGetValue(name, out script))
 			FillAssets((MonoBehaviour)prefab.AddComponent(script));
 		return prefab;

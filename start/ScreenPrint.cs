@@ -74,6 +74,22 @@ public static class ScreenPrint
 		return state.ToString();
 	}
 
+	// Where the centre of a board cell (as the level file counts them) shows on the screen.
+	public static string Where(float i, float j)
+	{
+		if (GameLevelManager.Instance.Map == null) return "No board";
+		Vector2 p = ScreenPoint(i, j);
+		return string.Format(CultureInfo.InvariantCulture, "cell {0},{1} on screen at {2:0},{3:0}", i, j, p.x, p.y);
+	}
+
+	// The same in pixels from the top left.
+	public static Vector2 ScreenPoint(float i, float j)
+	{
+		GameLevelManager level = GameLevelManager.Instance;
+		Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(level.AdaptXCoordinate((i + 0.5f) * level.CellSize), 0, (j + 0.5f) * level.CellSize));
+		return new Vector2(s.x, Screen.height - s.y);
+	}
+
 	// Where a world point shows on the screen, in pixels from the top left.
 	public static string OnScreen(Vector3 world)
 	{

@@ -69,6 +69,26 @@ public class PinchGesture : ContinuousGesture
 	public float Gap { get; set; }
 }
 
+// The gesture library: the start hands it the player's finger, and it sends the messages to every
+// active script of the scene that has them. Positions are screen pixels from the bottom left.
+public static class FingerGestures
+{
+	public static void Down(Vector2 position) { Send("OnFingerDown", new FingerDownEvent { Position = position }); }
+	public static void Move(Vector2 position) { Send("OnFingerMove", new FingerMotionEvent { Position = position }); }
+	public static void Up(Vector2 position) { Send("OnFingerUp", new FingerUpEvent { Position = position }); }
+	public static void Pinch(ContinuousGesturePhase phase, float delta, float gap) { Send("OnPinch", new PinchGesture { Phase = phase, Delta = delta, Gap = gap }); }
+
+	static void Send(string message, object gesture)
+	{
+		foreach (GameObject go in EngineLoop.SceneObjects())
+		{
+			if (!go.activeInHierarchy) continue;
+			foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+				if (script.enabled && script.m_awoken) script.Send(message, gesture);
+		}
+	}
+}
+
 public static class NGUITools
 {
 	// A copy of prefab as a child of parent, at the parent's place and on its layer.

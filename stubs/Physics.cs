@@ -76,7 +76,13 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
+		// A dynamic body stops at the solid colliders in its way; a kinematic one goes where it is sent.
+		public void MovePosition(Vector3 position)
+		{
+			Collider c = gameObject.Existing<Collider>();
+			if (isKinematic || c == null || c.isTrigger) transform.position = position;
+			else Physics.Move(c, position - transform.position);
+		}
 		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -117,18 +123,10 @@ namespace UnityEngine
 		// Moves unless the move would sink it into a solid collider; resting on one below is grounded.
 		public CollisionFlags Move(Vector3 motion)
 		{
-			CollisionFlags flags = CollisionFlags.None;
-			Vector3 start = transform.position;
-			transform.position = start + new Vector3(motion.x, 0, motion.z);
-			if (Physics.Blocked(this)) { transform.position = start; flags |= CollisionFlags.Sides; }
-			Vector3 mid = transform.position;
-			transform.position = mid + new Vector3(0, motion.y, 0);
-			isGrounded = false;
-			if (Physics.Blocked(this))
-			{
-				transform.position = mid;
-				if (motion.y <= 0) { isGrounded = true; flags |= CollisionFlags.Below; } else flags |= CollisionFlags.Above;
-			}
+			bool[] moved = Physics.Move(this, motion);
+			CollisionFlags flags = moved[0] ? CollisionFlags.None : CollisionFlags.Sides;
+			isGrounded = !moved[1] && motion.y <= 0;
+			if (!moved[1]) flags |= motion.y <= 0 ? CollisionFlags.Below : CollisionFlags.Above;
 			return flags;
 		}
 		public bool SimpleMove(Vector3 speed)
@@ -235,14 +233,34 @@ namespace UnityEngine
 
 		static bool Touch(Bounds a, Bounds b) { return a.Intersects(b); }
 
-		// True when a collider overlaps a solid collider of another object (by more than a skin).
-		internal static bool Blocked(Collider self)
+		// The solid colliders of other objects that a collider overlaps (by more than a skin).
+		static List<Collider> Overlapping(Collider self)
 		{
 			Bounds b = self.bounds;
 			b.Expand(-0.02f);
+			List<Collider> list = new List<Collider>();
 			foreach (Collider c in Colliders())
-				if (c.gameObject != self.gameObject && !c.isTrigger && !Ignored(self, c) && Touch(b, c.bounds)) return true;
-			return false;
+				if (c.gameObject != self.gameObject && !c.isTrigger && !Ignored(self, c) && Touch(b, c.bounds)) list.Add(c);
+			return list;
+		}
+
+		// Moves a collider's object along the ground, then up or down; each part is taken back if it
+		// would sink the collider into a solid one that it did not already overlap. Says which parts moved.
+		internal static bool[] Move(Collider self, Vector3 motion)
+		{
+			Transform t = self.transform;
+			bool[] moved = { true, true };
+			Vector3[] parts = { new Vector3(motion.x, 0, motion.z), new Vector3(0, motion.y, 0) };
+			for (int i = 0; i < 2; i++)
+			{
+				if (parts[i] == Vector3.zero) continue;
+				List<Collider> before = Overlapping(self);
+				Vector3 start = t.position;
+				t.position = start + parts[i];
+				foreach (Collider c in Overlapping(self))
+					if (!before.Contains(c)) { t.position = start; moved[i] = false; break; }
+			}
+			return moved;
 		}
 
 		internal static void Step(float dt)
@@ -254,22 +272,22 @@ namespace UnityEngine
 				if (body == null || body.isKinematic || c.isTrigger) continue;
 				Vector3 v = body.velocity;
 				if (body.useGravity) v += gravity * dt;
-				Vector3 start = body.position;
-				body.position = start + new Vector3(v.x * dt, 0, v.z * dt);
-				if (Blocked(c)) { body.position = start; v.x = 0; v.z = 0; }
-				Vector3 mid = body.position;
-				body.position = mid + new Vector3(0, v.y * dt, 0);
-				if (Blocked(c)) { body.position = mid; v.y = 0; }
+				bool[] moved = Move(c, v * dt);
+				if (!moved[0]) { v.x = 0; v.z = 0; }
+				if (!moved[1]) v.y = 0;
 				body.velocity = v;
 			}
-			// Only pairs with a body (or a character controller) in them touch; each bounds is taken once.
+			// Only pairs with a body (or a character controller) in them touch, as in the engine; each
+			// bounds is taken once.
 			int n = colliders.Count;
 			Bounds[] bounds = new Bounds[n];
-			bool[] moving = new bool[n];
+			bool[] moving = new bool[n], dynamic = new bool[n];
 			for (int i = 0; i < n; i++)
 			{
+				Rigidbody body = colliders[i].attachedRigidbody;
 				bounds[i] = colliders[i].bounds;
-				moving[i] = colliders[i].attachedRigidbody != null || colliders[i] is CharacterController;
+				moving[i] = body != null || colliders[i] is CharacterController;
+				dynamic[i] = body != null && !body.isKinematic || colliders[i] is CharacterController;
 			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < n; i++)
@@ -279,6 +297,8 @@ namespace UnityEngine
 				{
 					if (j == i || moving[j] && j < i || !Touch(bounds[i], bounds[j])) continue;
 					Collider a = colliders[Math.Min(i, j)], b = colliders[Math.Max(i, j)];
+					// Two solid colliders touch only with a dynamic body between them.
+					if (!a.isTrigger && !b.isTrigger && !dynamic[i] && !dynamic[j]) continue;
 					if (a.gameObject != b.gameObject && !Ignored(a, b)) now.Add((a, b));
 				}
 			}

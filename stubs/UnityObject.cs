@@ -162,7 +162,9 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components)
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-			if (m_placeholder && typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly && !type.IsAbstract)
+			// A physics component changes how things move, so only the scene gives one.
+			if (m_placeholder && typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly && !type.IsAbstract
+				&& !typeof(Collider).IsAssignableFrom(type) && type != typeof(Rigidbody))
 				return AddComponent(type);
 			return null;
 		}
