@@ -760,8 +760,9 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Tears down actions, vision drawings and markers, raises ObjectDestroyed, then destroys the
-    /// object; listeners run before destruction.
+    /// Tears down actions, vision drawings and markers, raises ObjectDestroyed (when anything
+    /// listens: the camera is an Actor that nothing subscribes to), then destroys the object;
+    /// listeners run before destruction.
     /// </summary>
     public virtual void Destroy()
     {
@@ -800,7 +801,8 @@ public class Actor : StateManager
 
         m_shadowReferenceItem = null;
 
-        ObjectDestroyed(Character);
+        if (ObjectDestroyed != null)
+            ObjectDestroyed(Character);
 
         UnityEngine.Object.DestroyObject(Character);
 

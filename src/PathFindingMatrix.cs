@@ -892,6 +892,12 @@ public class PathFindingMatrix : MonoBehaviour
 								posAnterior.y = posToRevision.y;
 								posAnterior.z = posToRevision.z;
 								
+								// Also the last visible point, so a blocked first check keeps the
+								// anchor rather than a zero point.
+								posWaypoint.x = posToRevision.x;
+								posWaypoint.y = posToRevision.y;
+								posWaypoint.z = posToRevision.z;
+								
 								indexAnterior = num_reducciones;
 							}else{
 								bool freePath = false;									// Base, _mask

@@ -203,8 +203,10 @@ namespace UnityEngine
 			foreach (Collider c in Colliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				// As in the engine, a ray that starts inside a collider does not see it.
+				Bounds b = c.bounds;
 				float d;
-				if (c.bounds.IntersectRay(ray, out d) && d <= best)
+				if (!b.Contains(ray.origin) && b.IntersectRay(ray, out d) && d <= best)
 				{
 					best = d;
 					found = true;
