@@ -246,14 +246,15 @@ namespace UnityEngine
 			return list;
 		}
 
-		// Moves a collider's object along the ground, then up or down; each part is taken back if it
-		// would sink the collider into a solid one that it did not already overlap. Says which parts moved.
+		// Moves a collider's object along x, z, then y; each part is taken back if it would sink the
+		// collider into a solid one that it did not already overlap, so it slides along what stops
+		// it. Says whether it moved along the ground and up or down.
 		internal static bool[] Move(Collider self, Vector3 motion)
 		{
 			Transform t = self.transform;
-			bool[] moved = { true, true };
-			Vector3[] parts = { new Vector3(motion.x, 0, motion.z), new Vector3(0, motion.y, 0) };
-			for (int i = 0; i < 2; i++)
+			bool[] moved = { true, true, true };
+			Vector3[] parts = { new Vector3(motion.x, 0, 0), new Vector3(0, 0, motion.z), new Vector3(0, motion.y, 0) };
+			for (int i = 0; i < 3; i++)
 			{
 				if (parts[i] == Vector3.zero) continue;
 				List<Collider> before = Overlapping(self);
@@ -262,7 +263,7 @@ namespace UnityEngine
 				foreach (Collider c in Overlapping(self))
 					if (!before.Contains(c)) { t.position = start; moved[i] = false; break; }
 			}
-			return moved;
+			return new bool[] { moved[0] && moved[1], moved[2] };
 		}
 
 		internal static void Step(float dt)
