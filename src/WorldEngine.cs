@@ -2124,6 +2124,13 @@ public class WorldEngine : StateManager
 		case STATE_CONFIRMATION:
 			m_camera.Logic();
 			break;
+		case STATE_ROTATION_CAMERA:
+		case STATE_GAME_OVER:
+			m_camera.Logic();
+			break;
+		case STATE_WAKE_UP:
+			ChangeState(STATE_RUN);
+			break;
 		case STATE_FREE_RESOURCES:
 			switch(m_iterator)
 			{

@@ -9,6 +9,8 @@ using UnityEngine.UI;
 // The player's input lines. Screen points are pixels from the top left corner, as the screen print
 // gives them:
 //   press PATH            taps the UI button at that object path (e.g. CanvasMain/Content/Button_Play)
+//   hold PATH SECONDS     holds a finger on the UI object at that path for that long, then taps it
+//   type PATH TEXT        types the text into the input field at that path
 //   touch X Y             taps the screen there (IMGUI buttons, and the finger on the board)
 //   drag X1 Y1 X2 Y2      drags a finger from one point to the other (scroll views follow it)
 //   key NAME              presses a key (Escape, Space, UpArrow...)
@@ -27,6 +29,8 @@ public static class Commands
 			switch (w[0].ToLowerInvariant())
 			{
 				case "press": return Press(line.Trim().Substring(5).Trim());
+				case "hold": return Hold(w[1], F(w[2]));
+				case "type": return Type(w[1], line.Trim().Substring(line.Trim().IndexOf(w[1]) + w[1].Length).Trim());
 				case "touch": Touch(F(w[1]), F(w[2])); return "";
 				case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); return "";
 				case "key":
@@ -37,7 +41,7 @@ public static class Commands
 				case "show": return ScreenPrint.Describe();
 				case "where": return ScreenPrint.Where(F(w[1]), F(w[2])) + "\n";
 				case "quit": Application.Quit(); return "";
-				default: return "Unknown command: " + w[0] + " (press, touch, drag, key, wait, show, where, quit)\n";
+				default: return "Unknown command: " + w[0] + " (press, hold, type, touch, drag, key, wait, show, where, quit)\n";
 			}
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -56,6 +60,31 @@ public static class Commands
 		string answer = button.Press() ? "" : "The button " + path + " does not answer\n";
 		EngineLoop.Frames(1);
 		return answer;
+	}
+
+	// The finger goes down on a UI object (its event triggers hear it), stays, comes up and taps it.
+	static string Hold(string path, float seconds)
+	{
+		GameObject go = Existing(path);
+		if (go == null) return "No active object at " + path + "\n";
+		PointerEventData finger = new PointerEventData();
+		foreach (EventTrigger t in go.GetComponents<EventTrigger>()) if (t.enabled) t.OnPointerDown(finger);
+		EngineLoop.Seconds(seconds);
+		foreach (EventTrigger t in go.GetComponents<EventTrigger>()) if (t.enabled) t.OnPointerUp(finger);
+		foreach (Button button in go.GetComponents<Button>()) button.Press();
+		EngineLoop.Frames(1);
+		return "";
+	}
+
+	// The text replaces what the input field held.
+	static string Type(string path, string text)
+	{
+		GameObject go = Existing(path);
+		InputField[] fields = go == null ? new InputField[0] : go.GetComponents<InputField>();
+		if (fields.Length == 0) return "No active input field at " + path + "\n";
+		fields[0].text = text;
+		EngineLoop.Frames(1);
+		return "";
 	}
 
 	// The active object at a path, without making blank children on placeholders.

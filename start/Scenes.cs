@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The scenes of the game, built as the editor would have saved them: their root objects and
@@ -96,6 +97,9 @@ public static class Scenes
 		}
 		if (s_prefabScripts.TryGetValue(name, out script))
 			FillAssets((MonoBehaviour)prefab.AddComponent(script));
+		// The picture of the image pop-up, which its script looks up by name in the scene.
+		if (name == "popUpInfoImage")
+			prefab.transform.Find("Popup/Base_Map/Image example");
 		return prefab;
 	}
 
@@ -138,5 +142,10 @@ public static class Scenes
 		GameObject ui = EngineLoop.Placeholder("CanvasInterface");
 		ui.AddComponent<Canvas>();
 		FillAssets(ui.AddComponent<cInterface>());
+		// The zoom button's event trigger: the camera zooms while a finger holds the button.
+		EventTrigger.Entry down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown }, up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+		down.callback.AddListener(data => engine.OnPressZoom());
+		up.callback.AddListener(data => engine.OnReleaseZoom());
+		ui.transform.Find("Game_Screen/Button_Zoom").gameObject.AddComponent<EventTrigger>().triggers.AddRange(new[] { down, up });
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // What a player would see now: the active canvases with their active children and texts, and the
-// IMGUI buttons and labels drawn in the last frame.
+// IMGUI buttons and labels drawn in the last frame (and what the sound sources play).
 public static class ScreenPrint
 {
 	public static string Describe()
@@ -20,7 +20,20 @@ public static class ScreenPrint
 			if (d.kind == "Texture" || string.IsNullOrEmpty(d.text) && d.kind != "Button") continue;
 			b.AppendLine(d.kind + " \"" + d.text.Replace("\n", " / ") + "\" at " + Rect(d.rect));
 		}
+		Sound(b);
 		return b.ToString();
+	}
+
+	// What would be heard: the clip of each sound source, whether it plays and how loud, and the
+	// last effect it played.
+	static void Sound(StringBuilder b)
+	{
+		foreach (GameObject go in EngineLoop.SceneObjects())
+			if (go.activeInHierarchy)
+				foreach (AudioSource s in go.GetComponents<AudioSource>())
+					if (s.clip != null || s.lastOneShot != null)
+						b.AppendLine("sound on " + go.name + ": " + (s.clip == null ? "no clip" : s.clip.name + (s.isPlaying ? " playing" : " stopped"))
+							+ ", volume " + s.volume.ToString("0.00", CultureInfo.InvariantCulture) + (s.lastOneShot == null ? "" : ", last effect " + s.lastOneShot.name));
 	}
 
 	// What stands on each cell, by tag; the first found in this order shows.
@@ -109,6 +122,7 @@ public static class ScreenPrint
 		if (t.GetComponents<Button>().Length > 0) b.Append(" [button]");
 		foreach (Text text in t.GetComponents<Text>())
 			if (text.text != "") b.Append(" \"" + text.text + "\"");
+		foreach (InputField field in t.GetComponents<InputField>()) b.Append(" [input \"" + field.text + "\"]");
 		foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
 			if (group.alpha < 1f) b.Append(" (alpha " + group.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")");
 		b.AppendLine();

@@ -194,9 +194,10 @@ namespace UnityEngine
 	// unless it loops).
 	public class AudioSource : Behaviour
 	{
-		float m_startTime = -1f;
+		float m_startTime = -1f, m_volume = 1f;
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
+		// As in the engine, the volume stays between 0 and 1.
+		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
 		public bool loop { get; set; }
 		public AudioClip lastOneShot { get; private set; }
 		public void Play() { m_startTime = Time.time; }

@@ -179,6 +179,8 @@ namespace UnityEngine
 	}
 
 	// Posts a form to a web address in the background; isDone turns true when the answer is in.
+	// This machine stands in for the web: the post goes to the server that the setting WWW_SERVER
+	// names (address:port, 127.0.0.1:8087 when unset), with the address's own host as its Host.
 	public sealed class WWW
 	{
 		readonly System.Threading.Tasks.Task<string> m_task;
@@ -186,14 +188,19 @@ namespace UnityEngine
 		{
 			this.url = url;
 			List<KeyValuePair<string, string>> fields = form.m_fields;
-			m_task = System.Threading.Tasks.Task.Run(() => Post(url, fields));
+			string server = Environment.GetEnvironmentVariable("WWW_SERVER") ?? "127.0.0.1:8087";
+			m_task = System.Threading.Tasks.Task.Run(() => Post(url, new Uri("http://" + server), fields));
 		}
-		static string Post(string url, List<KeyValuePair<string, string>> fields)
+		static string Post(string url, Uri server, List<KeyValuePair<string, string>> fields)
 		{
+			Uri address = new Uri(url);
 			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
 			{
 				client.Timeout = TimeSpan.FromSeconds(10);
-				System.Net.Http.HttpResponseMessage answer = client.PostAsync(url, new System.Net.Http.FormUrlEncodedContent(fields)).Result;
+				System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, new UriBuilder(address) { Host = server.Host, Port = server.Port }.Uri);
+				request.Headers.Host = address.Authority;
+				request.Content = new System.Net.Http.FormUrlEncodedContent(fields);
+				System.Net.Http.HttpResponseMessage answer = client.SendAsync(request).Result;
 				return answer.Content.ReadAsStringAsync().Result;
 			}
 		}

@@ -30,13 +30,35 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class PointerEventData
+	public class BaseEventData { }
+
+	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position;
 		public Vector2 delta;
 	}
 
 	public class UIBehaviour : MonoBehaviour { }
+
+	public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
+
+	// Calls what the scene wired to a finger going down on or up from its object.
+	public class EventTrigger : MonoBehaviour
+	{
+		public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
+		public class Entry
+		{
+			public EventTriggerType eventID;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+		public List<Entry> triggers = new List<Entry>();
+		void Execute(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (Entry e in triggers) if (e.eventID == id) e.callback.Invoke(eventData);
+		}
+		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+	}
 }
 
 namespace UnityEngine
