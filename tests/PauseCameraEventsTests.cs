@@ -290,21 +290,21 @@ public class PauseCameraEventsTests : IDisposable
 		{
 			Environment.SetEnvironmentVariable("WWW_SERVER", "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
 			WorldEngine engine = Play.Level(Open, NoWalls, Play.PlayerAt(0, 0) + Obj("ASK", 5, 3, "", Act("FEEDBACK", 0, "0:Tell us")));
-			Assert.Equal(new[] { "POST www.game-studio.example/AnticleaLevelPlayed.php: level=\"test_level.txt\"" }, received(1));
+			Assert.Equal(new[] { "POST " + CommController.URL_LEVEL_PLAYED.Substring(7) + ": level=\"test_level.txt\"" }, received(1));
 
 			Assert.Equal(WorldEngine.STATE_QUIET, engine.State);
 			Assert.Equal("Tell us", Play.Text("popUpFeebackText(Clone)/Popup/Text_"));
 			Assert.Equal("", Commands.Run("type popUpFeebackText(Clone)/Popup/Text_Email me@example.org"));
 			Assert.Equal("", Commands.Run("type popUpFeebackText(Clone)/Popup/Text_Feedback Fine, thanks"));
 			Play.Press("popUpFeebackText(Clone)/Popup/Button_OK");
-			Assert.Equal("POST www.game-studio.example/AnticleaDemoCompleted.php: email=\"me@example.org\", feedback=\"Fine, thanks\"", received(2)[1]);
+			Assert.Equal("POST " + CommController.URL_DEMO_COMPLETED.Substring(7) + ": email=\"me@example.org\", feedback=\"Fine, thanks\"", received(2)[1]);
 			EngineLoop.Seconds(1.2f);
 			Assert.Equal(WorldEngine.STATE_RUN, engine.State);
 			Assert.True(GameDataManager.Instance.Steam);
 
 			engine.GameLoseFall();
 			EngineLoop.Seconds(3f);
-			Assert.Equal("POST www.game-studio.example/AnticleaLevelFailed.php: level=\"test_level.txt\"", received(3)[2]);
+			Assert.Equal("POST " + CommController.URL_LEVEL_FAILED.Substring(7) + ": level=\"test_level.txt\"", received(3)[2]);
 		}
 		finally { server.Stop(); }
 	}
