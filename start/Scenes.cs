@@ -87,6 +87,10 @@ public static class Scenes
 				body.isKinematic = true;
 				body.useGravity = false;
 			}
+			// The player and the enemies are on the layer that the sight and path rays leave out; an
+			// enemy's box is a trigger, which tells it what it runs into.
+			if (name.StartsWith("mainPlayer") || name == "mainEnemy") prefab.layer = LayerMask.NameToLayer("Ignore Raycast");
+			if (name == "mainEnemy") prefab.GetComponent<Collider>().isTrigger = true;
 		}
 		// The triggers that follow what moves over the cells, and the holes, on the layers that the
 		// touch ray leaves out.
@@ -137,7 +141,11 @@ public static class Scenes
 		foreach (string file in Directory.GetFiles(LevelsFolder, "*.txt"))
 			levels.Add(new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(file) });
 		engine.levelsData = levels.ToArray();
+		// The empty object that an actor's red sight line hangs from.
+		engine.objectNothing = EngineLoop.Prefab("objectNothing");
 		FillAssets(engine);
+		// The plain enemy's model plays named clips (Animation); the other kinds' models are Animators.
+		EngineLoop.Prefab("Model", typeof(Animation)).transform.SetParent(engine.mainEnemy[0].transform, false);
 
 		GameObject ui = EngineLoop.Placeholder("CanvasInterface");
 		ui.AddComponent<Canvas>();

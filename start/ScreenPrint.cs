@@ -78,6 +78,17 @@ public static class ScreenPrint
 			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "player at cell {0:0.0},{1:0.0} height {2:0.0}, on screen at {3}",
 				level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, p.y, OnScreen(p)));
 		}
+		// Each enemy, the way its drawn sight cone points (up is towards row 0) and the alert sign over it.
+		string[] ways = { "right", "down-right", "down", "down-left", "left", "up-left", "up", "up-right" };
+		foreach (GameObject go in EngineLoop.SceneObjects())
+			foreach (Enemy enemy in go.activeInHierarchy ? go.GetComponents<Enemy>() : new Enemy[0])
+			{
+				Vector3 p = go.transform.position;
+				int way = (Mathf.RoundToInt(Mathf.Atan2(Mathf.Sin(enemy.Yaw * Mathf.Deg2Rad), -Mathf.Cos(enemy.Yaw * Mathf.Deg2Rad)) * Mathf.Rad2Deg / 45f) + 8) % 8;
+				bool alert = EngineLoop.SceneObjects().Exists(a => a.name == "AlertedSymbol(Clone)" && a.activeInHierarchy && Global.DistanceXZ(a.transform.position, p) < level.CellSize / 2);
+				b.AppendLine(string.Format(CultureInfo.InvariantCulture, "enemy {0} ({1}) at cell {2:0.0},{3:0.0} {4}", enemy.Id, enemy.Type,
+					level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, enemy.Life <= 0 ? "dead" : "looking " + ways[way] + (alert ? ", alert sign shown" : "")));
+			}
 	}
 
 	static string StateName(int state)

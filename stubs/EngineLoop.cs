@@ -21,6 +21,9 @@ namespace UnityEngine
 		static string s_pendingScene;
 
 		internal static bool CreatingAssets;
+		// Counts the changes that can move a collider or add one (transforms, new objects and
+		// components), so the physics keeps its lookups while nothing changes.
+		internal static int Changes;
 		public static string CurrentScene { get; private set; }
 		public static bool QuitRequested { get; internal set; }
 
@@ -82,7 +85,7 @@ namespace UnityEngine
 		}
 		internal static void RequestScene(string name) { s_pendingScene = name; }
 
-		internal static void Register(GameObject go) { if (!go.m_asset) s_objects.Add(go); }
+		internal static void Register(GameObject go) { if (!go.m_asset) s_objects.Add(go); Changes++; }
 
 		public static List<GameObject> SceneObjects()
 		{

@@ -25,19 +25,24 @@ namespace UnityEngine
 		public PhysicMaterial material { get; set; }
 		public Rigidbody attachedRigidbody { get { return gameObject.Existing<Rigidbody>(); } }
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 1)); } }
-		// The world box that holds the collider, as turned and scaled by its transform.
+		Bounds m_local, m_bounds;
+		int m_boundsAt = -1;
+		// The world box that holds the collider, as turned and scaled by its transform (kept while
+		// neither changes).
 		public Bounds bounds
 		{
 			get
 			{
 				Bounds local = LocalBounds;
+				if (m_boundsAt == EngineLoop.Changes && local.center == m_local.center && local.size == m_local.size) return m_bounds;
 				Vector3 c = transform.TransformPoint(local.center);
 				Vector3 e = local.extents, s = transform.lossyScale;
 				e = new Vector3(Mathf.Abs(e.x * s.x), Mathf.Abs(e.y * s.y), Mathf.Abs(e.z * s.z));
 				Quaternion r = transform.rotation;
 				Vector3 ax = r * new Vector3(e.x, 0, 0), ay = r * new Vector3(0, e.y, 0), az = r * new Vector3(0, 0, e.z);
 				Vector3 w = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
-				return new Bounds(c, w * 2f);
+				m_boundsAt = EngineLoop.Changes; m_local = local;
+				return m_bounds = new Bounds(c, w * 2f);
 			}
 		}
 	}
@@ -175,15 +180,29 @@ namespace UnityEngine
 		static readonly HashSet<(Collider, Collider)> s_ignored = new HashSet<(Collider, Collider)>();
 		static readonly HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
 
+		static readonly List<Collider> s_all = new List<Collider>();
+		static int s_allAt = -1;
+		// All the scene's colliders, looked up again only after a change.
+		static List<Collider> All()
+		{
+			if (s_allAt != EngineLoop.Changes)
+			{
+				s_all.Clear();
+				foreach (GameObject go in EngineLoop.SceneObjects())
+					foreach (Component c in go.m_components)
+						if (c is Collider) s_all.Add((Collider)c);
+				s_allAt = EngineLoop.Changes;
+			}
+			return s_all;
+		}
+		static bool Working(Collider c) { return !c.m_destroyed && c.enabled && c.gameObject.activeInHierarchy; }
+
+		// The enabled colliders of active objects.
 		internal static List<Collider> Colliders()
 		{
 			List<Collider> list = new List<Collider>();
-			foreach (GameObject go in EngineLoop.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.m_components)
-					if (c is Collider && !c.m_destroyed && ((Collider)c).enabled) list.Add((Collider)c);
-			}
+			foreach (Collider c in All())
+				if (Working(c)) list.Add(c);
 			return list;
 		}
 
@@ -200,9 +219,9 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			bool found = false;
 			float best = maxDistance;
-			foreach (Collider c in Colliders())
+			foreach (Collider c in All())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !Working(c)) continue;
 				// As in the engine, a ray that starts inside a collider does not see it.
 				Bounds b = c.bounds;
 				float d;

@@ -153,6 +153,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
 			m_components.Add(c);
+			EngineLoop.Changes++;
 			EngineLoop.Added(c);
 			return c;
 		}
@@ -320,6 +321,7 @@ namespace UnityEngine
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			Vector3 p = position; Quaternion r = rotation;
+			EngineLoop.Changes++;
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = parent;
 			if (parent != null) parent.m_children.Add(this);
@@ -352,9 +354,9 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
-		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
-		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
+		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; EngineLoop.Changes++; } }
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; EngineLoop.Changes++; } }
+		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; EngineLoop.Changes++; } }
 		public Vector3 lossyScale
 		{
 			get { Vector3 s = m_localScale; return m_parent == null ? s : Vector3.Scale(s, m_parent.lossyScale); }
@@ -363,15 +365,15 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
-			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); EngineLoop.Changes++; }
 		}
 		public Quaternion rotation
 		{
 			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
-			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; EngineLoop.Changes++; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
