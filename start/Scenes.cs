@@ -84,9 +84,15 @@ public static class Scenes
 			if (name.StartsWith("main") || name.StartsWith("item"))
 			{
 				Rigidbody body = prefab.AddComponent<Rigidbody>();
-				body.isKinematic = true;
-				body.useGravity = false;
+				// The cracker and the granade are thrown by a push and fall to the floor.
+				bool thrown = name == "itemCracker" || name == "itemGranade";
+				body.isKinematic = !thrown;
+				body.useGravity = thrown;
 			}
+			// The walls carry a body too, which a vortex sets loose.
+			if (name.StartsWith("Walls")) prefab.AddComponent<Rigidbody>().isKinematic = true;
+			// An item's look, which the screen print names.
+			if (name.StartsWith("item")) prefab.AddComponent<MeshRenderer>().material = new Material { name = name };
 			// The player and the enemies are on the layer that the sight and path rays leave out; an
 			// enemy's box is a trigger, which tells it what it runs into.
 			if (name.StartsWith("mainPlayer") || name == "mainEnemy") prefab.layer = LayerMask.NameToLayer("Ignore Raycast");

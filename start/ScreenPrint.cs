@@ -89,6 +89,14 @@ public static class ScreenPrint
 				b.AppendLine(string.Format(CultureInfo.InvariantCulture, "enemy {0} ({1}) at cell {2:0.0},{3:0.0} {4}", enemy.Id, enemy.Type,
 					level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, enemy.Life <= 0 ? "dead" : "looking " + ways[way] + (alert ? ", alert sign shown" : "")));
 			}
+		// The items by their look: what is thrown, and a chest's reward turning over the player.
+		foreach (GameObject go in EngineLoop.SceneObjects())
+			foreach (MeshRenderer look in go.activeInHierarchy && go.GetComponents<Generic>().Length > 0 ? go.GetComponents<MeshRenderer>() : new MeshRenderer[0])
+			{
+				Vector3 p = go.transform.position;
+				b.AppendLine(string.Format(CultureInfo.InvariantCulture, "item {0}{1} at cell {2:0.0},{3:0.0} height {4:0.0}", look.material.name, go.GetComponents<RotateObject>().Length > 0 ? " (a chest's reward, turning)" : "",
+					level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, p.y));
+			}
 	}
 
 	static string StateName(int state)
@@ -130,7 +138,9 @@ public static class ScreenPrint
 	{
 		b.Append(' ', depth * 2).Append(t.name);
 		// GetComponents, unlike GetComponent, makes no blank component on a placeholder.
-		if (t.GetComponents<Button>().Length > 0) b.Append(" [button]");
+		if (t.GetComponents<Button>().Length > 0) b.Append(System.Array.Exists(t.GetComponents<Button>(), button => !button.interactable || !button.enabled) ? " [button, off]" : " [button]");
+		foreach (Image image in t.GetComponents<Image>())
+			if (image.color == Color.black) b.Append(" (black)");
 		foreach (Text text in t.GetComponents<Text>())
 			if (text.text != "") b.Append(" \"" + text.text + "\"");
 		foreach (InputField field in t.GetComponents<InputField>()) b.Append(" [input \"" + field.text + "\"]");

@@ -265,9 +265,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		// Moves a collider's object along x, z, then y; each part is taken back if it would sink the
-		// collider into a solid one that it did not already overlap, so it slides along what stops
-		// it. Says whether it moved along the ground and up or down.
+		// Moves a collider's object along x, z, then y; each part stops where it would sink the
+		// collider into a solid one that it did not already overlap, touching it (within the skin)
+		// as a body at rest does, so it slides along what stops it. Says whether it moved along the
+		// ground and up or down.
 		internal static bool[] Move(Collider self, Vector3 motion)
 		{
 			Transform t = self.transform;
@@ -277,10 +278,18 @@ namespace UnityEngine
 			{
 				if (parts[i] == Vector3.zero) continue;
 				List<Collider> before = Overlapping(self);
-				Vector3 start = t.position;
+				Vector3 start = t.position, dir = parts[i].normalized;
+				Bounds from = self.bounds;
+				float reach = parts[i].magnitude;
 				t.position = start + parts[i];
 				foreach (Collider c in Overlapping(self))
-					if (!before.Contains(c)) { t.position = start; moved[i] = false; break; }
+					if (!before.Contains(c))
+					{
+						moved[i] = false;
+						float gap = Vector3.Dot(dir, c.bounds.center - from.center) - Vector3.Dot(Vector3.Scale(dir, dir), c.bounds.extents + from.extents);
+						reach = Mathf.Min(reach, gap > 0 ? gap + 0.005f : 0f);
+					}
+				if (!moved[i]) t.position = start + dir * reach;
 			}
 			return new bool[] { moved[0] && moved[1], moved[2] };
 		}
