@@ -82,10 +82,11 @@ public class DoorsAndMapTests
 		+ "<object id=\"DOOR0\" type=\"DOOR\" z=\"0\" height=\"32\" tiles=\"false\" states=\"\" data=\"test_level.txt,DOOR1\" kinematic=\"true\"><point x=\"0\" y=\"0\"/></object>"
 		+ "<object id=\"DOOR1\" type=\"DOOR\" z=\"0\" height=\"32\" tiles=\"false\" states=\"\" data=\"test_level.txt,DOOR0\" kinematic=\"true\"><point x=\"3\" y=\"0\"/></object>";
 
+	// The level loads again as if the player had come in through DOOR0.
 	static WorldEngine EnterThroughDoor0()
 	{
 		Global.IndexNextDoor = 0;
-		Play.Start("Engine", Scenes.LevelsFolder);
+		EngineLoop.LoadScene("Engine");
 		EngineLoop.Seconds(4f);
 		return Engine();
 	}
@@ -116,7 +117,7 @@ public class DoorsAndMapTests
 	public void AnOpenedChestIsMarkedOnTheMapAndComesBackAnHourLater()
 	{
 		Play.Level("1 1 1 1\n1 1 1 1", "0 0 0 0\n0 0 0 0", Play.PlayerAt(0, 0)
-			+ "<object id=\"CHEST1\" type=\"CHEST\" z=\"0\" height=\"16\" tiles=\"false\" states=\"\" data=\"GOLD,10\" kinematic=\"true\"><point x=\"2\" y=\"1\"/></object>");
+			+ "<object id=\"CHEST1\" type=\"CHEST\" z=\"0\" height=\"16\" tiles=\"false\" states=\"OFF,ON\" data=\"GOLD,10\" kinematic=\"true\"><point x=\"2\" y=\"1\"/></object>");
 		Assert.False(GameMapManager.Instance.HasBeenOpened("CHEST1"));
 		Engine().MyGameBoard.MyPlayer.SetTarget(LevelLoadingTests.Cell(2, 1), -1);
 		EngineLoop.Seconds(4f);
