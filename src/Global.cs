@@ -82,8 +82,10 @@ public class Global
 	public const int DIRECTION_UP = 100;
 	public const int DIRECTION_DOWN = 200;
 	public const int DIRECTION_NONE = -1;
-	public const int LEFT = DIRECTION_LEFT;
-	public const int RIGHT = DIRECTION_RIGHT;
+	// The push directions of a block: GetDirection(block, pusher) gives the pusher's side along x
+	// (the board's x is mirrored) and the push along z, so LEFT and RIGHT swap the values.
+	public const int LEFT = DIRECTION_RIGHT;
+	public const int RIGHT = DIRECTION_LEFT;
 	public const int UP = DIRECTION_UP;
 	public const int DOWN = DIRECTION_DOWN;
 	

@@ -4,10 +4,11 @@
 /// </summary>
 public class MapDefines
 {
-	public const int DIRECTION_LEFT = Global.DIRECTION_LEFT;
-	public const int DIRECTION_RIGHT = Global.DIRECTION_RIGHT;
-	public const int DIRECTION_UP = Global.DIRECTION_UP;
-	public const int DIRECTION_DOWN = Global.DIRECTION_DOWN;
+	// The push directions of a block, as Block reads them.
+	public const int DIRECTION_LEFT = Global.LEFT;
+	public const int DIRECTION_RIGHT = Global.RIGHT;
+	public const int DIRECTION_UP = Global.UP;
+	public const int DIRECTION_DOWN = Global.DOWN;
 
 	// Player.StartEffect receives the Skill value of the power.
 	public const int POWER_INVISIBILITY = Skill.SKILL_INVISIBILITY;

@@ -864,7 +864,8 @@ public class PathFindingMatrix : MonoBehaviour
 					// Eliminamos pasos intermedios que se pueden realizar en linea recta
 					int num_reducciones = 0;
 					Vector3 posRevision = new Vector3();
-					Vector3 posAnterior = new Vector3();
+					// The destination, also for a route of one step, where no check sets it.
+					Vector3 posAnterior = local_waypoints[local_waypoints.Count - 1];
 					
 					Vector3 posWaypoint = new Vector3();
 					int indexAnterior = -1;

@@ -67,23 +67,27 @@ public static class Scenes
 		{ "itemVortex", typeof(Vortex) }, { "itemEnemyFireWarlock", typeof(FireWarlock) }, { "itemEnemyOrcWave", typeof(OrcWave) },
 		{ "itemEnemyMeteor", typeof(FireBoss) }, { "itemGold", typeof(Generic) }, { "itemJump", typeof(Generic) },
 		{ "itemInvisibility", typeof(Generic) }, { "itemIndestructible", typeof(Generic) }, { "itemCompleted", typeof(Generic) },
-		{ "itemSteam", typeof(Generic) },
+		{ "itemSteam", typeof(Generic) }, { "habilityStrength", typeof(Generic) },
 	};
 
 	// A blank prefab: a canvas for the 2D screens, else a unit cube with a box collider.
 	static GameObject BlankPrefab(string name)
 	{
-		GameObject prefab = EngineLoop.PlaceholderPrefab(name);
+		// The conveyor looks up its tiles by name until one is missing, so its blank makes up no child.
+		GameObject prefab = name == "mainTrasport" ? EngineLoop.Prefab(name) : EngineLoop.PlaceholderPrefab(name);
 		Type script;
 		if (name.StartsWith("canvas", StringComparison.OrdinalIgnoreCase) || name.StartsWith("screen") || name.StartsWith("popUp") || name.StartsWith("presentation"))
 			prefab.AddComponent<Canvas>();
-		else
+		// The bases under the spikes and the objects are models, without a collider of their own.
+		else if (name != "mainBaseSpikes" && name != "mainObjectBases")
 		{
 			prefab.AddComponent<BoxCollider>();
-			// The actors, board objects and items that the code moves carry a body.
-			if (name.StartsWith("main") || name.StartsWith("item"))
+			// The actors, board objects (the named ones too) and items that the code moves carry a body.
+			if (name.StartsWith("main") || name.StartsWith("item") || name == "BALL" || name.StartsWith("CHAIR") || name.StartsWith("ROCK_"))
 			{
 				Rigidbody body = prefab.AddComponent<Rigidbody>();
+				// The player stands upright (Player.FreeControl lets it turn for a moment).
+				body.freezeRotation = name.StartsWith("mainPlayer");
 				// The cracker and the granade are thrown by a push and fall to the floor.
 				bool thrown = name == "itemCracker" || name == "itemGranade";
 				body.isKinematic = !thrown;

@@ -64,7 +64,16 @@ public static class ScreenPrint
 			int i = Mathf.FloorToInt(level.AdaptXCoordinate(p.x) / level.CellSize), j = Mathf.FloorToInt(p.z / level.CellSize);
 			if (mark >= 0 && i >= 0 && i < w && j >= 0 && j < h && mark < marks[i, j]) marks[i, j] = mark;
 		}
-		b.AppendLine("engine state " + StateName(engine.State) + ", board " + w + "x" + h + " (P player, E enemy, D door, C chest, S switch, # wall, . floor, o hole, x target):");
+		// A board object marks every cell that it covers (a conveyor of three cells).
+		foreach (GameObject go in engine.MyGameBoard.MyObjects)
+		{
+			Collider c = go != null && go.activeInHierarchy ? go.GetComponent<Collider>() : null;
+			int mark = c == null ? -1 : System.Array.FindIndex(s_marks, m => m[0] == go.tag);
+			for (int i = 0; i < w && mark >= 0; i++)
+				for (int j = 0; j < h; j++)
+					if (mark < marks[i, j] && c.bounds.Contains(new Vector3(level.AdaptXCoordinate((i + 0.5f) * level.CellSize), c.bounds.center.y, (j + 0.5f) * level.CellSize))) marks[i, j] = mark;
+		}
+		b.AppendLine("engine state " + StateName(engine.State) + ", board " + w + "x" + h + " (P player, E enemy, D door, C chest, S switch, ^ spikes, B block, = platform, > conveyor, + speed pad, F fire, O object, # wall, . floor, o hole, x target):");
 		for (int j = 0; j < h; j++)
 		{
 			b.Append("  ");
@@ -78,6 +87,11 @@ public static class ScreenPrint
 			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "player at cell {0:0.0},{1:0.0} height {2:0.0}, on screen at {3}",
 				level.AdaptXCoordinate(p.x) / level.CellSize - 0.5f, p.z / level.CellSize - 0.5f, p.y, OnScreen(p)));
 		}
+		// The board objects that the level names states for (a switch pressed, spikes down, fire out...).
+		List<string> states = new List<string>();
+		foreach (GameObject go in engine.MyGameBoard.MyObjects)
+			if (go != null && !string.IsNullOrEmpty(go.GetComponent<Actor>().StateName)) states.Add(go.GetComponent<Actor>().Id + " " + go.GetComponent<Actor>().StateName);
+		if (states.Count > 0) b.AppendLine("objects: " + string.Join(", ", states));
 		// Each enemy, the way its drawn sight cone points (up is towards row 0) and the alert sign over it.
 		string[] ways = { "right", "down-right", "down", "down-left", "left", "up-left", "up", "up-right" };
 		foreach (GameObject go in EngineLoop.SceneObjects())

@@ -253,6 +253,7 @@ namespace UnityEngine
 		}
 
 		static bool Touch(Bounds a, Bounds b) { return a.Intersects(b); }
+		static Bounds Shrunk(Bounds b) { b.Expand(-0.02f); return b; }
 
 		// The solid colliders of other objects that a collider overlaps (by more than a skin).
 		static List<Collider> Overlapping(Collider self)
@@ -294,6 +295,21 @@ namespace UnityEngine
 			return new bool[] { moved[0] && moved[1], moved[2] };
 		}
 
+		// The solid colliders just under a collider that do not reach under its centre.
+		static List<Collider> EdgesUnder(Collider self)
+		{
+			Bounds b = self.bounds, probe = b;
+			probe.center += Vector3.down * 0.05f;
+			List<Collider> list = new List<Collider>();
+			foreach (Collider c in Colliders())
+			{
+				Bounds s = c.bounds;
+				if (c.gameObject != self.gameObject && !c.isTrigger && !Ignored(self, c) && s.max.y <= b.min.y + 0.02f && Touch(probe, s)
+					&& (b.center.x < s.min.x || b.center.x > s.max.x || b.center.z < s.min.z || b.center.z > s.max.z)) list.Add(c);
+			}
+			return list;
+		}
+
 		internal static void Step(float dt)
 		{
 			List<Collider> colliders = Colliders();
@@ -303,6 +319,8 @@ namespace UnityEngine
 				if (body == null || body.isKinematic || c.isTrigger) continue;
 				Vector3 v = body.velocity;
 				if (body.useGravity) v += gravity * dt;
+				// A body free to turn tips off an edge that holds it up but is not under its centre.
+				if (!body.freezeRotation) foreach (Collider edge in EdgesUnder(c)) IgnoreCollision(c, edge);
 				bool[] moved = Move(c, v * dt);
 				if (!moved[0]) { v.x = 0; v.z = 0; }
 				if (!moved[1]) v.y = 0;
@@ -328,8 +346,10 @@ namespace UnityEngine
 				{
 					if (j == i || moving[j] && j < i || !Touch(bounds[i], bounds[j])) continue;
 					Collider a = colliders[Math.Min(i, j)], b = colliders[Math.Max(i, j)];
-					// Two solid colliders touch only with a dynamic body between them.
+					// Two solid colliders touch only with a dynamic body between them; a trigger only
+					// where they overlap (by more than a skin), not face to face.
 					if (!a.isTrigger && !b.isTrigger && !dynamic[i] && !dynamic[j]) continue;
+					if ((a.isTrigger || b.isTrigger) && !Touch(Shrunk(bounds[i]), bounds[j])) continue;
 					if (a.gameObject != b.gameObject && !Ignored(a, b)) now.Add((a, b));
 				}
 			}
