@@ -17,7 +17,12 @@ public static class ScreenPrint
 		Board(b);
 		foreach (GUI.Drawn d in GUI.LastFrame)
 		{
-			if (d.kind == "Texture" || string.IsNullOrEmpty(d.text) && d.kind != "Button") continue;
+			if (d.kind == "Texture")
+			{
+				if (d.texture != null && d.texture.name != "") b.AppendLine("Image " + d.texture.name + " at " + Rect(d.rect));
+				continue;
+			}
+			if (string.IsNullOrEmpty(d.text) && d.kind != "Button") continue;
 			b.AppendLine(d.kind + " \"" + d.text.Replace("\n", " / ") + "\" at " + Rect(d.rect));
 		}
 		Sound(b);
@@ -150,6 +155,9 @@ public static class ScreenPrint
 
 	static void Canvas(StringBuilder b, Transform t, int depth)
 	{
+		// An image that is switched off is not seen.
+		Graphic[] graphics = t.GetComponents<Graphic>();
+		if (graphics.Length > 0 && System.Array.TrueForAll(graphics, g => !g.enabled)) return;
 		b.Append(' ', depth * 2).Append(t.name);
 		// GetComponents, unlike GetComponent, makes no blank component on a placeholder.
 		if (t.GetComponents<Button>().Length > 0) b.Append(System.Array.Exists(t.GetComponents<Button>(), button => !button.interactable || !button.enabled) ? " [button, off]" : " [button]");
