@@ -10,8 +10,7 @@ using Xunit;
 // posts to the studio's web server and the walkthrough confirmation.
 public class PauseCameraEventsTests : IDisposable
 {
-	const string Open = "1 1 1 1 1 1\n1 1 1 1 1 1\n1 1 1 1 1 1\n1 1 1 1 1 1";
-	const string NoWalls = "0 0 0 0 0 0\n0 0 0 0 0 0\n0 0 0 0 0 0\n0 0 0 0 0 0";
+	const string Open = Play.Open, NoWalls = Play.NoWalls;
 	const string Pause = "canvasPause(Clone)/Popup_Pause/Base_Map/";
 
 	// What a test changes outside its scene goes back as it was.
