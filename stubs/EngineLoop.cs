@@ -287,8 +287,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.GetCustomAttribute(typeof(NonSerializedAttribute)) != null) continue;
-					if (script && !f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
-					if (script && f.GetCustomAttribute(typeof(HideInInspector)) != null) continue;
+					if (script && !f.IsPublic) continue;
 					object value = f.GetValue(from);
 					if (script && !Serializable(f.FieldType)) continue;
 					f.SetValue(to, Remap(value, map));

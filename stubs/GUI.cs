@@ -61,7 +61,6 @@ namespace UnityEngine
 			return false;
 		}
 		public static void Box(Rect position, string text) { Record("Box", position, text, null); }
-		public static void Label(Rect position, string text) { Record("Label", position, text, null); }
 		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, null, image); }
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { Record("Texture", position, null, image); }
 

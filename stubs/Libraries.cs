@@ -76,7 +76,6 @@ public static class FingerGestures
 	public static void Down(Vector2 position) { Send("OnFingerDown", new FingerDownEvent { Position = position }); }
 	public static void Move(Vector2 position) { Send("OnFingerMove", new FingerMotionEvent { Position = position }); }
 	public static void Up(Vector2 position) { Send("OnFingerUp", new FingerUpEvent { Position = position }); }
-	public static void Pinch(ContinuousGesturePhase phase, float delta, float gap) { Send("OnPinch", new PinchGesture { Phase = phase, Delta = delta, Gap = gap }); }
 
 	static void Send(string message, object gesture)
 	{

@@ -100,7 +100,6 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
@@ -146,16 +145,13 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public class Collision
 	{
 		internal Collider m_collider;
-		public Collider collider { get { return m_collider; } }
 		public Component other { get { return m_collider; } }
 		public GameObject gameObject { get { return m_collider.gameObject; } }
-		public Transform transform { get { return m_collider.transform; } }
 	}
 
 	public static class LayerMask
@@ -170,7 +166,6 @@ namespace UnityEngine
 			s_layers.Add(layerName);
 			return s_layers.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : ""; }
 	}
 
 	public static class Physics

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D() { width = 1; height = 1; }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
@@ -180,7 +179,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> m_parameters = new Dictionary<string, object>();
 		public void SetBool(string name, bool value) { m_parameters[name] = value; }
 		public void SetInteger(string name, int value) { m_parameters[name] = value; }
-		public object GetParameter(string name) { object v; return m_parameters.TryGetValue(name, out v) ? v : null; }
 	}
 
 	public class AudioClip : Object

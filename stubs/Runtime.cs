@@ -34,7 +34,6 @@ namespace UnityEngine
 		// Where Debug.Log lines go; the start prints them.
 		public static Action<string> Output = Console.WriteLine;
 		public static void Log(object message) { Output(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Output("Warning: " + message); }
 		public static void LogError(object message) { Output("Error: " + message); }
 		public static void LogException(Exception e) { Output("Exception: " + e); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -76,7 +75,6 @@ namespace UnityEngine
 
 		// The start and the tests press keys for the next frame.
 		public static void PressKey(KeyCode key) { s_down.Add(key); s_held.Add(key); }
-		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 		internal static void EndFrame() { foreach (KeyCode k in s_down) s_held.Remove(k); s_down.Clear(); }
 		internal static void Reset() { s_held.Clear(); s_down.Clear(); s_axes.Clear(); mousePosition = Vector3.zero; }
 	}
@@ -136,7 +134,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
@@ -159,7 +156,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly string m_text;
-		public TextAsset() { m_text = ""; }
 		public TextAsset(string text) { m_text = text; }
 		public string text { get { return m_text; } }
 		public override string ToString() { return m_text; }
@@ -206,7 +202,5 @@ namespace UnityEngine
 		}
 		public string url { get; private set; }
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public string text { get { return m_task.IsCompletedSuccessfully ? m_task.Result : ""; } }
-		public string error { get { return m_task.IsFaulted ? m_task.Exception.GetBaseException().Message : null; } }
 	}
 }

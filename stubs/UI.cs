@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<System.Delegate> m_listeners = new List<System.Delegate>();
 		public void RemoveAllListeners() { m_listeners.Clear(); }
-		public int GetListenerCount() { return m_listeners.Count; }
 	}
 
 	public class UnityEvent : UnityEventBase
@@ -66,8 +65,6 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class Canvas : Behaviour { }
@@ -85,7 +82,6 @@ namespace UnityEngine.UI
 
 	public class Image : Graphic
 	{
-		public Sprite sprite { get; set; }
 		public Sprite overrideSprite { get; set; }
 	}
 

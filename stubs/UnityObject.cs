@@ -18,15 +18,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
 	public class Object
 	{
 		internal bool m_destroyed;
@@ -51,9 +42,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
 		public static void Destroy(Object obj) { EngineLoop.ScheduleDestroy(obj); }
-		public static void Destroy(Object obj, float t) { EngineLoop.ScheduleDestroy(obj); }
 		public static void DestroyObject(Object obj) { EngineLoop.ScheduleDestroy(obj); }
-		public static void DestroyObject(Object obj, float t) { EngineLoop.ScheduleDestroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
@@ -196,17 +185,6 @@ namespace UnityEngine
 				if (!c.m_destroyed && c is T) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>()
-		{
-			T c = GetComponent<T>();
-			if (c != null) return c;
-			foreach (Transform child in m_transform.m_children)
-			{
-				c = child.gameObject.GetComponentInChildren<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		// Finds an active object by name, or by a "a/b/c" path from a root object.
 		public static GameObject Find(string name)
@@ -236,10 +214,7 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.m_transform; } }
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -299,9 +274,6 @@ namespace UnityEngine
 			if (routine.MoveNext()) m_coroutines.Add(c);
 			return c;
 		}
-		public void StopAllCoroutines() { m_coroutines.Clear(); }
-
-		public void Invoke(string methodName, float time) { Send(methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -328,8 +300,6 @@ namespace UnityEngine
 			if (worldPositionStays) { position = p; rotation = r; }
 		}
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
 		// Finds a child by name, or by a "a/b/c" path below this transform.
@@ -373,10 +343,6 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; EngineLoop.Changes++; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -390,11 +356,5 @@ namespace UnityEngine
 		public void Translate(Vector3 translation) { position = position + rotation * translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
-		}
 	}
 }
