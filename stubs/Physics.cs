@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's physics (colliders, Rigidbody, CharacterController, Physics, LayerMask):
 // written for this project. Plain box physics on the colliders' world bounds: raycasts and overlaps,
-// gravity for non-kinematic bodies that come to rest on the colliders below them, and the trigger
-// and collision messages when bounds start and stop touching.
+// gravity for non-kinematic bodies that come to rest on the colliders below them, kinematic bodies
+// that carry what rests on them, and the trigger and collision messages when bounds start and stop
+// touching.
 using System;
 using System.Collections.Generic;
 
@@ -81,12 +82,16 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		// A dynamic body stops at the solid colliders in its way; a kinematic one goes where it is sent.
+		// A dynamic body stops at the solid colliders in its way; a kinematic one goes where it is sent
+		// and carries the bodies that rest on it.
 		public void MovePosition(Vector3 position)
 		{
 			Collider c = gameObject.Existing<Collider>();
-			if (isKinematic || c == null || c.isTrigger) transform.position = position;
-			else Physics.Move(c, position - transform.position);
+			if (!isKinematic && c != null && !c.isTrigger) { Physics.Move(c, position - transform.position); return; }
+			List<Collider> riders = c == null || c.isTrigger ? new List<Collider>() : Physics.Riders(c);
+			Vector3 motion = position - transform.position;
+			transform.position = position;
+			foreach (Collider rider in riders) Physics.Move(rider, motion);
 		}
 		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 		public void AddForce(Vector3 force, ForceMode mode)
@@ -261,9 +266,16 @@ namespace UnityEngine
 			return list;
 		}
 
+		// How deep two boxes overlap: the least of their overlaps along the axes.
+		static float Depth(Bounds a, Bounds b)
+		{
+			return Math.Min(Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x), Math.Min(Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y), Math.Min(a.max.z, b.max.z) - Math.Max(a.min.z, b.min.z)));
+		}
+
 		// Moves a collider's object along x, z, then y; each part stops where it would sink the
 		// collider into a solid one that it did not already overlap, touching it (within the skin)
-		// as a body at rest does, so it slides along what stops it. Says whether it moved along the
+		// as a body at rest does, so it slides along what stops it, and does not take place where it
+		// would sink the collider deeper into one that it overlaps. Says whether it moved along the
 		// ground and up or down.
 		internal static bool[] Move(Collider self, Vector3 motion)
 		{
@@ -279,7 +291,11 @@ namespace UnityEngine
 				float reach = parts[i].magnitude;
 				t.position = start + parts[i];
 				foreach (Collider c in Overlapping(self))
-					if (!before.Contains(c))
+					if (before.Contains(c))
+					{
+						if (Depth(self.bounds, c.bounds) > Depth(from, c.bounds) + 0.0001f) { moved[i] = false; reach = 0f; }
+					}
+					else
 					{
 						moved[i] = false;
 						float gap = Vector3.Dot(dir, c.bounds.center - from.center) - Vector3.Dot(Vector3.Scale(dir, dir), c.bounds.extents + from.extents);
@@ -288,6 +304,22 @@ namespace UnityEngine
 				if (!moved[i]) t.position = start + dir * reach;
 			}
 			return new bool[] { moved[0] && moved[1], moved[2] };
+		}
+
+		// The colliders of dynamic bodies that rest on a solid collider.
+		internal static List<Collider> Riders(Collider under)
+		{
+			Bounds s = under.bounds, top = s;
+			top.center += Vector3.up * 0.05f;
+			List<Collider> list = new List<Collider>();
+			foreach (Collider c in Colliders())
+			{
+				Rigidbody body = c.attachedRigidbody;
+				Bounds b = c.bounds;
+				if (c.gameObject != under.gameObject && !c.isTrigger && (body != null && !body.isKinematic || c is CharacterController)
+					&& b.min.y >= s.max.y - 0.02f && Touch(top, b)) list.Add(c);
+			}
+			return list;
 		}
 
 		// The solid colliders just under a collider that do not reach under its centre.
