@@ -277,7 +277,9 @@ public class GameLevelManager : StateManager
             {
                 case GeneratorEngine.TYPE_DOOR:
                     m_doors.Add(position);
-                    doors.Add(new DoorData(int.Parse(id.Substring(id.IndexOf(Door.TAG_DOOR) + Door.TAG_DOOR.Length)), position,
+                    // The map reads a door's world position: the centre of its cell.
+                    Vector3 world = new Vector3(AdaptXCoordinate((position.x + 0.5f) * CellSize), 0, (position.z + 0.5f) * CellSize);
+                    doors.Add(new DoorData(int.Parse(id.Substring(id.IndexOf(Door.TAG_DOOR) + Door.TAG_DOOR.Length)), world,
                         data.Length == 2 ? data[0] : string.Empty, data.Length == 2 ? int.Parse(data[1].Substring(data[1].IndexOf(Door.TAG_DOOR) + Door.TAG_DOOR.Length)) : -1));
                     break;
                 case GeneratorEngine.TYPE_CHEST:

@@ -77,6 +77,21 @@ public class DoorsAndMapTests
 		Assert.Equal(WorldEngine.STATE_RUN, Engine().State);
 	}
 
+	[Fact]
+	public void TheMapDrawsEachDoorOnItsCellOfTheLevelsTile()
+	{
+		Play.Level(Play.Open, Play.NoWalls, Play.PlayerAt(2, 1)
+			+ "<object id=\"DOOR0\" type=\"DOOR\" z=\"0\" height=\"32\" tiles=\"false\" states=\"\" data=\"\" kinematic=\"true\"><point x=\"0\" y=\"0\"/></object>"
+			+ "<object id=\"DOOR1\" type=\"DOOR\" z=\"0\" height=\"32\" tiles=\"false\" states=\"\" data=\"\" kinematic=\"true\"><point x=\"5\" y=\"3\"/></object>");
+		Play.Press("CanvasInterface/Game_Screen/Button_Map");
+		Rect tile = ImageRect("MapBackgroundLevelPlayer"), door0 = ImageRect("MapDoorSpriteChallenge"), door1 = ImageRect("MapDoorSpriteNormal");
+		float cell = tile.width / 6;
+		Assert.Equal(tile.x, door0.x, 0);
+		Assert.Equal(tile.y, door0.y, 0);
+		Assert.Equal(tile.x + 5 * cell, door1.x, 0);
+		Assert.Equal(tile.y + 3 * cell, door1.y, 0);
+	}
+
 	// Two doors; the goal is to come in through DOOR0 and leave through DOOR1.
 	const string TwoDoors = "<goal type=\"GOAL_DOOR\" value=\"1\"/>"
 		+ "<object id=\"DOOR0\" type=\"DOOR\" z=\"0\" height=\"32\" tiles=\"false\" states=\"\" data=\"test_level.txt,DOOR1\" kinematic=\"true\"><point x=\"0\" y=\"0\"/></object>"
