@@ -67,7 +67,8 @@ public static class Scenes
 		{ "itemVortex", typeof(Vortex) }, { "itemEnemyFireWarlock", typeof(FireWarlock) }, { "itemEnemyOrcWave", typeof(OrcWave) },
 		{ "itemEnemyMeteor", typeof(FireBoss) }, { "itemGold", typeof(Generic) }, { "itemJump", typeof(Generic) },
 		{ "itemInvisibility", typeof(Generic) }, { "itemIndestructible", typeof(Generic) }, { "itemCompleted", typeof(Generic) },
-		{ "itemSteam", typeof(Generic) }, { "habilityStrength", typeof(Generic) },
+		{ "itemSteam", typeof(Generic) }, { "habilityStrength", typeof(Generic) }, { "habilityZoom", typeof(Generic) },
+		{ "habilityTeleport", typeof(Generic) },
 	};
 
 	// A blank prefab: a canvas for the 2D screens, else a unit cube with a box collider.
@@ -78,8 +79,9 @@ public static class Scenes
 		Type script;
 		if (name.StartsWith("canvas", StringComparison.OrdinalIgnoreCase) || name.StartsWith("screen") || name.StartsWith("popUp") || name.StartsWith("presentation"))
 			prefab.AddComponent<Canvas>();
-		// The bases under the spikes and the objects are models, without a collider of their own.
-		else if (name != "mainBaseSpikes" && name != "mainObjectBases")
+		// The bases under the spikes and the objects are models, and the effects particles, without a
+		// collider of their own.
+		else if (name != "mainBaseSpikes" && name != "mainObjectBases" && !name.StartsWith("fx") && !name.Contains("Effect"))
 		{
 			prefab.AddComponent<BoxCollider>();
 			// The actors, board objects (the named ones too) and items that the code moves carry a body.
@@ -96,7 +98,7 @@ public static class Scenes
 			// The walls carry a body too, which a vortex sets loose.
 			if (name.StartsWith("Walls")) prefab.AddComponent<Rigidbody>().isKinematic = true;
 			// An item's look, which the screen print names.
-			if (name.StartsWith("item")) prefab.AddComponent<MeshRenderer>().material = new Material { name = name };
+			if (name.StartsWith("item") || name.StartsWith("hability")) prefab.AddComponent<MeshRenderer>().material = new Material { name = name };
 			// The player and the enemies are on the layer that the sight and path rays leave out; an
 			// enemy's box is a trigger, which tells it what it runs into.
 			if (name.StartsWith("mainPlayer") || name == "mainEnemy") prefab.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -136,7 +138,13 @@ public static class Scenes
 			else if (f.FieldType == typeof(PhysicMaterial)) f.SetValue(script, new PhysicMaterial { name = f.Name });
 			else if (f.FieldType == typeof(GUISkin)) f.SetValue(script, new GUISkin { name = f.Name });
 			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, new AudioClip { name = f.Name });
-			else if (f.FieldType == typeof(Sprite[])) f.SetValue(script, new Sprite[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() });
+			// As many pictures as the code indexes: the image pop-up reads up to ImagesMessages[23].
+			else if (f.FieldType == typeof(Sprite[]))
+			{
+				Sprite[] sprites = new Sprite[24];
+				for (int i = 0; i < sprites.Length; i++) sprites[i] = new Sprite();
+				f.SetValue(script, sprites);
+			}
 		}
 	}
 

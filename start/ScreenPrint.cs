@@ -166,6 +166,8 @@ public static class ScreenPrint
 		foreach (Text text in t.GetComponents<Text>())
 			if (text.text != "") b.Append(" \"" + text.text + "\"");
 		foreach (InputField field in t.GetComponents<InputField>()) b.Append(" [input \"" + field.text + "\"]");
+		foreach (ScrollRect scroll in t.GetComponents<ScrollRect>())
+			b.Append(string.Format(CultureInfo.InvariantCulture, " [scroll at {0:0.00},{1:0.00}]", scroll.normalizedPosition.x, scroll.normalizedPosition.y));
 		foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
 			if (group.alpha < 1f) b.Append(" (alpha " + group.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")");
 		b.AppendLine();

@@ -12,18 +12,24 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<System.Delegate> m_listeners = new List<System.Delegate>();
 		public void RemoveAllListeners() { m_listeners.Clear(); }
+		// A listener that throws is logged as the engine logs what a frame throws; the others still run.
+		protected static void Call(System.Action call)
+		{
+			try { call(); }
+			catch (System.Exception e) { Debug.LogException(e); }
+		}
 	}
 
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_listeners.Add(call); }
-		public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) a(); }
+		public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) Call(() => a()); }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg0); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_listeners.ToArray()) Call(() => a(arg0)); }
 	}
 }
 
