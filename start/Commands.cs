@@ -11,6 +11,7 @@ using UnityEngine.UI;
 //   press PATH            taps the UI button at that object path (e.g. CanvasMain/Content/Button_Play)
 //   hold PATH SECONDS     holds a finger on the UI object at that path for that long, then taps it
 //   type PATH TEXT        types the text into the input field at that path
+//   activate PATH         switches on the object at that path, as the editor does (SetActive(true))
 //   touch X Y             taps the screen there (IMGUI buttons, and the finger on the board)
 //   drag X1 Y1 X2 Y2      drags a finger from one point to the other (scroll views follow it)
 //   key NAME              presses a key (Escape, Space, UpArrow...)
@@ -31,6 +32,7 @@ public static class Commands
 				case "press": return Press(line.Trim().Substring(5).Trim());
 				case "hold": return Hold(w[1], F(w[2]));
 				case "type": return Type(w[1], line.Trim().Substring(line.Trim().IndexOf(w[1]) + w[1].Length).Trim());
+				case "activate": return Activate(line.Trim().Substring(8).Trim());
 				case "touch": Touch(F(w[1]), F(w[2])); return "";
 				case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); return "";
 				case "key":
@@ -41,7 +43,7 @@ public static class Commands
 				case "show": return ScreenPrint.Describe();
 				case "where": return ScreenPrint.Where(F(w[1]), F(w[2])) + "\n";
 				case "quit": Application.Quit(); return "";
-				default: return "Unknown command: " + w[0] + " (press, hold, type, touch, drag, key, wait, show, where, quit)\n";
+				default: return "Unknown command: " + w[0] + " (press, hold, type, activate, touch, drag, key, wait, show, where, quit)\n";
 			}
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -87,18 +89,27 @@ public static class Commands
 		return "";
 	}
 
-	// The active object at a path, without making blank children on placeholders.
-	static GameObject Existing(string path)
+	// The editor's part of switching an object on: the object at the path, active or not, is set active.
+	static string Activate(string path)
+	{
+		GameObject go = Existing(path, false);
+		if (go == null) return "No object at " + path + "\n";
+		go.SetActive(true);
+		return "";
+	}
+
+	// The active object (or any, when asked) at a path, without making blank children on placeholders.
+	static GameObject Existing(string path, bool active = true)
 	{
 		string[] parts = path.Split('/');
 		foreach (GameObject root in EngineLoop.SceneObjects())
 		{
-			if (root.transform.parent != null || root.name != parts[0] || !root.activeInHierarchy) continue;
+			if (root.transform.parent != null || root.name != parts[0] || active && !root.activeInHierarchy) continue;
 			Transform t = root.transform;
 			for (int i = 1; i < parts.Length && t != null; i++)
 			{
 				Transform next = null;
-				foreach (Transform child in t) if (child.name == parts[i] && child.gameObject.activeSelf) next = child;
+				foreach (Transform child in t) if (child.name == parts[i] && (child.gameObject.activeSelf || !active)) next = child;
 				t = next;
 			}
 			if (t != null) return t.gameObject;

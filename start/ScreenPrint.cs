@@ -4,17 +4,20 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
-// What a player would see now: the active canvases with their active children and texts, and the
-// IMGUI buttons and labels drawn in the last frame (and what the sound sources play).
+// What a player would see now: the active canvases with their active children and texts (or, with
+// neither canvas nor board, the scene's objects), and the IMGUI buttons and labels drawn in the last
+// frame (and what the sound sources play).
 public static class ScreenPrint
 {
 	public static string Describe()
 	{
 		StringBuilder b = new StringBuilder();
 		b.AppendLine("== screen: scene " + EngineLoop.CurrentScene + ", time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s ==");
+		int length = b.Length;
 		foreach (GameObject go in EngineLoop.SceneObjects())
 			if (go.transform.parent == null && go.activeInHierarchy && go.GetComponents<Canvas>().Length > 0) Canvas(b, go.transform, 0);
 		Board(b);
+		if (b.Length == length) Objects(b);
 		foreach (GUI.Drawn d in GUI.LastFrame)
 		{
 			if (d.kind == "Texture")
@@ -27,6 +30,27 @@ public static class ScreenPrint
 		}
 		Sound(b);
 		return b.ToString();
+	}
+
+	// The objects, each name once: how many there are and how many are active, the components of an
+	// active one, and where a body is and how fast it moves (of many, how many move).
+	static void Objects(StringBuilder b)
+	{
+		List<GameObject> all = EngineLoop.SceneObjects();
+		List<string> names = new List<string>();
+		foreach (GameObject go in all) if (!names.Contains(go.name)) names.Add(go.name);
+		foreach (string name in names)
+		{
+			List<GameObject> active = all.FindAll(go => go.name == name && go.activeInHierarchy);
+			b.Append(name + ": " + all.FindAll(go => go.name == name).Count + ", " + active.Count + " active");
+			Component[] components = active.Count > 0 ? System.Array.FindAll(active[0].GetComponents<Component>(), c => !(c is Transform)) : new Component[0];
+			if (components.Length > 0) b.Append("; " + string.Join(", ", System.Array.ConvertAll(components, c => c.GetType().Name)));
+			List<Rigidbody> bodies = active.ConvertAll(go => go.GetComponents<Rigidbody>()).FindAll(r => r.Length > 0).ConvertAll(r => r[0]);
+			if (bodies.Count == 1)
+				b.Append(string.Format(CultureInfo.InvariantCulture, "; at {0:0.0},{1:0.0},{2:0.0}, speed {3:0.0}", bodies[0].position.x, bodies[0].position.y, bodies[0].position.z, bodies[0].velocity.magnitude));
+			else if (bodies.Count > 1) b.Append("; " + bodies.FindAll(r => r.velocity != Vector3.zero).Count + " moving");
+			b.AppendLine();
+		}
 	}
 
 	// What would be heard: the clip of each sound source, whether it plays and how loud, and the

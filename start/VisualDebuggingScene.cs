@@ -3,8 +3,10 @@ using UnityEngine;
 using VisualDebugging;
 
 // The physics test scene of src/VisualDebugging, as the editor would have saved it: an arena floor,
-// a spawner of cubes and one of spheres (inactive prefabs with a blank physics material), an
-// explosion with its particles, and an object for each Visualize* helper beside the arena.
+// a spawner of cubes and one of spheres (prefabs with a blank physics material), an explosion with
+// its particles, and an object for each Visualize* helper beside the arena. The spawners fill the
+// sparsest grid (spacing 4: 169 copies each), since the 625 copies each of the default make the
+// stand-in's frames too slow.
 public static class VisualDebuggingScene
 {
 	static readonly Type[] s_helpers =
@@ -30,17 +32,18 @@ public static class VisualDebuggingScene
 			new GameObject(s_helpers[i].Name, s_helpers[i]).transform.position = new Vector3(-24 + 4 * i, 0, -30);
 	}
 
-	// An inactive prefab (the spawner activates its last copy) with the script's required components.
+	// An active prefab, as a prefab asset is, with the script's required components.
 	static GameObject Prefab(string name, Type script)
 	{
 		GameObject prefab = EngineLoop.Prefab(name, script);
 		prefab.GetComponent<Collider>().material = new PhysicMaterial { name = name };
-		prefab.SetActive(false);
 		return prefab;
 	}
 
 	static void Spawner(string name, GameObject prefab)
 	{
-		new GameObject(name).AddComponent<ObjectSpawner>().objectPF = prefab;
+		ObjectSpawner spawner = new GameObject(name).AddComponent<ObjectSpawner>();
+		spawner.objectPF = prefab;
+		spawner.totalSpawn = ObjectSpawner.CubeNum.low;
 	}
 }
