@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 
 		public static void RegisterScene(string name, Action build) { s_scenes[name] = build; }
-		public static bool HasScene(string name) { return s_scenes.ContainsKey(name); }
 
 		// Makes an object that is an asset (a prefab, a material holder): it is not in the scene and gets no messages.
 		public static GameObject Prefab(string name, params Type[] components)
@@ -65,6 +64,8 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
+			Physics.Reset();
+			Screen.SetResolution(1024, 768, false);
 		}
 
 		public static void LoadScene(string name)

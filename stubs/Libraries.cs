@@ -7,20 +7,18 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-	public enum LineType { Continuous = 0, Discrete = 1 }
+	public enum LineType { Continuous = 0 }
 
 	public class VectorLine
 	{
 		public string name;
 		public Vector3[] points3;
 		public Material material;
-		public float lineWidth;
-		public LineType lineType;
 		public bool active { get; set; } = true;
 
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType)
 		{
-			this.name = name; points3 = points; this.material = material; lineWidth = width; this.lineType = lineType;
+			this.name = name; points3 = points; this.material = material;
 		}
 
 		// Fills the points with a circle of segments (pairs of points for the line's segments) around origin,
@@ -56,7 +54,7 @@ public class FingerDownEvent : FingerEvent { }
 public class FingerMotionEvent : FingerEvent { }
 public class FingerUpEvent : FingerEvent { }
 
-public enum ContinuousGesturePhase { None = 0, Started = 1, Updated = 2, Ended = 3 }
+public enum ContinuousGesturePhase { Started = 1, Updated = 2 }
 
 public class ContinuousGesture
 {
@@ -114,12 +112,10 @@ public static class NGUITools
 	}
 }
 
-// The purchase SDK: no store is reached, every purchase answers unpaid. Only a test's own call may
-// set the answer to paid.
+// The purchase SDK: no store is reached, every purchase answers unpaid.
 public class SmartIAP
 {
 	static readonly SmartIAP s_instance = new SmartIAP();
-	public static bool PaidForTests;
 	public readonly List<string> Requests = new List<string>();
 
 	public static SmartIAP Instance() { return s_instance; }
@@ -127,8 +123,8 @@ public class SmartIAP
 	public bool Purchase(string productId)
 	{
 		Requests.Add(productId);
-		Debug.Log("SmartIAP: purchase of " + productId + (PaidForTests ? " paid" : " not paid"));
-		return PaidForTests;
+		Debug.Log("SmartIAP: purchase of " + productId + " not paid");
+		return false;
 	}
 }
 

@@ -8,13 +8,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
 
 	[Flags]
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public class PhysicMaterial : Object
 	{
+		internal Collider m_owner;
 		public float bounciness { get; set; }
 		public float dynamicFriction { get; set; }
 	}
@@ -23,7 +24,18 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public PhysicMaterial material { get; set; }
+		PhysicMaterial m_material;
+		// As in the engine, reading the material gives this collider a copy of its own.
+		public PhysicMaterial material
+		{
+			get
+			{
+				if (m_material != null && m_material.m_owner != this)
+					m_material = new PhysicMaterial { name = m_material.name + " (Instance)", bounciness = m_material.bounciness, dynamicFriction = m_material.dynamicFriction, m_owner = this };
+				return m_material;
+			}
+			set { m_material = value; }
+		}
 		public Rigidbody attachedRigidbody { get { return gameObject.Existing<Rigidbody>(); } }
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 1)); } }
 		Bounds m_local, m_bounds;
@@ -79,7 +91,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public bool freezeRotation { get; set; }
-		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		// A dynamic body stops at the solid colliders in its way; a kinematic one goes where it is sent
@@ -99,9 +110,9 @@ namespace UnityEngine
 			if (isKinematic) return;
 			switch (mode)
 			{
-				case ForceMode.Force: velocity += force * (Time.deltaTime / mass); break;
-				case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
+				// Every body weighs one unit of mass.
+				case ForceMode.Force: velocity += force * Time.deltaTime; break;
+				case ForceMode.Impulse: velocity += force; break;
 				default: velocity += force; break;
 			}
 		}
@@ -196,6 +207,8 @@ namespace UnityEngine
 			return s_all;
 		}
 		static bool Working(Collider c) { return !c.m_destroyed && c.enabled && c.gameObject.activeInHierarchy; }
+		// A collider that the physics moves: of a non-kinematic body, or a character controller.
+		static bool Dynamic(Collider c) { Rigidbody body = c.attachedRigidbody; return body != null && !body.isKinematic || c is CharacterController; }
 
 		// The enabled colliders of active objects.
 		internal static List<Collider> Colliders()
@@ -213,6 +226,7 @@ namespace UnityEngine
 			s_ignored.Add((b, a));
 		}
 		static bool Ignored(Collider a, Collider b) { return s_ignored.Contains((a, b)); }
+		internal static void Reset() { s_ignored.Clear(); s_touching.Clear(); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -275,8 +289,8 @@ namespace UnityEngine
 		// Moves a collider's object along x, z, then y; each part stops where it would sink the
 		// collider into a solid one that it did not already overlap, touching it (within the skin)
 		// as a body at rest does, so it slides along what stops it, and does not take place where it
-		// would sink the collider deeper into one that it overlaps. Says whether it moved along the
-		// ground and up or down.
+		// would sink the collider deeper into one that it overlaps, unless that one is a body that moves
+		// too. Says whether it moved along the ground and up or down.
 		internal static bool[] Move(Collider self, Vector3 motion)
 		{
 			Transform t = self.transform;
@@ -293,7 +307,8 @@ namespace UnityEngine
 				foreach (Collider c in Overlapping(self))
 					if (before.Contains(c))
 					{
-						if (Depth(self.bounds, c.bounds) > Depth(from, c.bounds) + 0.0001f) { moved[i] = false; reach = 0f; }
+						// Two bodies that overlap are free to part, whichever moves first.
+						if (!Dynamic(c) && Depth(self.bounds, c.bounds) > Depth(from, c.bounds) + 0.0001f) { moved[i] = false; reach = 0f; }
 					}
 					else
 					{
@@ -314,9 +329,8 @@ namespace UnityEngine
 			List<Collider> list = new List<Collider>();
 			foreach (Collider c in Colliders())
 			{
-				Rigidbody body = c.attachedRigidbody;
 				Bounds b = c.bounds;
-				if (c.gameObject != under.gameObject && !c.isTrigger && (body != null && !body.isKinematic || c is CharacterController)
+				if (c.gameObject != under.gameObject && !c.isTrigger && Dynamic(c)
 					&& b.min.y >= s.max.y - 0.02f && Touch(top, b)) list.Add(c);
 			}
 			return list;
@@ -363,7 +377,7 @@ namespace UnityEngine
 				Rigidbody body = colliders[i].attachedRigidbody;
 				bounds[i] = colliders[i].bounds;
 				moving[i] = body != null || colliders[i] is CharacterController;
-				dynamic[i] = body != null && !body.isKinematic || colliders[i] is CharacterController;
+				dynamic[i] = Dynamic(colliders[i]);
 			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < n; i++)

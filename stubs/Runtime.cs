@@ -14,9 +14,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float time { get; private set; }
-		public static int frameCount { get; private set; }
-		internal static void Advance(float step) { deltaTime = step; time += step; frameCount++; }
-		internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; }
+		internal static void Advance(float step) { deltaTime = step; time += step; }
+		internal static void Reset() { deltaTime = 0; time = 0; }
 	}
 
 	public static class Application
@@ -125,7 +124,7 @@ namespace UnityEngine
 			Values[key] = value;
 			Save();
 		}
-		public static void Save()
+		static void Save()
 		{
 			StringBuilder b = new StringBuilder();
 			foreach (KeyValuePair<string, string> pair in Values) b.Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value)).Append('\n');
@@ -163,9 +162,8 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		// The assets that the start makes loadable by path.
-		public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
-		public static Object Load(string path) { Object o; return Assets.TryGetValue(path, out o) ? o : null; }
+		// The project has no Resources folder: nothing is found.
+		public static Object Load(string path) { return null; }
 	}
 
 	public sealed class WWWForm

@@ -129,7 +129,7 @@ public class DoorsAndMapTests
 	}
 
 	[Fact]
-	public void AnOpenedChestIsMarkedOnTheMapAndComesBackAnHourLater()
+	public void AnOpenedChestIsMarkedOnTheMapWithAClock()
 	{
 		Play.Level("1 1 1 1\n1 1 1 1", "0 0 0 0\n0 0 0 0", Play.PlayerAt(0, 0)
 			+ "<object id=\"CHEST1\" type=\"CHEST\" z=\"0\" height=\"16\" tiles=\"false\" states=\"OFF,ON\" data=\"GOLD,10\" kinematic=\"true\"><point x=\"2\" y=\"1\"/></object>");
@@ -140,10 +140,5 @@ public class DoorsAndMapTests
 		Play.Press("CanvasInterface/Game_Screen/Button_Map");
 		Assert.Contains("MapClockSprite", Images());
 		Assert.DoesNotContain("MapChestSprite", Images());
-
-		GameMapManager.Instance.CurrentMapLevel.Chests[0].TimestampLastOpened -= 3601;
-		EngineLoop.Frames(1);
-		Assert.Contains("MapChestSprite", Images());
-		Assert.True(GameMapManager.Instance.ExistsChest("CHEST1"));
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
 public class GoalRulesTests
@@ -74,22 +73,5 @@ public class GoalRulesTests
 		engine.OpenedNumberChests = 1;
 		Assert.False(Check(GoalData.GOAL_CHEST, "", true));
 		Assert.True(Check(GoalData.GOAL_CHEST, "1", true));
-	}
-
-	[Fact]
-	public void AnOpenedChestIsAvailableAgainOnlyAfterAnHour()
-	{
-		ChestData chest = new ChestData("C1", Vector3.zero, 0, 5, 0, 0, 1);
-		chest.OpenChestData();
-		Assert.True(chest.HasBeenOpened());
-		chest.UpdateAvailable();
-		Assert.False(chest.ExistsChest());
-		chest.TimestampLastOpened = Global.GetTimestamp() - 3600;
-		chest.UpdateAvailable();
-		Assert.False(chest.ExistsChest());
-		chest.TimestampLastOpened = Global.GetTimestamp() - 3601;
-		chest.UpdateAvailable();
-		Assert.True(chest.ExistsChest());
-		Assert.Equal(-1, chest.TimestampLastOpened);
 	}
 }

@@ -92,7 +92,6 @@ public class MenusTests
 	public void PlayShowsTheStoryOnAFirstGameThenLoadsTheEngineScene()
 	{
 		Play.FirstStart("Menus");
-		if (!EngineLoop.HasScene("Engine")) EngineLoop.RegisterScene("Engine", () => { });
 		EngineLoop.Seconds(3.5f);
 		Play.Press("CanvasMain/Content/Button_Play");
 		Assert.True(Play.Active("CanvasStory"));

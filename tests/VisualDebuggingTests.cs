@@ -23,17 +23,17 @@ public class VisualDebuggingTests
 	}
 
 	[Fact]
-	public void ACubeAndASphereGetTheirOwnFrictionAndBouncinessInRange()
+	public void EachCubeAndSphereGetsItsOwnFrictionAndBouncinessInRange()
 	{
 		Play.Start("VisualDebugging");
-		PhysicMaterial cube = Copies("Cube")[0].GetComponent<BoxCollider>().material;
+		PhysicMaterial cube = Copies("Cube")[0].GetComponent<BoxCollider>().material, other = Copies("Cube")[1].GetComponent<BoxCollider>().material;
 		PhysicMaterial sphere = Copies("Sphere")[0].GetComponent<SphereCollider>().material;
-		foreach (PhysicMaterial m in new[] { cube, sphere })
+		foreach (PhysicMaterial m in new[] { cube, other, sphere })
 		{
 			Assert.InRange(m.dynamicFriction, 0f, 1f);
 			Assert.InRange(m.bounciness, 0f, 1f);
 		}
-		Assert.NotEqual(cube.dynamicFriction, sphere.dynamicFriction);
+		Assert.NotEqual(cube.dynamicFriction, other.dynamicFriction);
 		Assert.NotEqual(cube.bounciness, sphere.bounciness);
 	}
 
@@ -43,18 +43,21 @@ public class VisualDebuggingTests
 		Play.Start("VisualDebugging");
 		GameObject explosion = EngineLoop.SceneObjects().Find(go => go.name == "Explosion");
 		Assert.False(explosion.activeSelf);
+		List<GameObject> bodies = Copies("Cube");
+		bodies.AddRange(Copies("Sphere"));
+		Vector3[] before = bodies.ConvertAll(body => body.transform.position).ToArray();
 		Assert.Equal("", Commands.Run("activate Explosion"));
 		Assert.True(explosion.activeSelf);
 		Vector3 point = explosion.transform.position;
 		float radius = explosion.GetComponent<ExplosionScript>().explosionRadius;
-		List<GameObject> bodies = Copies("Cube");
-		bodies.AddRange(Copies("Sphere"));
+		EngineLoop.Seconds(0.2f);
 		int pushed = 0;
-		foreach (GameObject body in bodies)
+		for (int i = 0; i < bodies.Count; i++)
 		{
-			Vector3 away = body.transform.position - point, velocity = body.GetComponent<Rigidbody>().velocity;
-			if (away.magnitude < radius - 0.5f) { Assert.True(Vector3.Dot(velocity, away) > 0); pushed++; }
-			else if (away.magnitude > radius + 1f) Assert.Equal(Vector3.zero, velocity);
+			Vector3 away = before[i] - point, moved = bodies[i].transform.position - before[i];
+			moved.y = 0;
+			if (away.magnitude < radius - 0.5f) { Assert.True(Vector3.Dot(moved, away) > 0, bodies[i].name + " moved " + moved); pushed++; }
+			else if (away.magnitude > radius + 1f) Assert.Equal(Vector3.zero, moved);
 		}
 		Assert.True(pushed > 0);
 	}
