@@ -98,9 +98,9 @@ namespace UnityEngine
 		public void MovePosition(Vector3 position)
 		{
 			Collider c = gameObject.Existing<Collider>();
-			if (!isKinematic && c != null && !c.isTrigger) { Physics.Move(c, position - transform.position); return; }
-			List<Collider> riders = c == null || c.isTrigger ? new List<Collider>() : Physics.Riders(c);
 			Vector3 motion = position - transform.position;
+			if (!isKinematic && c != null && !c.isTrigger) { Physics.Move(c, motion); return; }
+			List<Collider> riders = c == null || c.isTrigger ? new List<Collider>() : Physics.Riders(c);
 			transform.position = position;
 			foreach (Collider rider in riders) Physics.Move(rider, motion);
 		}
@@ -108,13 +108,8 @@ namespace UnityEngine
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic) return;
-			switch (mode)
-			{
-				// Every body weighs one unit of mass.
-				case ForceMode.Force: velocity += force * Time.deltaTime; break;
-				case ForceMode.Impulse: velocity += force; break;
-				default: velocity += force; break;
-			}
+			// Every body weighs one unit of mass, so an impulse is a change of velocity.
+			velocity += mode == ForceMode.Force ? force * Time.deltaTime : force;
 		}
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
