@@ -34,6 +34,8 @@ public class BloodEffect : StateManager {
     }
 
     void OnGUI() {
+        if (Event.current.type != EventType.Repaint)
+            return;
         Logic();
         switch (m_state) {
         case STATE_SHOW:

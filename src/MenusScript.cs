@@ -407,10 +407,12 @@ public class MenusScript : StateManager
     }
 
     /// <summary>
-    /// OnGUI can run several times per frame, so the timers below may advance faster than real
-    /// time.
+    /// OnGUI runs once per GUI event, several times per frame, so the timers and the Escape key
+    /// below are read in the Repaint event only, once per frame.
     /// </summary>
     void OnGUI() {
+        if (Event.current.type != EventType.Repaint)
+            return;
         Logic();
 
         // m_timeAcum is shared with the state timers, so fades and delays both count from the last

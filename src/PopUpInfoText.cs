@@ -104,6 +104,8 @@ public class PopUpInfoText : StateManager
 
 	void OnGUI()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
 		// logic of the different states
 		Logic();
 		switch(m_state)

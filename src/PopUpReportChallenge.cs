@@ -88,6 +88,8 @@ public class PopUpReportChallenge : StateManager
 
 	void OnGUI()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
 		// logic of the different states
 		Logic();
 		switch(m_state)

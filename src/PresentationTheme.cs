@@ -66,6 +66,8 @@ public class PresentationTheme : StateManager
 
 	void OnGUI()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
 		// logic of the different states
 		Logic();
 		switch(m_state)

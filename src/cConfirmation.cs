@@ -102,8 +102,9 @@ public class cConfirmation : StateManager
 
     public void Show()
     {
-        // Reset alpha so the fade-in starts from fully transparent.
+        // Reset alpha and timer so the fade-in starts from fully transparent.
         m_canvasGroup.alpha  =  0.0f;
+        m_timeFade           =  0.0f;
 
         gameObject.SetActive(true);
 
@@ -151,8 +152,7 @@ public class cConfirmation : StateManager
 
     public void PressCancel()
     {
-        SoundController.Instance.PlaySoundSelection();
-
+        // Disappear plays the selection sound.
         Disappear();
     }
 
@@ -163,6 +163,8 @@ public class cConfirmation : StateManager
 
     void OnGUI()
     {
+        if (Event.current.type != EventType.Repaint)
+            return;
         Logic();
 
 

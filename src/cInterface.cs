@@ -495,7 +495,7 @@ public class cInterface : StateManager
 			m_canvasGroup.alpha = 1; //ON
 		}
 
-		if (m_isZooming) 
+		if (m_isZooming && Event.current.type == EventType.Repaint)
 		{ 
 			WorldEngine.Instance.MyCamera.Zooming();
 		}

@@ -123,8 +123,10 @@ public class cPause : StateManager {
 
 
     void OnGUI() {
-        // OnGUI can run several times per frame, so Time.deltaTime may be added more than once in
-        // a frame.
+        // OnGUI runs once per GUI event, several times per frame, so the fades advance in the
+        // Repaint event only.
+        if (Event.current.type != EventType.Repaint)
+            return;
         Logic();
         switch (m_state) {
         case STATE_NULL:

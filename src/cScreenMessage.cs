@@ -75,7 +75,8 @@ public class cScreenMessage : StateManager
 			posX = (Screen.width - WIDTH_BUTTON)/2;
 			posY = (Screen.height - 2 * HEIGHT_BUTTON);
 
-			// OK removes the screen at once and returns, skipping the timeout for this frame.
+			// OK (in the click's own event) removes the screen and returns; the timeout counts in the
+			// Repaint event.
 			if (GUI.Button(new Rect(posX, posY, WIDTH_BUTTON, HEIGHT_BUTTON),"OK"))
 			{
 				WorldEngine.Instance.DestroyMessageScreen();
@@ -83,7 +84,7 @@ public class cScreenMessage : StateManager
 			}
 
 			// A negative time keeps the message until OK is pressed.
-			if (m_timeDisplayMessage >= 0.0f)
+			if (m_timeDisplayMessage >= 0.0f && Event.current.type == EventType.Repaint)
 			{
 				m_timeAcum+= Time.deltaTime;
 				if (m_timeAcum> m_timeDisplayMessage)

@@ -64,6 +64,8 @@ public class cShop : StateManager {
     }
 
     void OnGUI() {
+        if (Event.current.type != EventType.Repaint)
+            return;
         Logic();
         switch(m_state) {
         case STATE_NULL:

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop: written for this project. It keeps the scene's objects, loads
 // the scenes that the start registers, and runs frames (Start, physics, Update, coroutines,
-// LateUpdate, OnGUI, then the destroys and the scene switch of that frame). Nothing is drawn.
+// LateUpdate, OnGUI once per GUI event, then the destroys and the scene switch of that frame).
+// Nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -202,8 +203,11 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in running) if (b.m_started && IsRunning(b)) b.Send("Update");
 			foreach (MonoBehaviour b in running) if (IsRunning(b)) RunCoroutines(b);
 			foreach (MonoBehaviour b in running) if (b.m_started && IsRunning(b)) b.Send("LateUpdate");
-			GUI.BeginFrame();
-			foreach (MonoBehaviour b in Running()) if (b.m_started && IsRunning(b)) b.Send("OnGUI");
+			foreach (EventType type in GUI.BeginFrame())
+			{
+				GUI.BeginEvent(type);
+				foreach (MonoBehaviour b in Running()) if (b.m_started && IsRunning(b)) b.Send("OnGUI");
+			}
 			GUI.EndFrame();
 			Input.EndFrame();
 			while (s_toDestroy.Count > 0)

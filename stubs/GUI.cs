@@ -1,13 +1,15 @@
-// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUIUtility): written for this project.
-// Nothing is drawn: each call of a frame's OnGUI is recorded so that the start can print what the
-// screen shows, and GUI.Button answers true to a click made inside its rect.
+// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUIUtility, Event, EventType): written for
+// this project. OnGUI runs once per event of a frame: a pending click's own Layout and MouseUp, then
+// Layout and Repaint. Nothing is drawn: each call of the Repaint pass is recorded so that the start
+// can print what the screen shows, and GUI.Button answers true, in the MouseUp pass, to a click made
+// inside its rect.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public static class GUI
 	{
-		// What one OnGUI call drew: "Button", "Box" or "Texture", its screen rect (y down) and text.
+		// What the Repaint pass drew: "Button", "Box" or "Texture", its screen rect (y down) and text.
 		public struct Drawn
 		{
 			public string kind;
@@ -29,14 +31,24 @@ namespace UnityEngine
 		// A click at a screen point (y down, as GUI rects are) for the next frame's OnGUI.
 		public static void Click(Vector2 guiPoint) { s_pendingClick = guiPoint; }
 
-		internal static void BeginFrame()
+		// The frame's events, each a pass of OnGUI.
+		internal static List<EventType> BeginFrame()
 		{
 			s_drawing = new List<Drawn>();
+			s_click = s_pendingClick;
+			s_pendingClick = null;
+			List<EventType> events = new List<EventType>();
+			if (s_click.HasValue) { events.Add(EventType.Layout); events.Add(EventType.MouseUp); }
+			events.Add(EventType.Layout);
+			events.Add(EventType.Repaint);
+			return events;
+		}
+		internal static void BeginEvent(EventType type)
+		{
+			Event.current = new Event(type);
 			s_offsets.Clear();
 			s_offset = Vector2.zero;
 			matrix = Matrix4x4.identity;
-			s_click = s_pendingClick;
-			s_pendingClick = null;
 		}
 		internal static void EndFrame() { LastFrame = s_drawing; s_click = null; }
 		internal static void Reset() { LastFrame = new List<Drawn>(); s_drawing = new List<Drawn>(); s_pendingClick = null; s_click = null; }
@@ -46,14 +58,14 @@ namespace UnityEngine
 			Rect r = new Rect(position.x + s_offset.x, position.y + s_offset.y, position.width, position.height);
 			Drawn d = new Drawn();
 			d.kind = kind; d.rect = r; d.text = text; d.texture = texture;
-			s_drawing.Add(d);
+			if (Event.current.type == EventType.Repaint) s_drawing.Add(d);
 			return r;
 		}
 
 		public static bool Button(Rect position, string text)
 		{
 			Rect r = Record("Button", position, text, null);
-			if (s_click.HasValue && r.Contains(s_click.Value))
+			if (Event.current.type == EventType.MouseUp && s_click.HasValue && r.Contains(s_click.Value))
 			{
 				s_click = null;
 				return true;
@@ -71,6 +83,16 @@ namespace UnityEngine
 			return scrollPosition;
 		}
 		public static void EndScrollView() { if (s_offsets.Count > 0) s_offset = s_offsets.Pop(); }
+	}
+
+	public enum EventType { MouseUp, Repaint, Layout }
+
+	// The event that the current OnGUI call is for.
+	public class Event
+	{
+		public static Event current { get; internal set; }
+		public EventType type { get; private set; }
+		internal Event(EventType type) { this.type = type; }
 	}
 
 	public static class GUIUtility

@@ -113,11 +113,14 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void EscapeOnTheMainScreenQuits()
+	public void EscapeInTheSettingsGoesBackToTheMainScreenWhereEscapeQuits()
 	{
 		Play.FirstStart("Menus");
 		EngineLoop.Seconds(3.5f);
+		Play.Press("CanvasMain/Content/Button_Settings");
+		Commands.Run("key Escape");
 		Assert.False(EngineLoop.QuitRequested);
+		Assert.True(Play.Active("CanvasMain"));
 		Commands.Run("key Escape");
 		Assert.True(EngineLoop.QuitRequested);
 	}

@@ -185,6 +185,21 @@ public class PauseCameraEventsTests : IDisposable
 	}
 
 	[Fact]
+	public void TheThemeFadesInAndStaysItsTimeAndAMessageScreenStaysItsTime()
+	{
+		Play.FirstStart("Engine");
+		Assert.True(Play.Within(2f, () => GameObject.Find("presentationTheme(Clone)") != null));
+		EngineLoop.Seconds(0.25f);
+		Assert.InRange(GameObject.Find("presentationTheme(Clone)/Presentation").GetComponent<CanvasGroup>().alpha, 0.4f, 0.7f);
+		EngineLoop.Seconds(2f);
+		Assert.NotNull(GameObject.Find("presentationTheme(Clone)"));
+
+		UnityEngine.Object.Instantiate(Engine().screenMessage).GetComponent<cScreenMessage>().Init(-1, "Two seconds", 2f);
+		EngineLoop.Seconds(1.5f);
+		Assert.Contains(GUI.LastFrame, d => d.text == "Two seconds");
+	}
+
+	[Fact]
 	public void TheFirstLevelShowsItsHintAfterTwentySecondsOfPlayByItsIfAndPlayGoesOnAfterTheHintsTime()
 	{
 		Play.FirstStart("Engine");
