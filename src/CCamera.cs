@@ -496,9 +496,9 @@ public class CCamera : Actor
 	// Method to enter the travelling camera mode
 	public void SetTravellingCamera (float _timeCameraTravel, Vector3 _position)
 	{
-		// Asking again for the same point does nothing, so a second request does not restart the
-		// timer.
-		if (m_positionTargetTravel.Equals (_position)) {
+		// Asking again for the same point during its travel does nothing, so a second request does
+		// not restart the timer.
+		if (m_state == STATE_TRAVELLING && m_actorTargetTravel == null && m_positionTargetTravel.Equals (_position)) {
 			return;
 		}
 		m_timeCameraTravel = _timeCameraTravel;
@@ -515,15 +515,14 @@ public class CCamera : Actor
 	// Method to enter the travelling camera mode
 	public void SetTravellingCamera (float _timeCameraTravel, Actor _actor)
 	{
-		// Any actor is ignored if the same one is already the target. The position overload sets
+		// The same actor is ignored while the camera still travels to it. The position overload sets
 		// the actor to null, which makes the two kinds of target exclusive.
-		if (m_actorTargetTravel == _actor) {
+		if (m_state == STATE_TRAVELLING && m_actorTargetTravel == _actor) {
 			return;
 		}
 		m_timeCameraTravel = _timeCameraTravel;
 		m_actorTargetTravel = _actor;
-		// A zero point marks the actor form. A later request to travel to the origin is then
-		// dropped by the equality check.
+		// A zero point marks the actor form; the position check skips it while the actor is set.
 		m_positionTargetTravel = Global.ClonePoint(Vector3.zero); 
 		
 		m_backupCameraPosition = Global.ClonePoint(m_currentCameraTarget);
@@ -606,12 +605,12 @@ public class CCamera : Actor
 				SetCamera ();
 				break;
 			
-			// The zoom in state
+			// The zoom in and zoom out states
 			case STATE_ZOOM_IN:
-				// In MODE_FREE the zoom in state only rotates and never changes the radius. Zoom
-				// out and travelling have no case here, so the camera freezes in those states.
-				RotateCameraToGoal ();
-				SetCamera ();
+			case STATE_ZOOM_OUT:
+				// The radius changes as in MODE_FIXED, and SetCamera orbits the frozen reference.
+				// Travelling has no case here, so the camera freezes in that state.
+				UpdateFixedGoal ();
 				break;
 			
 			// The zoom continous rotation state

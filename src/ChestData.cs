@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class ChestData {
 
@@ -44,11 +45,11 @@ public class ChestData {
 	}
 
 	/// <summary>
-	/// The order of fields must match the indexes in UnPack. An ID or a float written with a comma
-	/// as the decimal mark would break the count of 9.
+	/// The order of fields must match the indexes in UnPack. An ID with a comma would break the
+	/// count of 9; the floats are written with a '.' whatever the culture.
 	/// </summary>
 	public string Pack() {
-		string sPack = this.ID+","+this.Position.x+","+this.Position.y+","+this.Position.z+","
+		string sPack = this.ID+","+this.Position.x.ToString(CultureInfo.InvariantCulture)+","+this.Position.y.ToString(CultureInfo.InvariantCulture)+","+this.Position.z.ToString(CultureInfo.InvariantCulture)+","
 			+this.Type+","+this.Units+","+this.TimestampLastOpened+","+this.HasBeenOpenedOnce+","+this.IsAvailable;
 		return sPack;
 	}
@@ -68,9 +69,9 @@ public class ChestData {
 		// Copy items
 		this.ID = itemDatas [0];
 		this.Position = new Vector3 ();
-		this.Position.x = float.Parse(itemDatas [1]);
-		this.Position.y = float.Parse(itemDatas [2]);
-		this.Position.z = float.Parse(itemDatas [3]);
+		this.Position.x = float.Parse(itemDatas [1], CultureInfo.InvariantCulture);
+		this.Position.y = float.Parse(itemDatas [2], CultureInfo.InvariantCulture);
+		this.Position.z = float.Parse(itemDatas [3], CultureInfo.InvariantCulture);
 		this.Type = int.Parse(itemDatas [4]);
 		this.Units = int.Parse(itemDatas [5]);
 		this.TimestampLastOpened = long.Parse(itemDatas [6]); 

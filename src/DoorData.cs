@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class DoorData{
 
@@ -21,7 +22,7 @@ public class DoorData{
 	public string Pack() {
 		// NextLevel is written as it is, so a level name containing a comma gives more than 6
 		// fields and fails to unpack.
-		string sPack = this.Id+","+this.Position.x+","+this.Position.y+","+this.Position.z+","
+		string sPack = this.Id+","+this.Position.x.ToString(CultureInfo.InvariantCulture)+","+this.Position.y.ToString(CultureInfo.InvariantCulture)+","+this.Position.z.ToString(CultureInfo.InvariantCulture)+","
 			+this.NextLevel+","+this.NextDoor;
 		return sPack;
 	}
@@ -41,9 +42,9 @@ public class DoorData{
 		// Copy items
 		this.Id = int.Parse (itemDatas [0]);
 		this.Position = new Vector3 ();
-		this.Position.x = float.Parse(itemDatas [1]);
-		this.Position.y = float.Parse(itemDatas [2]);
-		this.Position.z = float.Parse(itemDatas [3]);
+		this.Position.x = float.Parse(itemDatas [1], CultureInfo.InvariantCulture);
+		this.Position.y = float.Parse(itemDatas [2], CultureInfo.InvariantCulture);
+		this.Position.z = float.Parse(itemDatas [3], CultureInfo.InvariantCulture);
 		this.NextLevel = itemDatas[4];
 		this.NextDoor = int.Parse(itemDatas [5]);
 	}

@@ -709,7 +709,7 @@ public class GameBoard : StateManager
                 posZ * GameLevelManager.Instance.CellSize + GameLevelManager.Instance.CellSize / 2);
             counter++;
         } while (Global.CheckIsTherePathfinding(_origin, target, _collisionTypes) == false && counter < max);
-        if (counter >= max)
+        if (counter >= max && Global.CheckIsTherePathfinding(_origin, target, _collisionTypes) == false)
         {
             target = Global.ClonePoint(_origin);
         }

@@ -464,6 +464,10 @@ public class GameDataManager : StateManager
 					if ( b != null ) {
 						b.onClick.RemoveAllListeners();
 					}
+					Transform shop = t.Find("Button_Circle_Shop");
+					if ( shop != null ) {
+						shop.GetComponent<Button>().onClick.RemoveAllListeners();
+					}
 				}
 				m_habilities.RemoveAt(0);
 			} while (m_habilities.Count > 0 );
@@ -678,6 +682,7 @@ public class GameDataManager : StateManager
 		
 		title.text = "" + _slot.Price;
 		if ( _slot.Units != -1 ){
+			circleNumber.GetComponent<CanvasRenderer>().SetAlpha(1.0f);
 			TextUnits.text = "" + _slot.Units;
 			TextCoins.text = "COINS";
 			if ( Gold >= _slot.Price ) {

@@ -66,8 +66,8 @@ public class GameLevelManager : StateManager
                 // nope create a new one
                 if (!_instance)
                 {
-                    // _gameObject is only assigned on this path, so Destroy removes nothing when
-                    // the instance was found in the scene.
+                    // _gameObject is only assigned on this path; Destroy removes the manager's own
+                    // object, found in the scene or made here.
                     _gameObject = new GameObject();
                     _gameObject.name = "GameLevelManagerContainer";
                     _instance = _gameObject.AddComponent(typeof(GameLevelManager)) as GameLevelManager;
@@ -182,7 +182,7 @@ public class GameLevelManager : StateManager
     {
         // The map manager is torn down first, so the map does not outlive the level.
         GameMapManager.Instance.Destroy();
-        Destroy(_gameObject);
+        Destroy(gameObject);
         _gameObject = null;
     }
 
@@ -402,7 +402,7 @@ public class GameLevelManager : StateManager
         //show conexions
         foreach (Waypoint w in m_waypoints)
         {
-            GameObject dot = (GameObject)Instantiate(WorldEngine.Instance.dotPath, w.Position, new Quaternion(0, 0, 0, 0));
+            GameObject dot = (GameObject)Instantiate(WorldEngine.Instance.dotPath, w.Position, Quaternion.identity);
             dot.transform.localScale = new Vector3(3.0f, 3.0f, 3.0f);
             dot.name = "DOT_PATH";
         }

@@ -172,8 +172,8 @@ public class GameMapManager : StateManager
         if (PlayerPrefs.HasKey((LEVELS_KEY)))
         {
             string levelsToSave = PlayerPrefs.GetString((LEVELS_KEY));
-            string[] listLevelsSaved = levelsToSave.Split(new char[] { ',' });
-            // The count includes the leading empty entry, so a single saved level returns 2.
+            string[] listLevelsSaved = levelsToSave.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            // The leading empty entry is not counted, so a single saved level returns 1.
             return listLevelsSaved.Length;
         }
         return 0;

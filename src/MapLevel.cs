@@ -230,9 +230,8 @@ public class MapLevel
 	{
 		DoorData _doorData = GetDoor(_door);
 		
-		// GetDoor looks doors up by their Id, but the range check still compares that Id with the
-		// list count, so an Id that is not below the count returns zero even when the door exists.
-		if(_door < 0 || _door >= Doors.Count || _doorData == null)
+		// GetDoor looks doors up by their Id, so only an Id with no door returns zero.
+		if(_doorData == null)
 		{
 			return Vector2.zero;
 		}

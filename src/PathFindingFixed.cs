@@ -45,14 +45,14 @@ public class PathFindingFixed : MonoBehaviour {
 	/*******************************************************************************************/
 	public int[] CalculateWaypointsToGoal(int indexWaypointOrigin, int indexWaypointDestination)
 	{
-		// Nodes are allocated once and reset on later calls, so at most MAX_SIZE nodes fit in one
-		// search.
-		if(m_matrix == null){
-			m_matrix = new PathNodeFixed[MAX_SIZE];
-			for (int i = 0; i < MAX_SIZE; ++i)
+		// Nodes are allocated once, for at least MAX_SIZE or as many as the level has waypoints,
+		// and reset on later calls; a waypoint takes one node at most.
+		if(m_matrix == null || m_matrix.Length < GameLevelManager.Instance.Waypoints.Count){
+			m_matrix = new PathNodeFixed[System.Math.Max(MAX_SIZE, GameLevelManager.Instance.Waypoints.Count)];
+			for (int i = 0; i < m_matrix.Length; ++i)
 				m_matrix[i] = new PathNodeFixed();
 		}else{
-			for (int i = 0; i < MAX_SIZE; ++i)
+			for (int i = 0; i < m_matrix.Length; ++i)
 				m_matrix[i].Reset();
 		}
 		
@@ -111,8 +111,7 @@ public class PathFindingFixed : MonoBehaviour {
 					// new node's cost.
 					float distanciaHastaFinal = wpSon.Distance(wpFinal.Position);
 						
-					// Each new neighbour takes the next slot, so more than MAX_SIZE - 1 additions
-					// overrun the array.
+					// Each new neighbour takes the next slot.
 					matrixSize++;
 					m_matrix[matrixSize].Setup(ac, current.Waypoints, 1, distanciaHastaFinal, current.Hops + 1);
                 }

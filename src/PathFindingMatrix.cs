@@ -230,7 +230,7 @@ public class PathFindingMatrix : MonoBehaviour
 		{
 			return CELL_OUT;
 		}
-		else if(z >= m_layers)
+		else if(z >= m_layers-1)
 		{
 			return CELL_OUT;
 		}
@@ -259,7 +259,7 @@ public class PathFindingMatrix : MonoBehaviour
 		{
 			return true;
 		}
-		else if(z >= m_layers)
+		else if(z >= m_layers-1)
 		{
 			return true;
 		}
@@ -576,8 +576,8 @@ public class PathFindingMatrix : MonoBehaviour
 						{
 							// Transport bounds are tested at the object's own height, because the
 							// default test height of half a cell may fall outside its collider.
-							posCell = new Vector3((i*m_cellWidth-0.5f) + m_cellWidth/2.0f , o.transform.position.y, (j*m_cellHeight-0.5f)+m_cellWidth/2.0f );
-							if(o.GetComponent<Collider>().bounds.Contains(posCell))
+							Vector3 posTransport = new Vector3((i*m_cellWidth-0.5f) + m_cellWidth/2.0f , o.transform.position.y, (j*m_cellHeight-0.5f)+m_cellWidth/2.0f );
+							if(o.GetComponent<Collider>().bounds.Contains(posTransport))
 							{
 								m_cells[z-1][i*m_cols+j] = CELL_COLLISION_TRANSPORT; 
 							}
@@ -995,7 +995,7 @@ public class PathFindingMatrix : MonoBehaviour
 		{
 			return 0;
 		}
-		else if(pos_z < 0 || pos_z >= m_layers)
+		else if(pos_z < 0 || pos_z >= m_layers-1)
 		{
 			return 0;
 		}

@@ -758,7 +758,7 @@ public class WorldEngine : StateManager
 		
 		BasicController.Instance.DispatchBasicEvent("EVENT_MOUSE_MOVE", _positionTouch);
 		
-		if(m_interface.GetComponent<cInterface>().Contains(_positionTouch))
+		if(m_interface != null && m_interface.GetComponent<cInterface>().Contains(_positionTouch))
 		{
 			m_isPressedFinger = false;
 			DestroyLineVectrosity();
@@ -1071,7 +1071,7 @@ public class WorldEngine : StateManager
 		if(m_myTrajectory != null)
 		{
 			m_myTrajectory.active = false;
-			m_myTrajectory = null;
+			VectorLine.Destroy(ref m_myTrajectory);
 		}
 		
 		int _waypointsToShow = m_waypoints.Count;
@@ -1168,7 +1168,7 @@ public class WorldEngine : StateManager
 		if(m_myTrajectory != null)
 		{
 			m_myTrajectory.active = false;
-			m_myTrajectory = null;
+			VectorLine.Destroy(ref m_myTrajectory);
 		}
 		Material _materialTraj = MaterialBlueAlpha;
 		
@@ -1382,7 +1382,7 @@ public class WorldEngine : StateManager
 		int _time = (int)Math.Floor((double)(TotalTime / 1000));
 		int _timeMinutes = (int)Math.Floor((double)(_time / 60));
 		int _timeSeconds = _time - (_timeMinutes * 60);
-		string _strTimeMinutes = "0" + _timeMinutes;
+		string _strTimeMinutes = (_timeMinutes < 10 ? "0" : "") + _timeMinutes;
 		string _strTimeSeconds;
 		if(_timeSeconds < 10)
 		{
@@ -1558,7 +1558,7 @@ public class WorldEngine : StateManager
 		if(m_myTrajectory != null)
 		{
 			m_myTrajectory.active = false;
-			m_myTrajectory = null;
+			VectorLine.Destroy(ref m_myTrajectory);
 		}
 	}
 	

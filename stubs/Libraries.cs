@@ -1,7 +1,7 @@
 // Stand-ins for the outside libraries that src/ calls, written for this project from their callers:
-// Vectrosity (VectorLine keeps its points; nothing is drawn), FingerGestures (the finger and pinch
-// events), NGUI (NGUITools.AddChild/Destroy), the in-app purchase SDK (SmartIAP, a billing stand-in
-// that answers unpaid), and the namespaces that src names by `using` only.
+// Vectrosity (VectorLine keeps its points and a scene object; nothing is drawn), FingerGestures (the
+// finger and pinch events), NGUI (NGUITools.AddChild/Destroy), the in-app purchase SDK (SmartIAP, a
+// billing stand-in that answers unpaid), and the namespaces that src names by `using` only.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,10 +15,13 @@ namespace Vectrosity
 		public Vector3[] points3;
 		public Material material;
 		public bool active { get; set; } = true;
+		// As in Vectrosity, a line is a scene object of its name (its mesh), until VectorLine.Destroy.
+		GameObject m_object;
 
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType)
 		{
 			this.name = name; points3 = points; this.material = material;
+			m_object = new GameObject(name);
 		}
 
 		// Fills the points with a circle of segments (pairs of points for the line's segments) around origin,
@@ -42,7 +45,7 @@ namespace Vectrosity
 		public void Draw3D() { }
 		public void Draw3DAuto() { }
 
-		public static void Destroy(ref VectorLine line) { line = null; }
+		public static void Destroy(ref VectorLine line) { if (line != null) Object.Destroy(line.m_object); line = null; }
 	}
 }
 

@@ -61,6 +61,10 @@ public class DoorsAndMapTests
 		Assert.Equal(WorldEngine.STATE_MAP, Engine().State);
 		Assert.Contains("MapLevelDesert", Images());
 		Assert.Equal(ImageRect("MapLevelForest"), ImageRect("MapBackgroundLevelPlayer"));
+		MapLevel level0 = GameMapManager.Instance.MapLevels.First(l => l.Id == "level_0.txt");
+		Vector2 door1 = level0.GetDoorPosition(0, GameMapManager.Instance.ScaleMap);
+		Assert.NotEqual(Vector2.zero, door1);
+		Assert.Equal(door1, level0.GetDoorPositionByID(1, GameMapManager.Instance.ScaleMap));
 		Rect desert = ImageRect("MapLevelDesert");
 		Commands.Run("drag 500 400 400 300");
 		Assert.Equal(desert.x - 100, ImageRect("MapLevelDesert").x, 0);

@@ -157,6 +157,41 @@ public class PauseCameraEventsTests : IDisposable
 	}
 
 	[Fact]
+	public void ACameraTravelToTheOriginToTheSamePointOrToTheSameActorRunsAgainOnceTheLastOneHasEnded()
+	{
+		WorldEngine engine = Play.Level(Open, NoWalls, Play.PlayerAt(0, 0) + Obj("FAR", 5, 3, ""));
+		CCamera camera = engine.MyCamera;
+		Action<Action> travels = request =>
+		{
+			request();
+			Assert.Equal(CCamera.STATE_TRAVELLING, camera.State);
+			EngineLoop.Seconds(3.5f);
+			Assert.Equal(CCamera.STATE_IDLE, camera.State);
+		};
+		travels(() => camera.SetTravellingCamera(1f, Vector3.zero));
+		travels(() => camera.SetTravellingCamera(1f, LevelLoadingTests.Cell(5, 3)));
+		travels(() => camera.SetTravellingCamera(1f, LevelLoadingTests.Cell(5, 3)));
+		travels(() => camera.SetTravellingCamera(1f, engine.MyGameBoard.GetActor("FAR")));
+		travels(() => camera.SetTravellingCamera(1f, engine.MyGameBoard.GetActor("FAR")));
+	}
+
+	[Fact]
+	public void TheChestZoomInAndOutAlsoChangeTheRadiusOfAFreeCamera()
+	{
+		WorldEngine engine = Play.Level(Open, NoWalls, Play.PlayerAt(0, 0));
+		CCamera camera = engine.MyCamera;
+		camera.Mode = CCamera.MODE_FREE;
+		float radius = camera.Radius = 2 * camera.Radius;
+		engine.ChangeStateTreasure();
+		EngineLoop.Seconds(1f);
+		Assert.Equal(WorldEngine.STATE_ZOOM_IN, engine.State);
+		Assert.True(camera.Radius < radius - 1f, "the radius is still " + camera.Radius);
+		EngineLoop.Seconds(3f);
+		Assert.Equal(WorldEngine.STATE_RUN, engine.State);
+		Assert.InRange(camera.Radius, radius, radius + 1f);
+	}
+
+	[Fact]
 	public void TheThemeMelodyLoopsTheEffectsPlayAndWithTheSoundOffNothingIsHeard()
 	{
 		WorldEngine engine = Play.Level(Open, NoWalls, Play.PlayerAt(0, 0));

@@ -32,4 +32,33 @@ public class SavedDataTests
 		Assert.Equal(new List<string> { "WOLF1@0", "ORC2@1" }, back.Goals[1].TrollsList);
 		Assert.Equal(3, back.Goals[1].TotalTrolls);
 	}
+
+	[Fact]
+	public void DoorsAndChestsKeepTheirFractionalPositionsUnderACommaCultureAndReadThoseSavedWithAPoint()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			DoorData door = new DoorData(new DoorData(1, new Vector3(2.5f, 0.25f, 4), "level_1.txt", 3).Pack());
+			ChestData chest = new ChestData(new ChestData("C1", new Vector3(6, 0.75f, 2.5f), 3, 2, 1234567, 1, 1).Pack());
+			Assert.Equal(new Vector3(2.5f, 0.25f, 4), door.Position);
+			Assert.Equal("level_1.txt", door.NextLevel);
+			Assert.Equal("C1", chest.ID);
+			Assert.Equal(new Vector3(6, 0.75f, 2.5f), chest.Position);
+			Assert.Equal(2, chest.Units);
+			Assert.Equal(0.5f, new DoorData("1,0.5,0,4,level_1.txt,3").Position.x);
+			Assert.Equal(0.5f, new ChestData("C1,0.5,0,2,3,2,1234567,1,1").Position.x);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
+	public void TheNumberOfSavedLevelsCountsEachVisitedLevelOnce()
+	{
+		Play.Level(Play.Open, Play.NoWalls, Play.PlayerAt(0, 0));
+		Assert.Equal(1, GameMapManager.Instance.GetNumberLevels());
+	}
 }
