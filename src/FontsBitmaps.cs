@@ -50,7 +50,7 @@ public class FontsBitmaps
 	
 	/// <summary>
 	/// Yellow means no background; any other color stretches a new 1x1 texture of that color over
-	/// r1. Returns the drawn width and the tallest glyph height.
+	/// r1, destroyed once drawn. Returns the drawn width and the tallest glyph height.
 	/// </summary>
 	public static Vector2 TexturedGUILabelBackground(Rect r1, string s, Font f, float scale, int align, Color _color ) {
     
@@ -63,6 +63,7 @@ public class FontsBitmaps
 			tmpTexture.Apply();
 			
 			GUI.DrawTexture( r1, tmpTexture );
+			Object.Destroy( tmpTexture );
 		}
 			
         // Without a font texture nothing is drawn and the size stays zero.

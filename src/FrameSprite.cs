@@ -100,10 +100,10 @@ public class FrameSprite : StateManager
 			m_timeAcum			= 0;
 			m_currentFrame ++; 
 			
-			// Past the last frame it wraps back to the first.
+			// Past the last frame it wraps back to the first, or stays on the last when not looping.
 			if ( m_currentFrame > m_lastFrame ) 
 			{
-				m_currentFrame	= m_firstFrame;
+				m_currentFrame	= m_loop ? m_firstFrame : m_lastFrame;
 			}
 		}
 		
@@ -123,7 +123,7 @@ public class FrameSprite : StateManager
 		switch ( m_align ) 
 		{
 			case ALIGN_TOP_LEFT:
-				GUI.DrawTexture( new Rect( _x + _shiftX, _y + ( m_flipped ? _width : 0) + _shiftY, m_flipped ? -_width : _width, _height ), _tmpTexture );
+				GUI.DrawTexture( new Rect( _x + ( m_flipped ? _width : 0) + _shiftX, _y + _shiftY, m_flipped ? -_width : _width, _height ), _tmpTexture );
 			break;
 			case ALIGN_CENTER:
 				// When flipped, a negative width mirrors the image and the x shift by _width keeps

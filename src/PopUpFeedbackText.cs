@@ -90,8 +90,10 @@ public class PopUpFeedbackText : StateManager
 
 	protected void OkAction()
 	{
+		// A press while fading out is ignored, so the feedback is sent once.
+		if (m_state == STATE_DISAPPEAR) return;
 		SoundController.Instance.PlaySoundSelection();
-		// The email and feedback text are sent on every OK press, before the fade-out starts.
+		// The email and feedback text are sent on the OK press, before the fade-out starts.
 		CommController.Instance.Request("EVENT_COMM_DEMO_COMPLETED",m_textEmail.text,m_textFeedback.text);
 
 		if (m_fade)

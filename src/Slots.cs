@@ -173,10 +173,11 @@ public class Slots : StateManagerNoMono {
             // m_heightSlot 60, the integer division gives 30, so any movement under 30 selects a
             // slot.
             if (Mathf.Abs(m_mouseDownPosition.y - m_mouseUpPosition.y) < m_heightSlot / 2) {
-                // The tapped row is found by adding the scroll offset to the y relative to the top
-                // of the list, then dividing by the slot height. For example, (250 - 100) + 60 =
-                // 210, and 210 / 60 gives slot 3.
-                int localY = (int)(position.y - m_yIni);
+                // The tapped row is found by flipping y to GUI coordinates (top-down), adding the
+                // scroll offset to the y relative to the top of the list, then dividing by the slot
+                // height. For example, y 150 on a screen 400 high is 250 from the top, (250 - 100)
+                // + 60 = 210, and 210 / 60 gives slot 3.
+                int localY = (int)(Screen.height - position.y - m_yIni);
 
                 localY += (int)m_viewArea.y;
 
@@ -192,9 +193,9 @@ public class Slots : StateManagerNoMono {
     }
 
     /// <summary>
-    /// The index counts only actions with Units &gt; 0, and it is mapped to the real index into
-    /// ListActions. If no counted entry matches, the selection is left unchanged. Index 0 also
-    /// scrolls back to the top.
+    /// The index is the row as drawn, the real index into ListActions. Only an action with
+    /// Units &gt; 0 is selected; otherwise the selection is left unchanged. Index 0 also scrolls
+    /// back to the top.
     /// </summary>
     public void SetSelectedSlot(int _selectedSlot)
     {
@@ -202,17 +203,12 @@ public class Slots : StateManagerNoMono {
             m_viewArea.y = 0;
         }
 
-        // Convert to selected index
-        int realSelectedSlot = 0;
-
         for (int n = 0; n < GameDataManager.Instance.ListActions.Length; n ++) {
             if (GameDataManager.Instance.ListActions[n].Units > 0) {
-                if (realSelectedSlot == _selectedSlot) {
+                if (n == _selectedSlot) {
                     m_selectedSlot = n;
                     GameDataManager.Instance.ActionSelected = n;
                 }
-
-                realSelectedSlot ++;
             }
         }
     }
@@ -252,6 +248,7 @@ public class Slots : StateManagerNoMono {
                     // A button release that ends a drag is consumed and does not select anything.
                     if (m_hasBeenMoved) {
                         m_hasBeenMoved = false;
+                        GUI.EndScrollView();
                         return;
                     } else {
                         GameDataManager.Instance.ActionSelected = GameDataManager.Instance.ListActions[n].Id;
@@ -275,6 +272,7 @@ public class Slots : StateManagerNoMono {
                 if (GUI.Button(slotArea, string.Empty)) {
                     if (m_hasBeenMoved) {
                         m_hasBeenMoved = false;
+                        GUI.EndScrollView();
                         return;
                     } else {
                         GameDataManager.Instance.DestroySlots();

@@ -30,6 +30,10 @@ public class SoundController : StateManager {
     /// Overwritten by PlaySoundFXGroan and FadeMainMelody before any fade reads it.
     /// </summary>
     private float m_totalTimeToFame = 2.0f;
+    /// <summary>
+    /// Theme volume when the fade started; the fade goes down from it.
+    /// </summary>
+    private float m_volumeFade;
     #endregion
 
 
@@ -284,6 +288,7 @@ public class SoundController : StateManager {
         // Plays no clip; it only starts a 2.5 second fade of the theme.
         m_totalTimeToFame = 2.5f;
         m_fadeSound = m_totalTimeToFame;
+        m_volumeFade = m_sources[0].volume;
         ChangeState(STATE_DIE);
     }
 
@@ -353,6 +358,7 @@ public class SoundController : StateManager {
         }
         m_totalTimeToFame = 1.0f;
         m_fadeSound = m_totalTimeToFame;
+        m_volumeFade = m_sources[0].volume;
         ChangeState(STATE_DIE);
     }
 
@@ -383,10 +389,10 @@ public class SoundController : StateManager {
             case STATE_DIE:
                 if (m_fadeSound > 0f) {
                     m_fadeSound -= Time.deltaTime;
-                    // Example: total 2.5 with 1.0 left gives theme volume 0.4. Update never leaves
-                    // STATE_DIE; PlaySoundMelodyGame sets the volume directly.
+                    // Example: from 0.4, total 2.5 with 1.0 left gives theme volume 0.16. Update never
+                    // leaves STATE_DIE; PlaySoundMelodyGame sets the volume directly.
                     if (m_fadeSound <= m_totalTimeToFame) {
-                        m_sources[0].volume = m_fadeSound / m_totalTimeToFame;
+                        m_sources[0].volume = m_volumeFade * m_fadeSound / m_totalTimeToFame;
                     }
                 }
                 break;

@@ -86,6 +86,8 @@ public class PauseCameraEventsTests : IDisposable
 		GameDataManager.Instance.Gold = 75;
 		Commands.Run("key Escape");
 		Play.Press(Pause + "Button_Home");
+		// The theme fades down from its 0.4.
+		Assert.InRange(Sources()[0].volume, 0.3f, 0.4f);
 		EngineLoop.Seconds(3f);
 		Assert.Equal("Menus", EngineLoop.CurrentScene);
 		Assert.Equal(75, PlayerPrefs.GetInt("STEALHEzGOLD"));
@@ -182,6 +184,30 @@ public class PauseCameraEventsTests : IDisposable
 		EngineLoop.Frames(2);
 		Assert.Equal(0f, melody.volume);
 		Assert.Equal("gameFXSelection", effects.lastOneShot.name);
+	}
+
+	// Draws a sprite at 100, 50 as its callers do, from OnGUI.
+	public class SpriteDrawer : MonoBehaviour
+	{
+		public FrameSprite sprite;
+		void OnGUI() { sprite.Render(100, 50); }
+	}
+
+	[Fact]
+	public void ASpriteThatDoesNotLoopStaysOnItsLastFrameAndAFlippedOneIsMirroredInPlace()
+	{
+		Play.Start("Menus");
+		GameObject go = new GameObject("Sprite");
+		FrameSprite sprite = go.AddComponent<FrameSprite>();
+		sprite.images = new[] { new Texture2D(20, 30), new Texture2D(20, 30), new Texture2D(20, 30) };
+		sprite.animations = new[] { "0,2,0.1" };
+		sprite.InitAnimation();
+		sprite.ChangeAnimation(0, false, FrameSprite.ALIGN_TOP_LEFT, true);
+		go.AddComponent<SpriteDrawer>().sprite = sprite;
+		EngineLoop.Seconds(1f);
+		GUI.Drawn drawn = GUI.LastFrame.Find(d => Array.IndexOf(sprite.images, d.texture) >= 0);
+		Assert.Same(sprite.images[2], drawn.texture);
+		Assert.Equal(new Rect(120, 50, -20, 30), drawn.rect);
 	}
 
 	[Fact]
