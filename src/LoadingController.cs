@@ -89,7 +89,6 @@ public class LoadingController : StateManager
 		{
 			m_timeFade = FADE_TIME;
 		}
-		m_timeFade = FADE_TIME;
 		m_totalTimeFade = m_timeFade;
 
 		m_canvasGroup = transform.Find("Content").GetComponent<CanvasGroup>();
@@ -112,7 +111,6 @@ public class LoadingController : StateManager
 		{
 			m_timeFade = FADE_TIME;
 		}
-		m_timeFade = FADE_TIME;
 		m_totalTimeFade = m_timeFade;
 
 		m_canvasGroup = transform.Find("Content").GetComponent<CanvasGroup>();

@@ -112,6 +112,8 @@ public class PopUpFeedbackText : StateManager
 
 	void OnGUI()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
 		// logic of the different states
 		Logic();
 		switch(m_state)

@@ -166,6 +166,8 @@ public class PopUpReportTroll : StateManager
 
 	void OnGUI()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
 		// logic of the different states
 		Logic();
 		switch(m_state)

@@ -18,7 +18,7 @@ public class LevelLoadingTests
 	public void LoadingTheFirstLevelBuildsTheBoardAndThePathfindingGridAsTheFileSays()
 	{
 		Play.FirstStart("Engine");
-		EngineLoop.Seconds(4f);
+		EngineLoop.Seconds(5f);
 		WorldEngine engine = Object.FindObjectOfType<WorldEngine>();
 		Assert.Equal(WorldEngine.STATE_RUN, engine.State);
 		Assert.Equal(8, GameLevelManager.Instance.Width);
