@@ -240,13 +240,14 @@ public class ActionGame{
 	//PRIVATE METHODS
 	private void RunSet(Actor _actor, string _data){
 		
-		// Expects PROPERTY,ID,VALUE, e.g. "STATE,OWN,OPEN". A wrong count is only logged, and
-		// indexing further down can still throw.
+		// Expects PROPERTY,ID,VALUE, e.g. "STATE,OWN,OPEN". A wrong count is logged and nothing is
+		// set.
 		string[] dataElements=_data.Split(',');
 		//we need the next format
 		//PROPERTY,ID,VALUE	
 		if(dataElements.Length!=3){
 			Debug.LogError("Action::RunSet::Error parameters. ACTOR("+_actor.Id+"), TYPE="+_actor.Type);
+			return;
 		}
 		
 		switch(dataElements[0]){
@@ -579,9 +580,8 @@ public class ActionGame{
 						
 						if(a!=null){
 							
-							// A direct cast throws InvalidCastException when the actor does not
-							// implement IUnit, so the null check only covers a null actor.
-							IUnit aux=(IUnit)a;
+							// An actor that does not implement IUnit is skipped.
+							IUnit aux=a as IUnit;
 							if(aux!=null){
 								aux.ApplyGenericAction(new object[]{fragmentos[1]});
 							}
@@ -643,7 +643,10 @@ public class ActionGame{
 							case "OBJECT":								
 								string gameObject=fragmentos[2];
 								Actor numberActor=WorldEngine.Instance.MyGameBoard.GetActor(gameObject);
-								WorldEngine.Instance.MyGameBoard.AddNumber(number, numberActor.Character.transform.position);
+								if(numberActor!=null){
+									
+									WorldEngine.Instance.MyGameBoard.AddNumber(number, numberActor.Character.transform.position);
+								}
 								break;
 							case "POSITION":
 								string[] coordinates=fragmentos[2].Split(new char[]{','});

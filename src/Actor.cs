@@ -1412,19 +1412,19 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Draws a ring of radius view distance in the local XY plane using fixed 0.1 rad steps, about
-    /// 62 vertices.
+    /// Draws a ring of radius view distance in the local XY plane using fixed 0.1 rad steps, 63
+    /// vertices, on a child since the character already has the vision's LineRenderer.
     /// </summary>
     public void DrawCircle()
     {
         float accuracy = 0.1f;
-        int size = (int)((2.0 * Math.PI) / accuracy);
+        int size = (int)((2.0 * Math.PI) / accuracy) + 1;
 
         Debug.Log("SIZE OF CIRCLE="+size);
 
         if (m_circleVisionLine == null)
         {
-            m_circleVisionLine = Character.AddComponent<LineRenderer>();
+            m_circleVisionLine = NGUITools.AddChild(Character, WorldEngine.Instance.objectNothing).AddComponent<LineRenderer>();
             m_circleVisionLine.material = new Material(Shader.Find("Particles/Additive"));
             m_circleVisionLine.SetColors(Color.green, Color.green);
             m_circleVisionLine.SetWidth(0.2f, 0.2f);

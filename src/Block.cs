@@ -268,6 +268,8 @@ public class Block : Actor, IUnit {
 						break;
 						
 					case "HoleCollider" :
+						// An idle block has no push target: it waits over the hole.
+						m_targetBlock = Character.transform.position;
 						ChangeState(STATE_PROCESS_OF_FALLING);
 						break;
 
@@ -358,6 +360,7 @@ public class Block : Actor, IUnit {
 		// block already falling gets physics turned on again.
 		if (valueCheck==6 || m_state==STATE_FALLING){
 			if (valueCheck==6){
+				m_targetBlock = Character.transform.position;
 				ChangeState(STATE_PROCESS_OF_FALLING);
 			}else{
 				gameObject.GetComponent<Collider>().isTrigger 		= false;
@@ -428,7 +431,8 @@ public class Block : Actor, IUnit {
 				}
 				Global.MoveActorToTarget(this, new Vector3(m_targetBlock.x, m_targetBlock.y, m_targetBlock.z), Speed);
 				m_timeAcum+=Time.deltaTime;
-				// The block keeps moving for about 0.2 s after touching a hole, then falls.
+				// The block keeps moving toward its target for about 0.2 s after touching a hole, then
+				// falls.
 				if (m_timeAcum>0.2f){
 					ChangeState(STATE_FALLING);
 				}

@@ -286,7 +286,7 @@ public class Global
 	}
 	
 	public static void SimpleJump(GameObject target, float jumpImpulse){
-		target.GetComponent<Rigidbody>().AddRelativeForce(Vector3.up*100000f);
+		target.GetComponent<Rigidbody>().AddRelativeForce(Vector3.up*jumpImpulse);
 	}
 	
 	/// <summary>

@@ -114,7 +114,7 @@ public class Granade:Generic,IUnit
 				{
 					// Pushed from a point one cell below the grenade, so decorations fly up as
 					// well as outward.
-					unit.GetComponent<Rigidbody>().AddExplosionForce(4000, new Vector3(Character.transform.position.x, -GameLevelManager.Instance.CellSize,Character.transform.position.z), GameLevelManager.Instance.CellSize*40);
+					unit.GetComponent<Rigidbody>().AddExplosionForce(4000, new Vector3(Character.transform.position.x, Character.transform.position.y-GameLevelManager.Instance.CellSize,Character.transform.position.z), GameLevelManager.Instance.CellSize*40);
 				}
 				
 			}

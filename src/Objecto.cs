@@ -62,7 +62,7 @@ public class Objecto : Actor, IUnit {
 
 	public override bool ApplyTransport(Vector3 _position, Vector3 _posmatrix, int _direction, float _factorSpeedTransport){
 		// The rotation is cleared before each transport so the object moves upright.
-		Character.transform.rotation = new Quaternion(0, 0, 0 ,0);
+		Character.transform.rotation = Quaternion.identity;
 		return base.ApplyTransport(_position, _posmatrix, _direction, _factorSpeedTransport);
 	}
 
@@ -78,7 +78,7 @@ public class Objecto : Actor, IUnit {
 			if (m_shadow == null){
 				m_shadow = (GameObject) Object.Instantiate(WorldEngine.Instance.shadowCharacter,
 				                                                       new Vector3(), 
-				                                                       new Quaternion(0, 0, 0, 0)
+				                                                       Quaternion.identity
 				                                                       );
 				
 				Global.SetScale(m_shadow, cellScale, 1, cellScale);

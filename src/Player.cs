@@ -807,9 +807,10 @@ public class Player : Actor, IUnit {
 
 				// initial and final position at nivel 0
 				line[0]=new Vector3(this.Character.transform.position.x,0f,this.Character.transform.position.z);
-				// The jump line runs to the waypoint after the current one, so a jump may only
-				// start while the path still has at least one waypoint past m_currentWaypoint.
-				line[1]=new Vector3(m_waypoints[m_currentWaypoint+1].x,0f,m_waypoints[m_currentWaypoint+1].z);
+				// The jump line runs to the waypoint after the current one, or to the target when
+				// the walk is direct or on its last waypoint.
+				Vector3 landing=(m_waypoints!=null && m_currentWaypoint+1<m_waypoints.Count) ? m_waypoints[m_currentWaypoint+1] : m_positionTarget;
+				line[1]=new Vector3(landing.x,0f,landing.z);
 
 				this.m_cable = new VectorLine("MyCable", line, WorldEngine.Instance.MaterialWhite, 5, LineType.Continuous);
 			}

@@ -156,7 +156,7 @@ public class Switch : Actor,IUnit
         {
             m_animation = _newAnimation;
 
-            Animator _animator = m_texturer.GetComponent<Animator>();
+            Animator _animator = (m_texturer != null) ? m_texturer.GetComponent<Animator>() : null;
 
             if (_animator != null)
             {
@@ -287,9 +287,9 @@ public class Switch : Actor,IUnit
             {
                 SoundController.Instance.PlaySoundSwitch();
 
-                // The count is reset to zero so that extra exits cannot leave it negative for the
-                // next press.
-                m_collideObjects = 0;
+                // A count below zero is raised to zero so that extra exits cannot leave it negative
+                // for the next press; FORCERESET keeps what still stands on the switch.
+                m_collideObjects = Math.Max(m_collideObjects, 0);
 
                 ChangeState(STATE_OFF);
 

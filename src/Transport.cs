@@ -276,6 +276,11 @@ public class Transport : Actor, IUnit
 
     public override void ApplyGenericAction(params System.Object[] _list)
     {
+        // With no valid direction the conveyor stays still.
+        if (m_directions.Count == 0)
+        {
+            return;
+        }
         m_currentDirection++;
         // Wraps around the list of directions and turns the models to match straight away.
         m_currentDirection = m_currentDirection %  m_directions.Count;
