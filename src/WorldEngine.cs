@@ -1068,11 +1068,7 @@ public class WorldEngine : StateManager
 			}
 		}
 		
-		if(m_myTrajectory != null)
-		{
-			m_myTrajectory.active = false;
-			VectorLine.Destroy(ref m_myTrajectory);
-		}
+		DestroyLineVectrosity();
 		
 		int _waypointsToShow = m_waypoints.Count;
 		
@@ -1165,11 +1161,7 @@ public class WorldEngine : StateManager
 
 	private void ShowDirectPath(Vector3 _origin, Vector3 _target)
 	{
-		if(m_myTrajectory != null)
-		{
-			m_myTrajectory.active = false;
-			VectorLine.Destroy(ref m_myTrajectory);
-		}
+		DestroyLineVectrosity();
 		Material _materialTraj = MaterialBlueAlpha;
 		
 		m_proceedWithAction = GameDataManager.Instance.ActionSelected;
@@ -1555,11 +1547,7 @@ public class WorldEngine : StateManager
 	{
 		m_waypoints.Clear ();
 		m_targetRayCollided = Vector3.zero;
-		if(m_myTrajectory != null)
-		{
-			m_myTrajectory.active = false;
-			VectorLine.Destroy(ref m_myTrajectory);
-		}
+		DestroyLineVectrosity();
 	}
 	
 	public bool GameIsRunning()
