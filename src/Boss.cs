@@ -282,6 +282,7 @@ public class Boss : Enemy, IUnit{
                         if (m_subTimeAcum > 3)
                         {
                             m_endAnyOtherAction = false;
+                            m_finalAnimationChoosen = -1;
                             ChangeSubState(SUBSTATE_NULL);
 							RecoverActions ();
                         }

@@ -175,7 +175,7 @@ public class Enemy : Actor, IUnit
 						m_stayQuietInPlace = true;
 						break;
 					case "WANDER":
-						m_stayQuietInPlace=true;
+						m_stayQuietInPlace=false;
 						break;
 					}
 					break;
@@ -583,7 +583,7 @@ public class Enemy : Actor, IUnit
 			}
 		}
 		InitCollisionTypes (m_collisionTypes);
-		Vector3 targetPosition = WorldEngine.Instance.MyGameBoard.GetRandomAvailablePosition(Character.transform.position,m_collisionTypesWithTransport);
+		Vector3 targetPosition = WorldEngine.Instance.MyGameBoard.GetRandomAvailablePosition(Character.transform.position,m_collisionTypes);
 		if(targetPosition!=Vector3.zero)
 		{
 			m_isAlerted=true;

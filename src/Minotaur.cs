@@ -238,7 +238,7 @@ public class Minotaur : Enemy, IUnit {
 				if(!m_followAttack)
 					Global.LogicAlineation(	this, new Vector3(m_goalTargetAttack.x , m_goalTargetAttack.z , m_goalTargetAttack.y ), Speed,  20f*Time.deltaTime  , true);
 				else
-					Global.LogicAlineation(	this, WorldEngine.Instance.MyGameBoard.MyPlayer.Character.transform.position , Speed,  20f*Time.deltaTime  , true);
+					Global.LogicAlineation(	this, new Vector3(m_previousPositionAttack.x , m_previousPositionAttack.z , m_previousPositionAttack.y ), Speed,  20f*Time.deltaTime  , true);
 				
 				// Within two frames of movement counts as arrived, so a fast charge cannot
 				// overshoot the goal.

@@ -190,6 +190,7 @@ public class Warlock : Enemy, IUnit
 							float time=m_delayAttack / 1000.0f;
 							if(m_subTimeAcum > time)
 							{
+								m_subTimeAcum = 0;
 								// The target is re-read at cast time, and the fireball is skipped
 								// when the hole layer blocks the path.
 								if(CheckFreePathLayer(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,
