@@ -1939,12 +1939,13 @@ public class Actor : StateManager
                 if ((timeIterator <= m_currentTimeAcumInstance && m_currentTimeAcumInstance <= (timeIterator + action.MyTime)) || action.MyTime == 0)
                 {
                     // Switching actions resets the previous one, except for enemies, whose actions
-                    // are only reset when the timeline completes.
+                    // are only reset when the timeline completes, and except for a timed action left
+                    // for an instant one inside its window: it is reset once its window has passed.
                     if (action != m_currentAction)
                     {
                         if (m_currentAction != null)
                         {
-                            if (this.Character.tag != "ENEMY")
+                            if (this.Character.tag != "ENEMY" && (action.MyTime != 0 || m_currentAction.MyTime == 0))
                             {
                                 m_currentAction.Reset();
                             }
@@ -2011,6 +2012,10 @@ public class Actor : StateManager
                             }
                         }
                     }
+                }
+                else if (this.Character.tag != "ENEMY")
+                {
+                    action.Reset();
                 }
 
                 //SET PREVIOS POSITION IF IS COMPLETED

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -156,6 +157,19 @@ public class PauseCameraEventsTests : IDisposable
 		radius = engine.MyCamera.Radius;
 		EngineLoop.Seconds(1f);
 		Assert.Equal(radius, engine.MyCamera.Radius);
+
+		// On level_5 the travel to the statue ends behind its message; after OK the camera stays on
+		// the player.
+		File.Delete(Play.PrefsFile);
+		PlayerPrefs.FilePath = Play.PrefsFile;
+		PlayerPrefs.SetString("STEALHEzCURRENT_LEVEL", "level_5.txt");
+		Play.Start("Engine");
+		EngineLoop.Seconds(11f);
+		Play.Press("popUpInfoText(Clone)/Popup/Button_OK");
+		camera = Camera.main.transform;
+		atPlayer = camera.position - PlayerPosition();
+		EngineLoop.Seconds(2.5f);
+		AssertNear(atPlayer, camera.position - PlayerPosition(), 0.2f);
 	}
 
 	[Fact]
