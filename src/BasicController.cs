@@ -25,7 +25,7 @@ public class BasicController : StateManager
              
              if (_instance == null)
              {
-                 GameObject container = (GameObject) new GameObject();
+                 GameObject container = new GameObject();
                  container.name = "BasicController";
                  _instance = (BasicController) container.AddComponent(typeof(BasicController));
              }

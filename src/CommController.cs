@@ -34,7 +34,7 @@ public class CommController : StateManager
              
              if (_instance == null)
              {
-                 GameObject container = (GameObject) new GameObject();
+                 GameObject container = new GameObject();
                  container.name = "CommController";
                  _instance = (CommController) container.AddComponent(typeof(CommController));
                  DontDestroyOnLoad(container);
