@@ -58,7 +58,6 @@ public class CommController : StateManager
 	/// </summary>
 	public void Request( string _event, params System.Object[] _list )
 	{
-		string	url		= string.Empty;
 		string	_file	= string.Empty;
 		
 		WWWForm	_form	= new WWWForm();
