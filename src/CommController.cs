@@ -34,7 +34,7 @@ public class CommController : StateManager
              
              if (_instance == null)
              {
-                 GameObject container = (GameObject) new GameObject();
+                 GameObject container = new GameObject();
                  container.name = "CommController";
                  _instance = (CommController) container.AddComponent(typeof(CommController));
                  DontDestroyOnLoad(container);
@@ -58,7 +58,6 @@ public class CommController : StateManager
 	/// </summary>
 	public void Request( string _event, params System.Object[] _list )
 	{
-		string	url		= string.Empty;
 		string	_file	= string.Empty;
 		
 		WWWForm	_form	= new WWWForm();
