@@ -29,7 +29,7 @@ public class SoundController : StateManager {
     /// <summary>
     /// Overwritten by PlaySoundFXGroan and FadeMainMelody before any fade reads it.
     /// </summary>
-    private float m_totalTimeToFame = 2.0f;
+    private float m_totalTimeToFade = 2.0f;
     /// <summary>
     /// Theme volume when the fade started; the fade goes down from it.
     /// </summary>
@@ -286,8 +286,8 @@ public class SoundController : StateManager {
             return;
         }
         // Plays no clip; it only starts a 2.5 second fade of the theme.
-        m_totalTimeToFame = 2.5f;
-        m_fadeSound = m_totalTimeToFame;
+        m_totalTimeToFade = 2.5f;
+        m_fadeSound = m_totalTimeToFade;
         m_volumeFade = m_sources[0].volume;
         ChangeState(STATE_DIE);
     }
@@ -356,8 +356,8 @@ public class SoundController : StateManager {
         if (!Global.Sound) {
             return;
         }
-        m_totalTimeToFame = 1.0f;
-        m_fadeSound = m_totalTimeToFame;
+        m_totalTimeToFade = 1.0f;
+        m_fadeSound = m_totalTimeToFade;
         m_volumeFade = m_sources[0].volume;
         ChangeState(STATE_DIE);
     }
@@ -391,8 +391,8 @@ public class SoundController : StateManager {
                     m_fadeSound -= Time.deltaTime;
                     // Example: from 0.4, total 2.5 with 1.0 left gives theme volume 0.16. Update never
                     // leaves STATE_DIE; PlaySoundMelodyGame sets the volume directly.
-                    if (m_fadeSound <= m_totalTimeToFame) {
-                        m_sources[0].volume = m_volumeFade * m_fadeSound / m_totalTimeToFame;
+                    if (m_fadeSound <= m_totalTimeToFade) {
+                        m_sources[0].volume = m_volumeFade * m_fadeSound / m_totalTimeToFade;
                     }
                 }
                 break;
