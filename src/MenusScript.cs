@@ -41,14 +41,14 @@ public class MenusScript : StateManager
     private GameObject m_canvasPlayContinue;
     private GameObject m_canvasScreenCredits;
     private GameObject m_canvasScreenSettings;
-    private GameObject m_canvasCanvasLoading;
+    private GameObject m_canvasScreenLoading;
     private GameObject m_canvasScreenStory;
     private GameObject m_scrollNames;
     private GameObject m_canvasMessageAcceptCancel;
     private GameObject m_canvasMessageText;
     private System.Collections.Generic.List<GameObject> m_canvasScreens = new System.Collections.Generic.List<GameObject>();
-    private AudioSource m_audio1;
-    private AudioSource m_audio2;
+    private AudioSource m_audioMelody;
+    private AudioSource m_audioSelect;
     private CanvasGroup m_canvasGroup;
 
     private bool m_scrollCreditsHasBeenMoved;
@@ -74,8 +74,8 @@ public class MenusScript : StateManager
         // Needs at least two AudioSource components: the first plays the melody, the second plays
         // the click sound.
         AudioSource[] a = GetComponents<AudioSource>();
-        m_audio1 = a[0];
-        m_audio2 = a[1];
+        m_audioMelody = a[0];
+        m_audioSelect = a[1];
 
         // Logo
         m_canvasScreenLogo = GameObject.Find("CanvasLogo");
@@ -122,8 +122,8 @@ public class MenusScript : StateManager
         m_canvasScreens.Add(m_canvasScreenSettings);
 
         // Loading
-        m_canvasCanvasLoading = GameObject.Find("CanvasLoading");
-        m_canvasScreens.Add(m_canvasCanvasLoading);
+        m_canvasScreenLoading = GameObject.Find("CanvasLoading");
+        m_canvasScreens.Add(m_canvasScreenLoading);
 
         // Story
         m_canvasScreenStory = GameObject.Find("CanvasStory");
@@ -385,11 +385,11 @@ public class MenusScript : StateManager
             return;
 
         if (!Global.Sound) {
-            m_audio1.Stop();
+            m_audioMelody.Stop();
             return;
         }
 
-        m_audio1.Play();
+        m_audioMelody.Play();
         m_isPlayingMainMelody = true;
     }
 
@@ -397,13 +397,13 @@ public class MenusScript : StateManager
         if (!Global.Sound)
             return;
 
-        m_audio2.Play();
+        m_audioSelect.Play();
     }
 
     private void StopSounds() {
         m_isPlayingMainMelody = false;
-        m_audio1.Stop();
-        m_audio2.Stop();
+        m_audioMelody.Stop();
+        m_audioSelect.Stop();
     }
 
     /// <summary>
@@ -482,7 +482,7 @@ public class MenusScript : StateManager
                         // 0.75.
                         m_timeAcum += Time.deltaTime;
                         if (m_timeAcum < 4f) {
-                            m_audio1.volume = 1f - (m_timeAcum / 4f);
+                            m_audioMelody.volume = 1f - (m_timeAcum / 4f);
                             m_iterator = 1;
                         }
                         break;
