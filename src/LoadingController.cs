@@ -52,7 +52,7 @@ public class LoadingController : StateManager
 	}
 
 	/// <summary>
-	/// Valid only after SetAlpha, Show or Dissappear has looked up the CanvasGroup; before that
+	/// Valid only after SetAlpha, Show or Disappear has looked up the CanvasGroup; before that
 	/// m_canvasGroup is null.
 	/// </summary>
 	public float AlphaGroup
@@ -60,7 +60,7 @@ public class LoadingController : StateManager
 		get{ return m_canvasGroup.alpha;}
 	}
 
-	public void DestroyX()
+	public void Destroy()
 	{
 		if (_instance != null)
 		{
@@ -101,7 +101,7 @@ public class LoadingController : StateManager
 		ChangeState(STATE_SHOW);
 	}
 
-	public void Dissappear(float _time)
+	public void Disappear(float _time)
 	{
 		if (_time > 0f)
 		{
@@ -165,7 +165,7 @@ public class LoadingController : StateManager
 			break;
 		case STATE_NULL:
 			// Hiding the object stops its Update, so this branch ends there until Show or
-			// Dissappear activates it again.
+			// Disappear activates it again.
 			if (_instance.gameObject.activeSelf)
 			{
 				_instance.gameObject.SetActive(false);

@@ -1813,7 +1813,7 @@ public class WorldEngine : StateManager
 				}
 				else
 				{
-					LoadingController.Instance.Dissappear(1f);
+					LoadingController.Instance.Disappear(1f);
 				}
 				break;
 			default:
@@ -2223,7 +2223,7 @@ public class WorldEngine : StateManager
 				if(m_nextSceneToLoad == "Menus")
 				{
 					SoundController.Instance.Destroy();
-					LoadingController.Instance.DestroyX();
+					LoadingController.Instance.Destroy();
 				}
 				
 				Global.Level = Global.IndexNextLevel;
@@ -2256,7 +2256,7 @@ public class WorldEngine : StateManager
 		case STATE_FREE_RESOURCES:
 			if(Global.UNLOCK_ALL_LEVELS)
 			{
-				LoadingController.Instance.DestroyX();				
+				LoadingController.Instance.Destroy();				
 			}
 			break;
 		}
