@@ -203,13 +203,13 @@ public class cChallenges : StateManager
     {
         if (m_messageLevel.Length > 0)
         {
-            string[] m_splitResult = m_messageLevel.Split(':');
+            string[] splitResult = m_messageLevel.Split(':');
 
             // A hint that does not split into exactly three parts is silently ignored. A
             // non-numeric first or last field makes Parse throw.
-            if (m_splitResult.Length == 3)
+            if (splitResult.Length == 3)
             {
-                WorldEngine.Instance.CreateMessageChallengeScreen(int.Parse(m_splitResult[0]), m_splitResult[1], float.Parse(m_splitResult[2]));
+                WorldEngine.Instance.CreateMessageChallengeScreen(int.Parse(splitResult[0]), splitResult[1], float.Parse(splitResult[2]));
             }
         }
     }
