@@ -44,7 +44,7 @@ public class FontsBitmaps
         return height;
     }		
 	
-	public static Vector2 TexturedGUILabel( Rect r1, string s, Font f, float scale, int align = 0 ) {
+	public static Vector2 TexturedGUILabel( Rect r1, string s, Font f, float scale, int align = ALIGN_MIDDLE ) {
         return TexturedGUILabelBackground( r1, s, f, scale, align, Color.yellow );
     }	
 	
@@ -71,14 +71,14 @@ public class FontsBitmaps
             float string_size = TexturedGUILabelSize(s, f, scale);
             // The cases match the ALIGN_ constants; any other value leaves x unchanged.
             switch( align ) {
-                case 0 :
+                case ALIGN_MIDDLE :
                     // E.g. a box 200 wide with text 120 wide shifts x right by 40.
                     r1.x += ( r1.width - string_size ) / 2;
                 break;
-                case 1 :
+                case ALIGN_LEFT :
                     r1.x = r1.x;
                 break;
-                case 2 :
+                case ALIGN_RIGHT :
                     r1.x += r1.width - string_size;
                 break;
             }

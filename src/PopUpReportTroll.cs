@@ -80,37 +80,37 @@ public class PopUpReportTroll : StateManager
 		m_text = "TROLLED CREATURE";
 		switch(_death)
 		{
-			case 0:
+			case GoalData.DIE_BY_FALL:
 				m_text = "TROLLED BY FALL";
 			_image = 0;
 			break;
 			
-			case 1:
+			case GoalData.DIE_BY_SPIKES:
 				m_text = "TROLLED BY SPIKES";
 			_image = 1;
 			break;
 			
-			case 2:
+			case GoalData.DIE_BY_BLOCK:
 				m_text = "TROLLED BY BLOCK";
 			_image = 2;
 			break;
 			
-			case 3:
+			case GoalData.DIE_BY_FIRE:
 				m_text = "TROLLED BY FIRE";
 			_image = 3;
 			break;
 
-			case 4:
+			case GoalData.DIE_BY_MINOTAUR:
 				m_text = "KILLED BY MINOTAUR";
 			_image = 4;
 			break;
 			
-			case 5:
+			case GoalData.DIE_BY_WARLOCK:
 				m_text = "KILLED BY WARLOCK";
 			_image = 4;
 			break;
 			
-			case 6:
+			case GoalData.DIE_BY_ORC:
 				m_text = "KILLED BY ORC";
 			_image = 4;
 			break;

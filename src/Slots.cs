@@ -267,7 +267,7 @@ public class Slots : StateManagerNoMono {
                 FontsBitmaps.TexturedGUILabel(new Rect(slotArea.x + (0.05f * slotArea.width), 
                     slotArea.y + (0.68f * slotArea.height), 0.3f * slotArea.width, WorldEngine.Instance.HeightTextTiny), 
                     text, WorldEngine.Instance.FontGeneral, 
-                    WorldEngine.Instance.SizeTextTiny, 0);
+                    WorldEngine.Instance.SizeTextTiny, FontsBitmaps.ALIGN_MIDDLE);
             } else {
                 if (GUI.Button(slotArea, string.Empty)) {
                     if (m_hasBeenMoved) {

@@ -308,7 +308,7 @@ public class cInterface : StateManager
 			GameDataManager.Instance.HidePowerPanel();
 
 			//Set action as no powers selected
-			GameDataManager.Instance.ActionSelected = 0;
+			GameDataManager.Instance.ActionSelected = GameDataManager.ID_GO;
 		}
 	}
 
@@ -354,7 +354,7 @@ public class cInterface : StateManager
 	public void UpdateActionSelected(int _action)
 	{
 		//Set the icon as no power selected
-		if (_action == 0)
+		if (_action == GameDataManager.ID_GO)
 		{
 			DisplayPowerSelectedGO();
 		}
@@ -484,7 +484,7 @@ public class cInterface : StateManager
 		{
 			// This is a one-shot reset, done on the first visible frame after Init.
 			m_checkFirstSetUpPowerIcon = false;
-			GameDataManager.Instance.ActionSelected = 0;
+			GameDataManager.Instance.ActionSelected = GameDataManager.ID_GO;
 		}
 
 		//Check for Eagle Eye achievment

@@ -34,7 +34,7 @@ public class cScreenPause : StateManager
 		// A fixed 300x100 button centred on screen; pressing it sets world engine state 2.
 		if (GUI.Button(new Rect((Screen.width - WIDTH_BUTTON)/2, (Screen.height - HEIGHT_BUTTON)/2, WIDTH_BUTTON, HEIGHT_BUTTON),"RESUME"))
 		{
-			WorldEngine.Instance.ChangeState(2);
+			WorldEngine.Instance.ChangeState(WorldEngine.STATE_RUN);
 		}
 		
 	}

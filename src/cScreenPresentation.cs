@@ -46,7 +46,7 @@ public class cScreenPresentation : StateManager
 		// Global.Level is shown plus one, so level 0 reads "LEVEL 1".
 		if (GUI.Button(new Rect((Screen.width- WIDTH_BUTTON)/2, Screen.height/4, WIDTH_BUTTON, HEIGHT_BUTTON),"LEVEL "+(Global.Level+1)+"\n INTERACTION WITH MOUSE \n 1-SELECT A POINT TO GO \n 2-GO TO THE GREEN CUBES TO OTHER LEVELS"))
 		{
-			WorldEngine.Instance.ChangeState(2);
+			WorldEngine.Instance.ChangeState(WorldEngine.STATE_RUN);
 
 			// The object is destroyed after the state change, which ends these OnGUI calls.
 			Destroy();
