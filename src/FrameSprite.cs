@@ -55,7 +55,7 @@ public class FrameSprite : StateManager
 		m_align				= _align;
 		m_firstFrame		= (int) m_animations[m_animation].x;
 		m_lastFrame			= (int) m_animations[m_animation].y;
-		m_delayFrame		= (float) m_animations[m_animation].z;
+		m_delayFrame		= m_animations[m_animation].z;
 		m_currentFrame		= m_firstFrame;
 		m_width				= -1;
 		m_height			= -1;
@@ -70,7 +70,7 @@ public class FrameSprite : StateManager
 	
 	public void ChangeAnimation( int _animation, bool _loop, int _align, float _width, float _height )
 	{
-		ChangeAnimation( _animation, _loop, _align );;
+		ChangeAnimation( _animation, _loop, _align );
 		m_width				= _width;
 		m_height			= _height;
 	}

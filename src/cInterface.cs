@@ -511,7 +511,7 @@ public class cInterface : StateManager
 
 			// This is integer division: 1080 / 5 = 216, giving a 216 square at the top right. It
 			// stretches to full height while the power panel is open.
-			dimension = (int)(Screen.height / 5);
+			dimension = Screen.height / 5;
 			if (!GameDataManager.Instance.IsShowingPowerPanel)
 			{
 				m_rectHorizontalShop = new Rect(Screen.width - dimension, 0, dimension, dimension); //Power
