@@ -144,7 +144,7 @@ public class Enemy : Actor, IUnit
 		m_collisionTypesWithTransport [7] = 8;
 		m_collisionTypesWithTransport [8] = 9;
 		m_isTransportable = true;
-		m_life = SUPER_STATE_GAMEOVER;
+		m_life = 10;
 
 
 		ApplyProperties (_data);
@@ -409,7 +409,7 @@ public class Enemy : Actor, IUnit
 			return;
 		}
 		m_requestToKillMe=false;
-		m_life -= SUPER_STATE_GAMEOVER;
+		m_life -= 10;
 		m_inmunityCounter=4;
 		if (m_life > 0) {
 			SoundController.Instance.PlaySoundDeath (m_type);
