@@ -223,16 +223,16 @@ public class Enemy : Actor, IUnit
 				case "BLOCK":
 					switch (identifier [1]) {
 					case "UP":
-						m_moveBlockInDirection = 100;
+						m_moveBlockInDirection = Global.DIRECTION_UP;
 						break;
 					case "DOWN":
-						m_moveBlockInDirection = 200;
+						m_moveBlockInDirection = Global.DIRECTION_DOWN;
 						break;
 					case "LEFT":
-						m_moveBlockInDirection = 1;
+						m_moveBlockInDirection = Global.DIRECTION_LEFT;
 						break;
 					case "RIGHT":
-						m_moveBlockInDirection = 2;
+						m_moveBlockInDirection = Global.DIRECTION_RIGHT;
 						break;
 					}
 					break;
