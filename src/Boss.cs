@@ -235,7 +235,7 @@ public class Boss : Enemy, IUnit{
 
         switch (m_superState)
         {
-            case 99997:
+            case SUPER_STATE_ACTIONS:
                 // Life is read from the level setting only on the first frame in this state.
                 if (m_firstSetUp)
                 {
@@ -244,7 +244,7 @@ public class Boss : Enemy, IUnit{
                     m_life = m_totalUnitsLife * 10;
                 }
                 break;
-            case 1:
+            case SUPER_STATE_CHECK:
                 
                 break;                
 

@@ -24,9 +24,9 @@ public class GenericEnemy : Enemy, IUnit {
 		switch (m_superState) {
 		case 0:
 			break;
-		case 1:
+		case SUPER_STATE_CHECK:
 			break;
-		case 2:
+		case SUPER_STATE_ATTACK:
 			RotateToPlayer();
 			// Passing true keeps checking for the player even while attacking, so the enemy keeps
 			// turning and retargeting.

@@ -199,14 +199,14 @@ public class Skeleton : Enemy, IUnit
 					if(m_dontBotherIfthereIsAPathJustGo)
 					{
 						m_factorSpeedModifier = 1.5f;
-						SetTarget(m_goalTargetAttack,2);//HACK
+						SetTarget(m_goalTargetAttack,STATE_FOLLOW);//HACK
 
 					}
 					else if(CheckFreePathLayer(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,
 							WorldEngine.Instance.LayerMaskSwitchNumber))
 					{
 						m_factorSpeedModifier = 1.5f;
-						SetTarget(m_goalTargetAttack,2); //HACK
+						SetTarget(m_goalTargetAttack,STATE_FOLLOW); //HACK
 					}
 					else
 					{

@@ -91,7 +91,7 @@ public class Warlock : Enemy, IUnit
 			{
 				m_goalTargetAttack = Global.ClonePoint(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position);
 				m_goalTargetAttack.y = Character.transform.position.y;
-				SetTarget(m_goalTargetAttack,2);
+				SetTarget(m_goalTargetAttack,STATE_FOLLOW);
 
 			}			
 			else if(WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform || m_stayQuietInPlace)

@@ -173,13 +173,13 @@ public class Wolf : Enemy, IUnit
 						// Wolves chase at normal speed when close, and at 0.6 when searching from
 						// far away.
 						m_factorSpeedModifier = 1.0f;
-						SetTarget(m_goalTargetAttack,SUBSTATE_FOLLOW);
+						SetTarget(m_goalTargetAttack,STATE_FOLLOW);
 					}
 					else if(CheckFreePathLayer(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,
 						WorldEngine.Instance.LayerMaskSwitchNumber))
 					{
 						m_factorSpeedModifier = 1.0f;
-						SetTarget(m_goalTargetAttack,SUBSTATE_FOLLOW);
+						SetTarget(m_goalTargetAttack,STATE_FOLLOW);
 					}
 				}
 			}			
