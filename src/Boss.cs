@@ -222,7 +222,7 @@ public class Boss : Enemy, IUnit{
         base.RecoverActions();
         
         m_isSuspiciousSound = Vector3.zero;
-        ChangeAnimation(0, true);
+        ChangeAnimation(ANIMATION_IDLE, true);
     }
 
     public override void SuperLogic()
@@ -253,7 +253,7 @@ public class Boss : Enemy, IUnit{
                 switch (m_substate)
                 {
                     case SUBSTATE_INIT:
-                        ChangeAnimation(1, true);
+                        ChangeAnimation(ANIMATION_WALK, true);
                         ChangeSubState(SUBSTATE_FOLLOW);
                         break;
                         
@@ -270,9 +270,9 @@ public class Boss : Enemy, IUnit{
                         RotateToPlayer();
                         if (m_finalAnimationChoosen == -1)
                         {
-                            // The finishing animation is picked once, 3 or 6 with even odds, and
+                            // The finishing animation is picked once, either attack with even odds, and
                             // kept for the rest of the hit.
-                            m_finalAnimationChoosen = UnityEngine.Random.Range(0, 100) < 50 ? 3 : 6;
+                            m_finalAnimationChoosen = UnityEngine.Random.Range(0, 100) < 50 ? ANIMATION_ATTACK : ANIMATION_ATTACK_2;
                         }                        
                         
                         ChangeAnimation(m_finalAnimationChoosen, true);
