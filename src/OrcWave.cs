@@ -77,8 +77,8 @@ public class OrcWave:Generic,IUnit
 		{
 			case "ENEMY":
 				{
-					// Enemies in super state 7 or 8 are skipped, so they are not hit again.
-					if(collision.gameObject.GetComponent<Enemy>().SuperState!=8 && collision.gameObject.GetComponent<Enemy>().SuperState!=7)
+					// Enemies already thrown or falling are skipped, so they are not hit again.
+					if(collision.gameObject.GetComponent<Enemy>().SuperState!=Enemy.SUPER_STATE_FREE && collision.gameObject.GetComponent<Enemy>().SuperState!=Enemy.SUPER_STATE_FALL)
 					{
 						GameMapManager.Instance.AddTroll(collision.gameObject.GetComponent<Enemy>().Id, collision.gameObject.GetComponent<Enemy>().Type, 6);
 						SoundController.Instance.PlaySoundDeath(collision.gameObject.GetComponent<Enemy>().Type);
@@ -97,8 +97,8 @@ public class OrcWave:Generic,IUnit
 				}
 			break;
 			case "PLAYER":
-			// Invincible players, players in super state 6 and dead players are not hit.
-			if(!WorldEngine.Instance.MyGameBoard.MyPlayer.Invincible && collision.gameObject.GetComponent<Player>().SuperState!=6 && collision.gameObject.GetComponent<Player>().Life>0)
+			// Invincible players, players already thrown and dead players are not hit.
+			if(!WorldEngine.Instance.MyGameBoard.MyPlayer.Invincible && collision.gameObject.GetComponent<Player>().SuperState!=Player.SUPER_STATE_FREE && collision.gameObject.GetComponent<Player>().Life>0)
 			{
 				collision.gameObject.GetComponent<Player>().FreeControl();
 				Global.ApplyExplosion(collision.gameObject, Character.transform.position, 15000f, 80f);
