@@ -594,7 +594,7 @@ public class Enemy : Actor, IUnit
 
 
 	protected Vector3 m_isSuspiciousSound=Vector3.zero;
-	public void CheckSupiciousSound(Vector3 _position){
+	public void CheckSuspiciousSound(Vector3 _position){
 		if (m_superState == SUPER_STATE_DIE ) {
 			return;
 		}

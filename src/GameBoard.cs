@@ -655,7 +655,7 @@ public class GameBoard : StateManager
                 float distance = Global.DistanceXZ(actor.Character.transform.position, _position);
                 if (distance < _radius)
                 {
-                    ((Enemy)actor).CheckSupiciousSound(_position);
+                    ((Enemy)actor).CheckSuspiciousSound(_position);
                 }
             }
         }
