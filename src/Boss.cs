@@ -221,7 +221,7 @@ public class Boss : Enemy, IUnit{
         Debug.Log("Enemy::RecoverActions:RECOVER ACTIONS");
         base.RecoverActions();
         
-        m_isSuspiciousSound = Vector3.zero;
+        m_suspiciousSoundPosition = Vector3.zero;
         ChangeAnimation(ANIMATION_IDLE, true);
     }
 

@@ -593,7 +593,7 @@ public class Enemy : Actor, IUnit
 	#endregion
 
 
-	protected Vector3 m_isSuspiciousSound=Vector3.zero;
+	protected Vector3 m_suspiciousSoundPosition=Vector3.zero;
 	public void CheckSuspiciousSound(Vector3 _position){
 		if (m_superState == SUPER_STATE_DIE ) {
 			return;
@@ -605,15 +605,15 @@ public class Enemy : Actor, IUnit
 			return;
 		}
 		Vector3 target = new Vector3(_position.x,Character.transform.position.y,_position.z);
-		if(m_isSuspiciousSound.Equals(target)==false){
-			m_isSuspiciousSound = Global.ClonePoint(target);
-			SetTarget(m_isSuspiciousSound,SUPER_STATE_CHECK);
+		if(m_suspiciousSoundPosition.Equals(target)==false){
+			m_suspiciousSoundPosition = Global.ClonePoint(target);
+			SetTarget(m_suspiciousSoundPosition,SUPER_STATE_CHECK);
 		}
 		
 	}
 	public override void RecoverActions(){
 		base.RecoverActions();
-		m_isSuspiciousSound = Vector3.zero;
+		m_suspiciousSoundPosition = Vector3.zero;
 		m_stayTemporally = false;
 		ChangeAnimation(Enemy.ANIMATION_IDLE,true);
 	}
@@ -904,7 +904,7 @@ public class Enemy : Actor, IUnit
 						RecoverActions();
 					}
 				}
-				m_isSuspiciousSound=Vector3.zero;
+				m_suspiciousSoundPosition=Vector3.zero;
 				
 			}
 			break;

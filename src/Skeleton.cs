@@ -249,7 +249,7 @@ public class Skeleton : Enemy, IUnit
 		Debug.Log("Enemy::RecoverActions:RECOVER ACTIONS");
 		base.RecoverActions();
 
-		m_isSuspiciousSound = Vector3.zero;
+		m_suspiciousSoundPosition = Vector3.zero;
 		ChangeAnimation(STATE_ENEMY_IDLE,true);
 	}
 	public override void SuperLogic() 
