@@ -274,12 +274,12 @@ public class Enemy : Actor, IUnit
 			if(WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().Invisibility){
 				return -1;
 			}
-			float distanceSqrt = Global.IsInsideCone(this,WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,m_viewDistance,m_angleView);
-			if(distanceSqrt>0){
+			float distance = Global.IsInsideCone(this,WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,m_viewDistance,m_angleView);
+			if(distance>0){
 				//Check if the enemy has free way to player simulating vision
 				if(CheckFreePathLayer(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,WorldEngine.Instance.LayerMaskHoleNumber)){
 					WorldEngine.Instance.HasPlayerBeenDetected = true;
-					return distanceSqrt;
+					return distance;
 				}else{
 					return -1;
 				}
@@ -317,8 +317,8 @@ public class Enemy : Actor, IUnit
 				Enemy enemy = WorldEngine.Instance.MyGameBoard.GetEnemyDeathInRange(Character.transform.position,ViewDistance);
 				if(enemy!=null && m_nameDeathEnemies.IndexOf(enemy.Id)==-1){
 					if(CheckFreePathLayer(enemy.Character.transform.position,WorldEngine.Instance.LayerMaskHoleNumber)){
-						float distanceEnemySqrt = Global.IsInsideCone(this,enemy.Character.transform.position,m_viewDistance,m_angleView);
-						if(distanceEnemySqrt!=-1){
+						float distanceEnemy = Global.IsInsideCone(this,enemy.Character.transform.position,m_viewDistance,m_angleView);
+						if(distanceEnemy!=-1){
 							SetTarget (enemy.Character.transform.position, SUPER_STATE_CHECK);
 							m_nameDeathEnemies.Add (enemy.Id);
 						}
@@ -736,7 +736,7 @@ public class Enemy : Actor, IUnit
 	override public void SuperLogic() {
 		//Dont put anything above this line
 		RunKillMe ();
-		float distanceSqrt=DetectPlayer (false);
+		float distance=DetectPlayer (false);
 
 		m_superIterator = (m_superIterator >= 100) ? m_superIterator : ++m_superIterator;
 
@@ -994,7 +994,7 @@ public class Enemy : Actor, IUnit
 			break;
 		}
 		if (m_superState != SUPER_STATE_DIE && m_superState != SUPER_STATE_FALL && m_superState != SUPER_STATE_FREE && m_superState != SUPER_STATE_DAMAGE&&m_superState!=SUPER_STATE_GAMEOVER) {
-			CheckForPlayer(distanceSqrt,false);
+			CheckForPlayer(distance,false);
 			DetectEnemyDeath();
 			DisplayVision(WorldEngine.Instance.LayerMaskHoleNumber);
 
