@@ -73,7 +73,7 @@ public class FireWarlock : Generic, IUnit
 		}
 		if(_list.Length > 2)
 		{
-			// The speed factor is a percentage; the warlock passes 100, keeping base speed.
+			// The speed factor is a percentage; the warlock passes its attack speed, 100 by default.
 			m_speedX*= ((float)_list[2])/100.0f;
 		}
 		// The alerted flag in slot 3 is not read; slot 4 makes the fireball home on that actor.

@@ -149,8 +149,8 @@ public class Warlock : Enemy, IUnit
 
 						if(m_followAttack == false)
 						{
-							// The 100 passed here reaches the fireball as its speed factor,
-							// 100/100 giving the base speed.
+							// 100 is the item id of the warlock's fireball; m_speedAttack
+							// reaches it as its speed factor, 100 giving the base speed.
 							WorldEngine.Instance.MyGameBoard.AddItem(Character,
 								100,
 								Character.transform.position,
