@@ -221,8 +221,8 @@ public class Boss : Enemy, IUnit{
         Debug.Log("Enemy::RecoverActions:RECOVER ACTIONS");
         base.RecoverActions();
         
-        m_isSuspiciousSound = Vector3.zero;
-        ChangeAnimation(0, true);
+        m_suspiciousSoundPosition = Vector3.zero;
+        ChangeAnimation(ANIMATION_IDLE, true);
     }
 
     public override void SuperLogic()
@@ -235,7 +235,7 @@ public class Boss : Enemy, IUnit{
 
         switch (m_superState)
         {
-            case 99997:
+            case SUPER_STATE_ACTIONS:
                 // Life is read from the level setting only on the first frame in this state.
                 if (m_firstSetUp)
                 {
@@ -244,7 +244,7 @@ public class Boss : Enemy, IUnit{
                     m_life = m_totalUnitsLife * 10;
                 }
                 break;
-            case 1:
+            case SUPER_STATE_CHECK:
                 
                 break;                
 
@@ -253,7 +253,7 @@ public class Boss : Enemy, IUnit{
                 switch (m_substate)
                 {
                     case SUBSTATE_INIT:
-                        ChangeAnimation(1, true);
+                        ChangeAnimation(ANIMATION_WALK, true);
                         ChangeSubState(SUBSTATE_FOLLOW);
                         break;
                         
@@ -270,9 +270,9 @@ public class Boss : Enemy, IUnit{
                         RotateToPlayer();
                         if (m_finalAnimationChoosen == -1)
                         {
-                            // The finishing animation is picked once, 3 or 6 with even odds, and
+                            // The finishing animation is picked once, either attack with even odds, and
                             // kept for the rest of the hit.
-                            m_finalAnimationChoosen = UnityEngine.Random.Range(0, 100) < 50 ? 3 : 6;
+                            m_finalAnimationChoosen = UnityEngine.Random.Range(0, 100) < 50 ? ANIMATION_ATTACK : ANIMATION_ATTACK_2;
                         }                        
                         
                         ChangeAnimation(m_finalAnimationChoosen, true);

@@ -144,7 +144,7 @@ public class Enemy : Actor, IUnit
 		m_collisionTypesWithTransport [7] = 8;
 		m_collisionTypesWithTransport [8] = 9;
 		m_isTransportable = true;
-		m_life = SUPER_STATE_GAMEOVER;
+		m_life = 10;
 
 
 		ApplyProperties (_data);
@@ -223,16 +223,16 @@ public class Enemy : Actor, IUnit
 				case "BLOCK":
 					switch (identifier [1]) {
 					case "UP":
-						m_moveBlockInDirection = 100;
+						m_moveBlockInDirection = Global.DIRECTION_UP;
 						break;
 					case "DOWN":
-						m_moveBlockInDirection = 200;
+						m_moveBlockInDirection = Global.DIRECTION_DOWN;
 						break;
 					case "LEFT":
-						m_moveBlockInDirection = 1;
+						m_moveBlockInDirection = Global.DIRECTION_LEFT;
 						break;
 					case "RIGHT":
-						m_moveBlockInDirection = 2;
+						m_moveBlockInDirection = Global.DIRECTION_RIGHT;
 						break;
 					}
 					break;
@@ -274,12 +274,12 @@ public class Enemy : Actor, IUnit
 			if(WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().Invisibility){
 				return -1;
 			}
-			float distanceSqrt = Global.IsInsideCone(this,WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,m_viewDistance,m_angleView);
-			if(distanceSqrt>0){
+			float distance = Global.IsInsideCone(this,WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,m_viewDistance,m_angleView);
+			if(distance>0){
 				//Check if the enemy has free way to player simulating vision
 				if(CheckFreePathLayer(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,WorldEngine.Instance.LayerMaskHoleNumber)){
 					WorldEngine.Instance.HasPlayerBeenDetected = true;
-					return distanceSqrt;
+					return distance;
 				}else{
 					return -1;
 				}
@@ -317,8 +317,8 @@ public class Enemy : Actor, IUnit
 				Enemy enemy = WorldEngine.Instance.MyGameBoard.GetEnemyDeathInRange(Character.transform.position,ViewDistance);
 				if(enemy!=null && m_nameDeathEnemies.IndexOf(enemy.Id)==-1){
 					if(CheckFreePathLayer(enemy.Character.transform.position,WorldEngine.Instance.LayerMaskHoleNumber)){
-						float distanceEnemySqrt = Global.IsInsideCone(this,enemy.Character.transform.position,m_viewDistance,m_angleView);
-						if(distanceEnemySqrt!=-1){
+						float distanceEnemy = Global.IsInsideCone(this,enemy.Character.transform.position,m_viewDistance,m_angleView);
+						if(distanceEnemy!=-1){
 							SetTarget (enemy.Character.transform.position, SUPER_STATE_CHECK);
 							m_nameDeathEnemies.Add (enemy.Id);
 						}
@@ -409,7 +409,7 @@ public class Enemy : Actor, IUnit
 			return;
 		}
 		m_requestToKillMe=false;
-		m_life -= SUPER_STATE_GAMEOVER;
+		m_life -= 10;
 		m_inmunityCounter=4;
 		if (m_life > 0) {
 			SoundController.Instance.PlaySoundDeath (m_type);
@@ -593,8 +593,8 @@ public class Enemy : Actor, IUnit
 	#endregion
 
 
-	protected Vector3 m_isSuspiciousSound=Vector3.zero;
-	public void CheckSupiciousSound(Vector3 _position){
+	protected Vector3 m_suspiciousSoundPosition=Vector3.zero;
+	public void CheckSuspiciousSound(Vector3 _position){
 		if (m_superState == SUPER_STATE_DIE ) {
 			return;
 		}
@@ -605,15 +605,15 @@ public class Enemy : Actor, IUnit
 			return;
 		}
 		Vector3 target = new Vector3(_position.x,Character.transform.position.y,_position.z);
-		if(m_isSuspiciousSound.Equals(target)==false){
-			m_isSuspiciousSound = Global.ClonePoint(target);
-			SetTarget(m_isSuspiciousSound,SUPER_STATE_CHECK);
+		if(m_suspiciousSoundPosition.Equals(target)==false){
+			m_suspiciousSoundPosition = Global.ClonePoint(target);
+			SetTarget(m_suspiciousSoundPosition,SUPER_STATE_CHECK);
 		}
 		
 	}
 	public override void RecoverActions(){
 		base.RecoverActions();
-		m_isSuspiciousSound = Vector3.zero;
+		m_suspiciousSoundPosition = Vector3.zero;
 		m_stayTemporally = false;
 		ChangeAnimation(Enemy.ANIMATION_IDLE,true);
 	}
@@ -736,7 +736,7 @@ public class Enemy : Actor, IUnit
 	override public void SuperLogic() {
 		//Dont put anything above this line
 		RunKillMe ();
-		float distanceSqrt=DetectPlayer (false);
+		float distance=DetectPlayer (false);
 
 		m_superIterator = (m_superIterator >= 100) ? m_superIterator : ++m_superIterator;
 
@@ -904,7 +904,7 @@ public class Enemy : Actor, IUnit
 						RecoverActions();
 					}
 				}
-				m_isSuspiciousSound=Vector3.zero;
+				m_suspiciousSoundPosition=Vector3.zero;
 				
 			}
 			break;
@@ -994,7 +994,7 @@ public class Enemy : Actor, IUnit
 			break;
 		}
 		if (m_superState != SUPER_STATE_DIE && m_superState != SUPER_STATE_FALL && m_superState != SUPER_STATE_FREE && m_superState != SUPER_STATE_DAMAGE&&m_superState!=SUPER_STATE_GAMEOVER) {
-			CheckForPlayer(distanceSqrt,false);
+			CheckForPlayer(distance,false);
 			DetectEnemyDeath();
 			DisplayVision(WorldEngine.Instance.LayerMaskHoleNumber);
 

@@ -91,7 +91,7 @@ public class Warlock : Enemy, IUnit
 			{
 				m_goalTargetAttack = Global.ClonePoint(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position);
 				m_goalTargetAttack.y = Character.transform.position.y;
-				SetTarget(m_goalTargetAttack,2);
+				SetTarget(m_goalTargetAttack,STATE_FOLLOW);
 
 			}			
 			else if(WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform || m_stayQuietInPlace)
@@ -149,8 +149,8 @@ public class Warlock : Enemy, IUnit
 
 						if(m_followAttack == false)
 						{
-							// The 100 passed here reaches the fireball as its speed factor,
-							// 100/100 giving the base speed.
+							// 100 is the item id of the warlock's fireball; m_speedAttack
+							// reaches it as its speed factor, 100 giving the base speed.
 							WorldEngine.Instance.MyGameBoard.AddItem(Character,
 								100,
 								Character.transform.position,
