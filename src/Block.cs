@@ -140,7 +140,7 @@ public class Block : Actor, IUnit {
 		// Only cell content 0, 6 or 9 lets the push start. An out-of-bounds cell also passes, so
 		// the block can slide off the board.
 		int valueCheck = PathFindingMatrix.Instance.GetCellContent((int)posMatrixNextToPlayer.x, (int)posMatrixNextToPlayer.y, 0);
-		if (valueCheck!=0 && valueCheck!=6 && valueCheck!=9 &&
+		if (valueCheck!=PathFindingMatrix.CELL_EMPTY && valueCheck!=PathFindingMatrix.CELL_COLLISION_HOLE && valueCheck!=PathFindingMatrix.CELL_COLLISION_TRANSPORT &&
 			!PathFindingMatrix.Instance.OutOfBoundaries((int)posMatrixNextToPlayer.x, (int)posMatrixNextToPlayer.y, 0)){
 			return  false;
 		}
@@ -358,8 +358,8 @@ public class Block : Actor, IUnit {
 
 		// At the end of a transport, a hole cell (content 6) gives the short falling delay. A
 		// block already falling gets physics turned on again.
-		if (valueCheck==6 || m_state==STATE_FALLING){
-			if (valueCheck==6){
+		if (valueCheck==PathFindingMatrix.CELL_COLLISION_HOLE || m_state==STATE_FALLING){
+			if (valueCheck==PathFindingMatrix.CELL_COLLISION_HOLE){
 				m_targetBlock = Character.transform.position;
 				ChangeState(STATE_PROCESS_OF_FALLING);
 			}else{

@@ -105,7 +105,7 @@ public class Chest : Actor, IUnit {
 		// The y and z cell indices are swapped on purpose, because the matrix takes (x, z, level).
 		Vector3 posMatrix = new Vector3(xPosMatrix, zPosMatrix, yPosMatrix);
 		Debug.Log("Chest::OpenChest::posMatrix=" + posMatrix.ToString());
-		PathFindingMatrix.Instance.SetContentCollisionCell(posMatrix, 1);
+		PathFindingMatrix.Instance.SetContentCollisionCell(posMatrix, PathFindingMatrix.CELL_COLLISION);
 
 		// Retagging makes an opened chest block pushed blocks as a static object rather than as a
 		// CHEST.

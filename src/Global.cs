@@ -946,7 +946,7 @@ public class Global
 		
 		// The matrix is indexed as (x, z, y); -1 at the goal cell means it can't be reached, so no
 		// search runs.
-		if (PathFindingMatrix.Instance.GetCellContent(finalPosXMatrix, finalPosZMatrix, finalPosYMatrix) == -1){
+		if (PathFindingMatrix.Instance.GetCellContent(finalPosXMatrix, finalPosZMatrix, finalPosYMatrix) == PathFindingMatrix.CELL_OUT){
 			return false;
 		} else {
 			List<Vector3> myPath = new List<Vector3>();
