@@ -620,9 +620,9 @@ public class ActionGame{
 								aux.y=int.Parse(coordinates[1]);
 								aux.z=int.Parse(coordinates[2]);
 								// The second argument differs between object tracking (1) and
-								// position tracking (99996); positions are taken raw, without
+								// position tracking (SUPER_STATE_GO); positions are taken raw, without
 								// FactorScale.
-								_actor.SetTarget(aux, 99996);
+								_actor.SetTarget(aux, Actor.SUPER_STATE_GO);
 								break;
 						}
 					}

@@ -702,7 +702,7 @@ public class Actor : StateManager
             ActionGame action = new ActionGame(this, null);
             action.Init(this, node, _yFixed);
 
-            if (action.Type == 0)
+            if (action.Type == ActionGame.TYPE_REFERENCE)
             {
                 statestring = action.Data;
                 index = m_states.IndexOf(statestring);
@@ -2051,7 +2051,7 @@ public class Actor : StateManager
     }//END RUNTIME
 
     /// <summary>
-    /// Runs every action at once with zero elapsed time, skipping types 10 and 13, and removes
+    /// Runs every action at once with zero elapsed time, skipping CAMERA and MESSAGE, and removes
     /// consumed ones in place.
     /// </summary>
     public void RunActionsByRequest()
@@ -2062,7 +2062,7 @@ public class Actor : StateManager
             {
                 ActionGame action = m_currentListActions[i];
                 //DO NOT APPLY GENERIC ACTION AT THIS POINT
-                if (action.Type != 10 && action.Type != 13)
+                if (action.Type != ActionGame.TYPE_CAMERA && action.Type != ActionGame.TYPE_MESSAGE)
                 {
                     action.Run(this, 0, Vector3.zero, false, m_collisionTypes);
                  
@@ -2079,7 +2079,7 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Removes every action of type 13 from the current list.
+    /// Removes every MESSAGE action from the current list.
     /// </summary>
     public void RemoveMessagesDoor()
     {
@@ -2088,7 +2088,7 @@ public class Actor : StateManager
             for (int i = 0; i < m_currentListActions.Count; i++)
             {
                 ActionGame action = m_currentListActions[i];
-                if (action.Type == 13)
+                if (action.Type == ActionGame.TYPE_MESSAGE)
                 {
                     m_currentListActions.RemoveAt(i);
                     //SUBSTration OF THE ARRAY

@@ -147,7 +147,7 @@ public class Granade:Generic,IUnit
 					m_timeAcum+=UnityEngine.Time.deltaTime;
 					if(m_timeAcum>2f)
 					{
-						WorldEngine.Instance.MyGameBoard.AddFxItem(3,Character.transform.position);
+						WorldEngine.Instance.MyGameBoard.AddFxItem(Skill.SKILL_GRANADE,Character.transform.position);
 						this.ChangeState(STATE_EXPLODE);		
 					}
 					break;

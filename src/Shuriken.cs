@@ -64,7 +64,7 @@ public class Shuriken:Generic,IUnit
 			if(collision.gameObject.GetComponent<Enemy>().Life>0)
 			{
 				collision.gameObject.GetComponent<Enemy>().KillMe(true);
-				WorldEngine.Instance.MyGameBoard.AddFxItem(5, collision.gameObject.transform.position);
+				WorldEngine.Instance.MyGameBoard.AddFxItem(Skill.SKILL_SHURIKEN, collision.gameObject.transform.position);
 				ChangeState(STATE_EXPLODE);
 			}
 			break;
