@@ -2432,16 +2432,16 @@ public class Actor : StateManager
 
         switch (m_directionTransport)
         {
-            case 1:
+            case Global.DIRECTION_LEFT:
                 direction = new Vector2(1.0f, 0.0f);
                 break;
-            case 2:
+            case Global.DIRECTION_RIGHT:
                 direction = new Vector2(-1.0f, 0.0f);
                 break;
-            case 100:
+            case Global.DIRECTION_UP:
                 direction = new Vector2(0.0f, -1.0f);
                 break;
-            case 200:
+            case Global.DIRECTION_DOWN:
                 direction = new Vector2(0.0f, 1.0f);
                 break;
         }

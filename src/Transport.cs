@@ -84,7 +84,7 @@ public class Transport : Actor, IUnit
 
                     // Unknown names such as QUIET are dropped, so with no valid direction the
                     // conveyor never moves anything.
-                    if (_dir != -1)
+                    if (_dir != Global.DIRECTION_NONE)
                     {
                         m_directions.Add(_dir);
                     }
@@ -177,19 +177,19 @@ public class Transport : Actor, IUnit
             case TYPE_DIRECTION_LEFT:
                 // Left and right are 1 and 2, up and down 100 and 200; ChangeDirectionAnimation
                 // maps them to 0, 180, 90 and 270 degrees.
-                return 1;
+                return Global.DIRECTION_LEFT;
 
             case TYPE_DIRECTION_RIGHT:
-                return 2;
+                return Global.DIRECTION_RIGHT;
 
             case TYPE_DIRECTION_UP:
-                return 100;
+                return Global.DIRECTION_UP;
 
             case TYPE_DIRECTION_DOWN:
-                return 200;
+                return Global.DIRECTION_DOWN;
 
             default:
-                return -1;
+                return Global.DIRECTION_NONE;
         }
     }
 
@@ -299,19 +299,19 @@ public class Transport : Actor, IUnit
 
         switch (m_directions[m_currentDirection])
         {
-            case 1:
+            case Global.DIRECTION_LEFT:
                 _angleFinal = 0f;
                 break;
 
-            case 2:
+            case Global.DIRECTION_RIGHT:
                 _angleFinal = 180;
                 break;
 
-            case 100:
+            case Global.DIRECTION_UP:
                 _angleFinal = 90;
                 break;
 
-            case 200:
+            case Global.DIRECTION_DOWN:
                 _angleFinal = 270;
                 break;
         }
