@@ -442,9 +442,9 @@ public class ActionGame{
 		//conditions are chincked in this format
 		//COORDINATES,69,97:RANGE:2 and STATE,OFF AND something
 		//get string with the conditions
-		string conditionsData=m_data.Substring(m_data.IndexOf("-CONDITIONS:")+TYPE_NUMBER,
+		string conditionsData=m_data.Substring(m_data.IndexOf("-CONDITIONS:")+12,
 										(m_data.IndexOf("-ACTIONS:"))-
-										(m_data.IndexOf("-CONDITIONS:")+TYPE_NUMBER));
+										(m_data.IndexOf("-CONDITIONS:")+12));
 		//split the conditions data
 		string[] newStringsConditions=conditionsData.Split(new char[]{'.'});
 		//fill the conditions

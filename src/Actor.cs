@@ -614,8 +614,7 @@ public class Actor : StateManager
         m_id = _id;
         m_type = _type;
         InitStates(_states);
-        // Life starts at the transport speed constant's value, 100.
-        m_life = SPEED_TRANSPORT;
+        m_life = 100;
         m_speedX = _speed;
         m_position = new Vector3(_pos.x, _pos.y, _pos.z);
         m_positionOrigin = new Vector3(_pos.x, _pos.y, _pos.z);
@@ -1707,7 +1706,7 @@ public class Actor : StateManager
                     float yawTargetInit = (float)(Math.Atan2((_target.z - Character.transform.position.z), (_target.x - Character.transform.position.x)) * Mathf.Rad2Deg);
                     // Random.Range(0, 100) yields 0..99, so -30 is chosen for 51..99 and +30
                     // otherwise.
-                    m_yawTarget = yawTargetInit + (UnityEngine.Random.Range(0, SPEED_TRANSPORT) > 50 ? -30 : 30);
+                    m_yawTarget = yawTargetInit + (UnityEngine.Random.Range(0, 100) > 50 ? -30 : 30);
                     m_iteratorAlerted++;
                 }
 

@@ -499,7 +499,7 @@ public class Global
 		return Mathf.Abs(objetive.x * normal.x + objetive.y * normal.z + rad);
 	}
 
-	public static void LogicAlineation(Actor target, Vector3 goal, float speedMovement, float speedRotation, bool _ignoreAlineation){ LogicAlineation(target, goal, speedMovement, speedRotation, _ignoreAlineation, Global.DIRECTION_UP); }
+	public static void LogicAlineation(Actor target, Vector3 goal, float speedMovement, float speedRotation, bool _ignoreAlineation){ LogicAlineation(target, goal, speedMovement, speedRotation, _ignoreAlineation, 100); }
 	/// <summary>
 	/// Steers an Actor toward goal, where goal.y holds the world z and goal.z holds the height.
 	/// Callers must pass goal in that swapped layout.
