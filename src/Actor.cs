@@ -73,7 +73,7 @@ public class Actor : StateManager
     protected Vector3 m_previousDirection;
 
     //BOOLEANS
-    protected bool m_collidesWithEnvirontment = true;
+    protected bool m_collidesWithEnvironment = true;
     protected bool m_isTiles = false;
     protected bool m_applyShorcuts = true;
     protected bool m_isSpeedModifier = false;
@@ -551,16 +551,16 @@ public class Actor : StateManager
         }
     }
 
-    public bool CollidesWithEnvirontment
+    public bool CollidesWithEnvironment
     {
         get
         {
-            return m_collidesWithEnvirontment;
+            return m_collidesWithEnvironment;
         }
 
         set
         {
-            m_collidesWithEnvirontment = value;
+            m_collidesWithEnvironment = value;
         }
     }
 
@@ -1353,7 +1353,7 @@ public class Actor : StateManager
     /// </summary>
     public bool ReachableTarget(Vector3 _posGoal)
     {
-        if (m_collidesWithEnvirontment == false)
+        if (m_collidesWithEnvironment == false)
         {
             return true;
         }
@@ -1540,7 +1540,7 @@ public class Actor : StateManager
         
         {
             bool collidesinwaypoints = false;
-            if ((m_waypoints == null && m_collidesWithEnvirontment) || m_recalculatePathfinding)
+            if ((m_waypoints == null && m_collidesWithEnvironment) || m_recalculatePathfinding)
             {
                 int i1 = (int)((posFinal.x) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
                 int j1 = (int)((posFinal.y) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
@@ -1801,7 +1801,7 @@ public class Actor : StateManager
 
         {
             bool collidesinwaypoints = false;
-            if ((m_waypoints == null && m_collidesWithEnvirontment) || m_recalculatePathfinding)
+            if ((m_waypoints == null && m_collidesWithEnvironment) || m_recalculatePathfinding)
             {
                 int i1 = (int)((posFinal.x) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
                 int j1 = (int)((posFinal.y) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
@@ -1992,7 +1992,7 @@ public class Actor : StateManager
 
 
                     //CHECK IF THE TARGET CAN BE REACHED
-                    if (m_currentAction.isGoAction() && m_collidesWithEnvirontment)
+                    if (m_currentAction.isGoAction() && m_collidesWithEnvironment)
                     {
                         if (m_currentAction.Waypoints == null && !CheckFreePathLayer(m_currentAction.getFinalPosition(this), WorldEngine.Instance.LayerMaskSwitchNumber))
                         {

@@ -68,7 +68,7 @@ public class Block : Actor, IUnit {
 		m_isAlignable = false;
 		m_checkCollisionView = false;
 
-		m_collidesWithEnvirontment = false;
+		m_collidesWithEnvironment = false;
 
 		m_isBurning = false;
 

@@ -25,7 +25,7 @@ public class FirePlatform : Actor, IUnit {
 		m_isAlignable = false;
 		m_checkCollisionView = false;
 
-		m_collidesWithEnvirontment = false;
+		m_collidesWithEnvironment = false;
 
 		gameObject.GetComponent<Collider>().isTrigger 		= true;
 		gameObject.GetComponent<Rigidbody>().isKinematic 	= true;

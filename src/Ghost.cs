@@ -16,7 +16,7 @@ public class Ghost : Enemy, IUnit {
 		base.Init(_id, _pos, _size, _speed, _type, _states, _data);
 		// Ignores walls and vision blocking so it drifts through the maze; it also cannot be
 		// crushed, moved or set on fire.
-		CollidesWithEnvirontment = false;
+		CollidesWithEnvironment = false;
 		CheckCollisionView = false;
 		IsBurning = false;
 		m_isCrashable = false;

@@ -36,7 +36,7 @@ public class Objecto : Actor, IUnit {
 		m_isAlignable = false;
 		m_checkCollisionView = false;
 		
-		m_collidesWithEnvirontment = false;
+		m_collidesWithEnvironment = false;
 
 		// Only a body driven by physics (not kinematic) can be transported.
 		if (Character.GetComponent<Rigidbody>()!=null && !Character.GetComponent<Rigidbody>().isKinematic){

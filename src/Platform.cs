@@ -40,7 +40,7 @@ public class Platform : Actor, IUnit
         base.Init(_id, _pos, _size, _speed, _type, _states, _data);
         m_isAlignable = false;
         m_checkCollisionView = false;
-        m_collidesWithEnvirontment = false;
+        m_collidesWithEnvironment = false;
         
         this.gameObject.GetComponent<Collider>().isTrigger = false;
 

@@ -66,7 +66,7 @@ public class Switch : Actor,IUnit
         base.Init(_id, _pos, _size, _speed, _type, _states, _data);
         m_isAlignable = false;
         m_checkCollisionView = false;
-        m_collidesWithEnvirontment = false;
+        m_collidesWithEnvironment = false;
         m_isBurning = false;
 
         m_nameObjectAction = new List<string>();

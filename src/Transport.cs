@@ -55,7 +55,7 @@ public class Transport : Actor, IUnit
         base.Init(_id, _pos, _size, _speed, _type, _states, _data);
         m_isAlignable = false;
         m_checkCollisionView = false;
-        m_collidesWithEnvirontment = false;
+        m_collidesWithEnvironment = false;
 
         this.gameObject.GetComponent<Collider>().isTrigger = false;
 
