@@ -75,7 +75,7 @@ public class Actor : StateManager
     //BOOLEANS
     protected bool m_collidesWithEnvironment = true;
     protected bool m_isTiles = false;
-    protected bool m_applyShorcuts = true;
+    protected bool m_applyShortcuts = true;
     protected bool m_isSpeedModifier = false;
     protected bool m_badShortCut = false;
     protected float m_factorSpeedModifier = 1.0f;
@@ -494,15 +494,15 @@ public class Actor : StateManager
         }
     }
 
-    public bool ApplyShorcuts
+    public bool ApplyShortcuts
     {
         get
         {
-            return m_applyShorcuts;
+            return m_applyShortcuts;
         }
         set
         {
-            m_applyShorcuts = value;
+            m_applyShortcuts = value;
         }
     }
 
@@ -1571,7 +1571,7 @@ public class Actor : StateManager
                     {
                         m_waypoints = new List<Vector3>();
                         
-                        PathFindingMatrix.Instance.SearchAStar(i2, k2, j2, i1, k1, j1, m_waypoints, true, m_collisionTypes, m_applyShorcuts, WorldEngine.Instance.LayerMaskSwitchNumber);
+                        PathFindingMatrix.Instance.SearchAStar(i2, k2, j2, i1, k1, j1, m_waypoints, true, m_collisionTypes, m_applyShortcuts, WorldEngine.Instance.LayerMaskSwitchNumber);
 
                         m_currentWaypoint = 0;
                         m_isAligned = false;

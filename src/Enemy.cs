@@ -204,7 +204,7 @@ public class Enemy : Actor, IUnit
 				case "BAD_SHORCUT":
 					m_badShortCut = bool.Parse(identifier[1]);
 					if(m_badShortCut){
-						m_applyShorcuts=false;
+						m_applyShortcuts=false;
 						m_rotationSpeed=20;
 					}
 					break;
@@ -547,7 +547,7 @@ public class Enemy : Actor, IUnit
 		toMatrix.z+=Size.z/2;
 		Global.SetPosition(Character.transform,toMatrix);
 
-		m_applyShorcuts = false;
+		m_applyShortcuts = false;
 		InitCollisionTypes (m_collisionTypesWithTransport);
 		for (int j=0; j<WaypointsRecorded.Count;j++) {
 			if(Global.CheckIsTherePathfinding(Character.transform.position, WaypointsRecorded[j],m_collisionTypesWithTransport)){
@@ -568,7 +568,7 @@ public class Enemy : Actor, IUnit
 	
 	public void RecoverPatrolIfAvailable()
 	{
-		m_applyShorcuts = true;
+		m_applyShortcuts = true;
 		InitCollisionTypes (m_collisionTypes);
 		for (int j=0; j<WaypointsRecorded.Count;j++) {
 			if(Global.CheckIsTherePathfinding(Character.transform.position, WaypointsRecorded[j],m_collisionTypes)){
