@@ -51,7 +51,7 @@ public class Player : Actor, IUnit {
 	protected Vector3 m_targetPosition = Vector3.zero;
 	protected bool m_applyJump;
 	protected int m_doorEntered = -1;
-	protected bool m_hastMoved;
+	protected bool m_hasMoved;
 	protected GameObject m_chestItem;
 	protected float m_timeAnimationItem = 1f;
 	protected VectorLine m_cable;
@@ -120,12 +120,12 @@ public class Player : Actor, IUnit {
 		}
 	}
 
-	public bool HastMoved {
+	public bool HasMoved {
 		get {
-			return this.m_hastMoved;
+			return this.m_hasMoved;
 		}
 		set {
-			this.m_hastMoved = value;
+			this.m_hasMoved = value;
 		}
 	}
 
@@ -782,7 +782,7 @@ public class Player : Actor, IUnit {
 		case Player.SUPER_STATE_GO:
 
 			// This is set on any walk, so it records that the player has moved at least once.
-			m_hastMoved=true;
+			m_hasMoved=true;
 			this.GoTarget(WorldEngine.Instance.LayerMaskPlayer);
 			if(m_animation!=Player.ANIMATION_WALK){
 				ChangeAnimation(Player.ANIMATION_WALK,true);

@@ -136,7 +136,7 @@ public class Skeleton : Enemy, IUnit
 			float distance = Global.IsInsideCone(this,WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,m_viewDistance,m_angleView);
 			string tag = Global.GetTagCollisionPath(WorldEngine.Instance.MyGameBoard.MyPlayer.transform.position,Character.transform.position,new int[]{WorldEngine.Instance.LayerMaskHoleNumber});
 
-			if(distance < m_viewDistance && tag != "DOOR" && WorldEngine.Instance.MyGameBoard.MyPlayer.HastMoved) 
+			if(distance < m_viewDistance && tag != "DOOR" && WorldEngine.Instance.MyGameBoard.MyPlayer.HasMoved) 
 			{
 
 				// A visible but unreachable player falls through to the final -1.
