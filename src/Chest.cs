@@ -26,8 +26,8 @@ public class Chest : Actor, IUnit {
 	/// <summary>
 	/// -1 means the level data gave no count.
 	/// </summary>
-	private int m_treausureUnits = -1;
-	public int TreausureUnits{get{return m_treausureUnits;}}
+	private int m_treasureUnits = -1;
+	public int TreasureUnits{get{return m_treasureUnits;}}
 	#endregion
 
 	public Chest(){
@@ -51,7 +51,7 @@ public class Chest : Actor, IUnit {
 			string[] pars = _data.Split(',');
 			m_typeChest = pars[0];
 			if (pars.Length>1){
-				m_treausureUnits = int.Parse(pars[1]);
+				m_treasureUnits = int.Parse(pars[1]);
 			}
 		}
 

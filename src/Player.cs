@@ -855,7 +855,7 @@ public class Player : Actor, IUnit {
 
 					//Check teleport only one time, if not teleport
 					if(!GameMapManager.Instance.HasBeenOpened(this.m_chestSelected.Id) && !(m_chestSelected.TypeChest == Chest.ACTOR_SUBTYPE_TELEPORT && GameDataManager.Instance.Teleport==true)) {
-						GameDataManager.Instance.OpenChestData(this.m_chestSelected.TypeChest, this.m_chestSelected.TreausureUnits);
+						GameDataManager.Instance.OpenChestData(this.m_chestSelected.TypeChest, this.m_chestSelected.TreasureUnits);
 					}
 					//if is teleport change by GOLD
 					else {
