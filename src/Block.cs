@@ -31,7 +31,7 @@ public class Block : Actor, IUnit {
 	/// Counts trigger enters minus exits while transported; it is reset to zero each time a
 	/// transport starts.
 	/// </summary>
-	private int m_isCollidingWidthHole;
+	private int m_collisionsWithHole;
 
 	#region Properties
 	public bool OneMovement{
@@ -230,9 +230,9 @@ public class Block : Actor, IUnit {
 			// is no short delay as in the idle and moving states.
 			case STATE_TRANSPORT :
 				if (_isEnter){
-					m_isCollidingWidthHole++;
+					m_collisionsWithHole++;
 				}else{
-					m_isCollidingWidthHole--;
+					m_collisionsWithHole--;
 				}
 
 				switch(_name) {
@@ -339,7 +339,7 @@ public class Block : Actor, IUnit {
 		// Only the first transport call resets the hole counter and enters transport. Calls that
 		// come while the block is transported or falling keep their state.
 		if (m_state!=STATE_TRANSPORT && m_state!=STATE_FALLING && m_state!=STATE_PROCESS_OF_FALLING){
-			m_isCollidingWidthHole = 0;
+			m_collisionsWithHole = 0;
 
 			ChangeState(STATE_TRANSPORT);
 		}
