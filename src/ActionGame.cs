@@ -173,7 +173,7 @@ public class ActionGame{
 					zValue,
 					(int.Parse(_actionXML.Attributes["y"].Value))*GameLevelManager.Instance.FactorScale);
 		//Type
-		string auxType=_actionXML.Attributes["type"].Value;		
+		string typeName=_actionXML.Attributes["type"].Value;		
 		// An unknown type name yields -1, which matches no case in Run, so the action does
 		// nothing.
 		m_type=this.GetType(_actionXML.Attributes["type"].Value);
@@ -181,17 +181,17 @@ public class ActionGame{
 		m_time=int.Parse(_actionXML.Attributes["time"].Value);
 		// Only the timed types keep their duration in milliseconds; every other type takes zero
 		// time.
-		if(auxType!="GO" && auxType!="STAY" &&auxType!="LOOK" && auxType!="CAMERA" && auxType!="TRACK" && auxType!="SLEEP" && auxType!="RECALCULATE" && auxType!="ACTION" ){
+		if(typeName!="GO" && typeName!="STAY" &&typeName!="LOOK" && typeName!="CAMERA" && typeName!="TRACK" && typeName!="SLEEP" && typeName!="RECALCULATE" && typeName!="ACTION" ){
 			
 			m_time=0;
 		}
 		// SET always lasts 200 ms whatever the XML says.
-		if(auxType=="SET"){
+		if(typeName=="SET"){
 		
 			m_time=200;
 		}
 		//save waypoints
-		if(auxType=="GO" || auxType=="STAY" || auxType=="SET_POSITION"){
+		if(typeName=="GO" || typeName=="STAY" || typeName=="SET_POSITION"){
 		
 			// Recorded before any scaling of size, so the actor's list holds the raw scaled level
 			// points in file order.
@@ -347,11 +347,11 @@ public class ActionGame{
 			
 				return m_finalPosition;
 			}
-			float aux1=m_position.x;
-			float aux2=m_position.y+_actor.Size.y/2;
-			float aux3=m_position.z;
+			float finalX=m_position.x;
+			float finalY=m_position.y+_actor.Size.y/2;
+			float finalZ=m_position.z;
 			
-			m_finalPosition=new Vector3(aux1, aux2, aux3);
+			m_finalPosition=new Vector3(finalX, finalY, finalZ);
 			m_isFinalPosition=true;
 			return m_finalPosition;
 		}else{			
@@ -359,17 +359,17 @@ public class ActionGame{
 			
 				return m_finalPosition;
 			}
-			float aux1=m_position.x+_actor.Size.x/2;
-			float aux2=m_position.y+_actor.Size.y/2;
-			float aux3=m_position.z+_actor.Size.z/2;
+			float finalX=m_position.x+_actor.Size.x/2;
+			float finalY=m_position.y+_actor.Size.y/2;
+			float finalZ=m_position.z+_actor.Size.z/2;
 			
 			if(_actor.IsTiles){
-				aux1=m_position.x+_actor.Size.x/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
-				aux2=m_position.y;
-				aux3=m_position.z+_actor.Size.z/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
+				finalX=m_position.x+_actor.Size.x/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
+				finalY=m_position.y;
+				finalZ=m_position.z+_actor.Size.z/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
 			}
 			
-			m_finalPosition=new Vector3(aux1, aux2, aux3);
+			m_finalPosition=new Vector3(finalX, finalY, finalZ);
 			m_isFinalPosition=true;
 			return m_finalPosition;
 		}
@@ -385,11 +385,11 @@ public class ActionGame{
 			
 			return _reference;
 		}
-		float aux1=_reference.x+_actor.Size.x/2;
-		float aux2=_reference.y+_actor.Size.y/2;
-		float aux3=_reference.z+_actor.Size.z/2;
+		float finalX=_reference.x+_actor.Size.x/2;
+		float finalY=_reference.y+_actor.Size.y/2;
+		float finalZ=_reference.z+_actor.Size.z/2;
 		
-		m_finalPosition=new Vector3(aux1, aux2, aux3);
+		m_finalPosition=new Vector3(finalX, finalY, finalZ);
 		m_isFinalPosition=true;
 		return m_finalPosition;
 	}
@@ -747,9 +747,9 @@ public class ActionGame{
 					
 					m_isCompleted=true;
 					string[] fragmentos=m_data.Split(',');
-					int value1=int.Parse(fragmentos[0]);
-					int value2=int.Parse(fragmentos[1]);
-					WorldEngine.Instance.MyGameBoard.DestroySolidWall(value1, value2);
+					int wallX=int.Parse(fragmentos[0]);
+					int wallZ=int.Parse(fragmentos[1]);
+					WorldEngine.Instance.MyGameBoard.DestroySolidWall(wallX, wallZ);
 				}
 				return -1;
 				
