@@ -365,9 +365,9 @@ public class Player : Actor, IUnit {
 			return;
 		}
 
-		Vector2 matrixAux=new Vector2((int)(_target.x / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)), (int)(_target.z / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)));
+		Vector2 targetCell=new Vector2((int)(_target.x / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)), (int)(_target.z / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)));
 
-		if(!CanMoveBlock(matrixAux)){
+		if(!CanMoveBlock(targetCell)){
 			return;
 		}
 

@@ -121,10 +121,10 @@ public class Transport : Actor, IUnit
 
             if (_unitTransform != null)
             {
-                Transform _modelTransormform = _unitTransform.transform.Find("Model");
-                if (_modelTransormform != null)
+                Transform _modelTransform = _unitTransform.transform.Find("Model");
+                if (_modelTransform != null)
                 {
-                    m_units.Add(_modelTransormform);
+                    m_units.Add(_modelTransform);
                 }
             }
 
@@ -164,9 +164,9 @@ public class Transport : Actor, IUnit
             m_positionsTransport.Add(new Vector3(_vector.x + _cornerLeft.x, 0f, _vector.y + _cornerLeft.y));
 
             //X Y SON INVERTIDAS
-            Vector3 _aux = new Vector3(GameLevelManager.Instance.AdaptXCoordinate((_vector.x + _cornerLeft.x) * _cellWidth + _cellWidth / 2f), 
+            Vector3 _positionReal = new Vector3(GameLevelManager.Instance.AdaptXCoordinate((_vector.x + _cornerLeft.x) * _cellWidth + _cellWidth / 2f), 
                 this.Character.transform.position.y, (_vector.y + _cornerLeft.y) * _cellWidth + _cellWidth / 2f);
-            m_positionsReal.Add(_aux);
+            m_positionsReal.Add(_positionReal);
         }
     }
 
