@@ -1007,15 +1007,15 @@ public class Global
 	public static string GetFormattedTime(long _timestamp){
 		// The long is cut to int, so timestamps beyond int range wrap before formatting.
 		int totalTime = (int)_timestamp;
-		// Despite its name this holds whole minutes: total seconds / 60 with integer division, so
+		// Whole minutes: total seconds / 60 with integer division, so
 		// Floor does nothing. Example: 3725 s gives 62.
-		int currentSeconds = (int)Math.Floor((double)(totalTime/60));
+		int totalMinutes = (int)Math.Floor((double)(totalTime/60));
 		// Whole hours: 62 / 60 = 1. Hours are not wrapped at 24, so 100 hours prints "100".
-		int currentMinutes = (int)Math.Floor((double)(currentSeconds/60));
+		int totalHours = (int)Math.Floor((double)(totalMinutes/60));
 		// Seconds left after whole minutes: 3725 - 62*60 = 5, so 3725 prints "01:02:05". A
 		// negative timestamp gives negative parts and no zero padding works as intended.
-		int normalizedSeconds = totalTime - currentSeconds*60;
-		int normalizedMinutes = currentSeconds - currentMinutes*60;
+		int normalizedSeconds = totalTime - totalMinutes*60;
+		int normalizedMinutes = totalMinutes - totalHours*60;
 
 		string sSeconds;
 		if (normalizedSeconds < 10){
@@ -1032,10 +1032,10 @@ public class Global
 		}
 
 		string sHours;
-		if (currentMinutes < 10){
-			sHours = "0" + currentMinutes;
+		if (totalHours < 10){
+			sHours = "0" + totalHours;
 		} else {
-			sHours = string.Empty + currentMinutes;
+			sHours = string.Empty + totalHours;
 		}
 
 		return sHours +":"+ sMinutes +":"+ sSeconds;
