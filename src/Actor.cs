@@ -147,8 +147,8 @@ public class Actor : StateManager
 
     protected int m_lengthOfLineRenderer = 4;
     private float m_thetaScale = 0.01f;
-    protected Color m_c1 = Color.yellow;
-    protected Color m_c2 = Color.red;
+    protected Color m_colorStart = Color.yellow;
+    protected Color m_colorEnd = Color.red;
     private LineRenderer m_circleVisionLine;
     protected LineRenderer m_lineRenderer;
     protected LineRenderer m_lineRendererOverlap;
@@ -875,20 +875,20 @@ public class Actor : StateManager
             //VISION
             m_lineRenderer = Character.AddComponent<LineRenderer>();
             m_lineRenderer.material = WorldEngine.Instance.MaterialWhite;
-            Color c3 = new Color(1, 1, 1, 0.2f);
+            Color colorVision = new Color(1, 1, 1, 0.2f);
             switch (GameLevelManager.Instance.Theme)
             {
                 case 0:
-                    c3 = new Color(1, 1, 1, 0.2f);
+                    colorVision = new Color(1, 1, 1, 0.2f);
                 break;
                 case 3:
-                    c3 = new Color(1, 1, 1, 0.15f);
+                    colorVision = new Color(1, 1, 1, 0.15f);
                     break;
                 default:
-                    c3 = new Color(1, 1, 1, 0.08f);
+                    colorVision = new Color(1, 1, 1, 0.08f);
                     break;
             }
-            m_lineRenderer.SetColors(c3, c3);
+            m_lineRenderer.SetColors(colorVision, colorVision);
             m_lineRenderer.SetWidth(width * GameLevelManager.Instance.FactorScale, width * GameLevelManager.Instance.FactorScale);
             m_lineRenderer.SetVertexCount(m_sizeTotalPoints);
 
@@ -896,16 +896,16 @@ public class Actor : StateManager
             GameObject redLine = NGUITools.AddChild(Character, WorldEngine.Instance.objectNothing);
             m_lineRendererOverlap = redLine.AddComponent<LineRenderer>();            
             m_lineRendererOverlap.material = WorldEngine.Instance.MaterialRed;
-            Color c3ol;
+            Color colorOverlap;
             if(m_isWolf)
             {
-                c3ol = new Color(1, 0, 0, 0.014f);
+                colorOverlap = new Color(1, 0, 0, 0.014f);
             }
             else
             {
-                c3ol = new Color(1, 0, 0, 0.055f);
+                colorOverlap = new Color(1, 0, 0, 0.055f);
             }
-            m_lineRendererOverlap.SetColors(c3ol, c3ol);
+            m_lineRendererOverlap.SetColors(colorOverlap, colorOverlap);
             m_lineRendererOverlap.SetWidth(width * GameLevelManager.Instance.FactorScale, width * GameLevelManager.Instance.FactorScale);
             m_lineRendererOverlap.SetVertexCount(m_sizeTotalPoints);
         }
@@ -917,7 +917,7 @@ public class Actor : StateManager
         {
             m_lineRenderer = this.gameObject.AddComponent<LineRenderer>();
             m_lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
-            m_lineRenderer.SetColors(m_c1, m_c2);
+            m_lineRenderer.SetColors(m_colorStart, m_colorEnd);
             m_lineRenderer.SetWidth(10 * GameLevelManager.Instance.FactorScale, 10 * GameLevelManager.Instance.FactorScale);
             m_lineRenderer.SetVertexCount(4);
         }
@@ -998,8 +998,8 @@ public class Actor : StateManager
                 //NORMAL BEHAVIOUR
                 if (m_enableCollisionVision)
                 {
-                    Vector3 temp = Global.GetCollisionPoint(startInit, Character.transform.position, new int[]{_layerMask});
-                    if (!temp.Equals(Vector3.zero))
+                    Vector3 hitStart = Global.GetCollisionPoint(startInit, Character.transform.position, new int[]{_layerMask});
+                    if (!hitStart.Equals(Vector3.zero))
                     {
 
                         SetLinePosition(_line, iteratorPoint, startInit);
@@ -1013,10 +1013,10 @@ public class Actor : StateManager
 
                         Vector3 end = posfinal + Character.transform.position;
                         end.y = _yPos;                        
-                        Vector3 temp2 = Global.GetCollisionPoint(end, Character.transform.position, new int[]{_layerMask});
-                        if (!temp2.Equals(Vector3.zero))
+                        Vector3 hitEnd = Global.GetCollisionPoint(end, Character.transform.position, new int[]{_layerMask});
+                        if (!hitEnd.Equals(Vector3.zero))
                         {
-                            end = temp2;
+                            end = hitEnd;
                         }
                         end.y = _yPos;
                         SetLinePosition(_line, iteratorPoint + 1, end);
