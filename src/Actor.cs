@@ -2698,21 +2698,21 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Type 2 uses the cracker marker and 3 the bomb marker, each created once; other types reuse
+    /// SKILL_CRACKERS uses the cracker marker and SKILL_GRANADE the bomb marker, each created once; other types reuse
     /// whichever marker was last chosen.
     /// </summary>
     public void DrawAreaItem(Vector3 _position, float _radius, int _type, bool _enable)
     {
         switch(_type)
         {
-            case 2:
+            case Skill.SKILL_CRACKERS:
                 if (m_shadowCracker == null)
                 {                    
                     m_shadowCracker = (GameObject)UnityEngine.Object.Instantiate(WorldEngine.Instance.ShadowCracker, Vector3.zero, new Quaternion(0, 0, 0, 0));
                 }
                 m_shadowReferenceItem = m_shadowCracker;
                 break;
-            case 3:
+            case Skill.SKILL_GRANADE:
                 if (m_shadowBomb == null)
                 {                    
                     m_shadowBomb = (GameObject)UnityEngine.Object.Instantiate(WorldEngine.Instance.ShadowBomb, Vector3.zero, new Quaternion(0, 0, 0, 0));
