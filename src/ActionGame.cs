@@ -868,7 +868,7 @@ public class ActionGame{
 					end=getFinalPosition(_actor, end);
 					// The duration is split evenly per waypoint, e.g. 2000 ms over 4 waypoints
 					// gives 500 ms each; the last waypoint is held until the list-end check.
-					float fraccion=((float)m_time)/((float)m_waypoints.Count);
+					float fraccion=((float)m_time)/m_waypoints.Count;
 					m_timeAcumFraction+=Time.deltaTime*1000;
 					if(m_timeAcumFraction>=fraccion){
 					
@@ -909,7 +909,7 @@ public class ActionGame{
 				
 				float distanceToGo=0;
 				if(m_waypoints!=null)
-					distanceToGo=(_time-m_timeAcumWaypoint)*(m_totalDistanceWaypoint)/(((float)m_time)/((float)m_waypoints.Count));
+					distanceToGo=(_time-m_timeAcumWaypoint)*(m_totalDistanceWaypoint)/(((float)m_time)/m_waypoints.Count);
 				else{
 				
 					start=new Vector3(_pos.x, _pos.y, _pos.z);

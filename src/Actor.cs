@@ -2474,7 +2474,7 @@ public class Actor : StateManager
         float currentSpeed = SPEED_TRANSPORT * m_factorSpeedTransport * GameLevelManager.Instance.FactorScale;
 
         Vector3 posTarget = new Vector3(m_positionTarget.x, 0.0f, m_positionTarget.z);
-        Global.MoveActorToTarget(this, posTarget, (float)(currentSpeed));
+        Global.MoveActorToTarget(this, posTarget, currentSpeed);
     }
     #endregion 
 

@@ -334,8 +334,6 @@ public class Block : Actor, IUnit {
 
 	#region Transport
 	public override bool ApplyTransport(Vector3 _position, Vector3 _posmatrix, int _direction, float _factorSpeedTransport){
-		int direction = _direction;
-
 		// Only the first transport call resets the hole counter and enters transport. Calls that
 		// come while the block is transported or falling keep their state.
 		if (m_state!=STATE_TRANSPORT && m_state!=STATE_FALLING && m_state!=STATE_PROCESS_OF_FALLING){
@@ -344,7 +342,7 @@ public class Block : Actor, IUnit {
 			ChangeState(STATE_TRANSPORT);
 		}
 
-		return base.ApplyTransport(_position, _posmatrix, direction, _factorSpeedTransport);
+		return base.ApplyTransport(_position, _posmatrix, _direction, _factorSpeedTransport);
 	}
 	public override void GoalTransportReached(){
 		base.GoalTransportReached();

@@ -882,7 +882,7 @@ public class Player : Actor, IUnit {
 
 			if(m_superIterator==1){
 				
-				((Component)WorldEngine.Instance.MyInterface).gameObject.SetActive(false);
+				WorldEngine.Instance.MyInterface.gameObject.SetActive(false);
 
 				SoundController.Instance.PlaySoundFXGroan();
 				WorldEngine.Instance.BloodEffect.GetComponent<BloodEffect>().Show();
