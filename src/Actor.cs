@@ -99,7 +99,7 @@ public class Actor : StateManager
 
     protected Vector3 m_lastPos = Vector3.zero; 
     protected bool m_thereIsLastPos = false;
-    protected bool m_notInitedYet = false;
+    protected bool m_lastPosInited = false;
     protected Vector3 m_initialPosition;
 
     //ANIMATION
@@ -1201,9 +1201,9 @@ public class Actor : StateManager
                 m_completeActions++;
                 ConsumeActions();
             }
-            else if(!m_thereIsLastPos && !m_notInitedYet)
+            else if(!m_thereIsLastPos && !m_lastPosInited)
             {
-                m_notInitedYet = true;
+                m_lastPosInited = true;
                 m_thereIsLastPos = true;
                 m_lastPos = new Vector3(m_initialPosition.x, m_initialPosition.y, m_initialPosition.z);
             }
