@@ -56,7 +56,7 @@ public class Cracker : Generic, IUnit
 		m_targetItem = (Vector3)_list[0];
 		// Noise and fire radius is five cells, scaled to level size; e.g. cell width 2 and scale 1
 		// give 10 units.
-		m_radius = 5 * GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
+		m_radius = UNITS_RANGE * GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
 
 		// Model is hidden during the short wind-up before the throw.
 		m_model.SetActive(false);
@@ -104,7 +104,7 @@ public class Cracker : Generic, IUnit
 			{
 				m_timeAcum += Time.deltaTime;
 				// After 0.3 s of wind-up the model reappears and the throw starts.
-				if(m_timeAcum>0.3f)
+				if(m_timeAcum>Global.TIME_TO_ACTION_ITEM)
 				{	
 					m_model.SetActive(true);
 					ParabolicThrow(m_targetItem);

@@ -132,7 +132,7 @@ public class Granade:Generic,IUnit
 				// m_timeAcum is assumed to be reset by ChangeState, since each state counts its
 				// own delay from zero.
 				m_timeAcum+=UnityEngine.Time.deltaTime;
-				if(m_timeAcum>0.3f)
+				if(m_timeAcum>Global.TIME_TO_ACTION_ITEM)
 				{
 					m_model.SetActive(true);
 					ParabolicThrow(m_targetItem);

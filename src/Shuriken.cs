@@ -87,7 +87,7 @@ public class Shuriken:Generic,IUnit
 
 			case STATE_PREPARE:				
 				m_timeAcum+=UnityEngine.Time.deltaTime;
-				if(m_timeAcum>0.3f)
+				if(m_timeAcum>Global.TIME_TO_ACTION_ITEM)
 				{	
 					// Starts from the spot saved when it was thrown, not from the spot where it
 					// was parked.

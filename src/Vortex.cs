@@ -79,7 +79,7 @@ public class Vortex:Generic,IUnit
 
 			case STATE_PREPARE:				
 				m_timeAcum+=UnityEngine.Time.deltaTime;
-				if(m_timeAcum>0.3f)
+				if(m_timeAcum>Global.TIME_TO_ACTION_ITEM)
 				{	
 					Character.transform.position=m_origenItem;
 					ChangeState(STATE_RUN);
