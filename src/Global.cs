@@ -423,10 +423,10 @@ public class Global
 	
 	/// <summary>
 	/// Signed distance of a point from the vertical plane through pos that contains the facing
-	/// direction yaw (radians). The sign tells which side of the facing line objetive lies on;
+	/// direction yaw (radians). The sign tells which side of the facing line objective lies on;
 	/// callers turn toward that side.
 	/// </summary>
-	public static float AskDirectionPoint(Vector2 pos, float yaw, Vector2 objetive){
+	public static float AskDirectionPoint(Vector2 pos, float yaw, Vector2 objective){
 		Vector3 pos1 = new Vector3(pos.x, 0, pos.y);
 		Vector3 pos2 = new Vector3(pos.x + Mathf.Cos(yaw), 0, pos.y + Mathf.Sin(yaw));
 		// pos3 is straight above pos, so the plane built from the yaw direction and this up vector
@@ -462,14 +462,14 @@ public class Global
 					
 	    float rad = - (normal.x * pos1.x + normal.y * pos1.y + normal.z * pos1.z);
 
-		// objetive.y is treated as world z, matching the (x, z) layout of pos1.
-		return (objetive.x * normal.x + objetive.y * normal.z + rad);
+		// objective.y is treated as world z, matching the (x, z) layout of pos1.
+		return (objective.x * normal.x + objective.y * normal.z + rad);
 	}
 	
-	public static float GetDistancePlanePoint(Vector2 pos, float yaw, Vector2 objetive){
+	public static float GetDistancePlanePoint(Vector2 pos, float yaw, Vector2 objective){
 		Vector3 pos1 = new Vector3(pos.x, 0, pos.y);
 		// Same as AskDirectionPoint but with the facing turned 90 degrees, so the absolute result
-		// is the distance of objetive ahead of or behind pos along the facing.
+		// is the distance of objective ahead of or behind pos along the facing.
 		Vector3 pos2 = new Vector3(pos.x + Mathf.Cos(yaw + (Mathf.PI*0.5f)), 0, pos.y + Mathf.Sin(yaw + (Mathf.PI*0.5f)));
 		Vector3 pos3 = new Vector3(pos.x, 1, pos.y);
 					
@@ -496,7 +496,7 @@ public class Global
 		}
 					
 	    float rad = - (normal.x * pos1.x + normal.y * pos1.y + normal.z * pos1.z);
-		return Mathf.Abs(objetive.x * normal.x + objetive.y * normal.z + rad);
+		return Mathf.Abs(objective.x * normal.x + objective.y * normal.z + rad);
 	}
 
 	public static void LogicAlineation(Actor target, Vector3 goal, float speedMovement, float speedRotation, bool _ignoreAlineation){ LogicAlineation(target, goal, speedMovement, speedRotation, _ignoreAlineation, 100); }
