@@ -85,9 +85,9 @@ public class Objecto : Actor, IUnit {
 			}
 			// A ray cast 100 units straight down finds the ground. The shadow sits one scaled unit
 			// above it so it does not flicker against the ground.
-			Vector3 posible = Global.GetCollisionPoint(m_character.transform.position+Vector3.down*100, m_character.transform.position);
+			Vector3 groundPoint = Global.GetCollisionPoint(m_character.transform.position+Vector3.down*100, m_character.transform.position);
 			Vector3 shadowPositionCenter = new Vector3(m_character.transform.position.x,
-			                                           posible.y + 1f*GameLevelManager.Instance.FactorScale,
+			                                           groundPoint.y + 1f*GameLevelManager.Instance.FactorScale,
 			                                           m_character.transform.position.z);
 			Global.SetPosition(m_shadow.transform, shadowPositionCenter);
 		}
