@@ -173,7 +173,7 @@ public class ActionGame{
 					zValue,
 					(int.Parse(_actionXML.Attributes["y"].Value))*GameLevelManager.Instance.FactorScale);
 		//Type
-		string auxType=_actionXML.Attributes["type"].Value;		
+		string typeName=_actionXML.Attributes["type"].Value;		
 		// An unknown type name yields -1, which matches no case in Run, so the action does
 		// nothing.
 		m_type=this.GetType(_actionXML.Attributes["type"].Value);
@@ -181,17 +181,17 @@ public class ActionGame{
 		m_time=int.Parse(_actionXML.Attributes["time"].Value);
 		// Only the timed types keep their duration in milliseconds; every other type takes zero
 		// time.
-		if(auxType!="GO" && auxType!="STAY" &&auxType!="LOOK" && auxType!="CAMERA" && auxType!="TRACK" && auxType!="SLEEP" && auxType!="RECALCULATE" && auxType!="ACTION" ){
+		if(typeName!="GO" && typeName!="STAY" &&typeName!="LOOK" && typeName!="CAMERA" && typeName!="TRACK" && typeName!="SLEEP" && typeName!="RECALCULATE" && typeName!="ACTION" ){
 			
 			m_time=0;
 		}
 		// SET always lasts 200 ms whatever the XML says.
-		if(auxType=="SET"){
+		if(typeName=="SET"){
 		
 			m_time=200;
 		}
 		//save waypoints
-		if(auxType=="GO" || auxType=="STAY" || auxType=="SET_POSITION"){
+		if(typeName=="GO" || typeName=="STAY" || typeName=="SET_POSITION"){
 		
 			// Recorded before any scaling of size, so the actor's list holds the raw scaled level
 			// points in file order.
@@ -347,11 +347,11 @@ public class ActionGame{
 			
 				return m_finalPosition;
 			}
-			float aux1=m_position.x;
-			float aux2=m_position.y+_actor.Size.y/2;
-			float aux3=m_position.z;
+			float finalX=m_position.x;
+			float finalY=m_position.y+_actor.Size.y/2;
+			float finalZ=m_position.z;
 			
-			m_finalPosition=new Vector3(aux1, aux2, aux3);
+			m_finalPosition=new Vector3(finalX, finalY, finalZ);
 			m_isFinalPosition=true;
 			return m_finalPosition;
 		}else{			
@@ -359,17 +359,17 @@ public class ActionGame{
 			
 				return m_finalPosition;
 			}
-			float aux1=m_position.x+_actor.Size.x/2;
-			float aux2=m_position.y+_actor.Size.y/2;
-			float aux3=m_position.z+_actor.Size.z/2;
+			float finalX=m_position.x+_actor.Size.x/2;
+			float finalY=m_position.y+_actor.Size.y/2;
+			float finalZ=m_position.z+_actor.Size.z/2;
 			
 			if(_actor.IsTiles){
-				aux1=m_position.x+_actor.Size.x/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
-				aux2=m_position.y;
-				aux3=m_position.z+_actor.Size.z/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
+				finalX=m_position.x+_actor.Size.x/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
+				finalY=m_position.y;
+				finalZ=m_position.z+_actor.Size.z/2+GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale/2;
 			}
 			
-			m_finalPosition=new Vector3(aux1, aux2, aux3);
+			m_finalPosition=new Vector3(finalX, finalY, finalZ);
 			m_isFinalPosition=true;
 			return m_finalPosition;
 		}
@@ -385,11 +385,11 @@ public class ActionGame{
 			
 			return _reference;
 		}
-		float aux1=_reference.x+_actor.Size.x/2;
-		float aux2=_reference.y+_actor.Size.y/2;
-		float aux3=_reference.z+_actor.Size.z/2;
+		float finalX=_reference.x+_actor.Size.x/2;
+		float finalY=_reference.y+_actor.Size.y/2;
+		float finalZ=_reference.z+_actor.Size.z/2;
 		
-		m_finalPosition=new Vector3(aux1, aux2, aux3);
+		m_finalPosition=new Vector3(finalX, finalY, finalZ);
 		m_isFinalPosition=true;
 		return m_finalPosition;
 	}
@@ -442,9 +442,9 @@ public class ActionGame{
 		//conditions are chincked in this format
 		//COORDINATES,69,97:RANGE:2 and STATE,OFF AND something
 		//get string with the conditions
-		string conditionsData=m_data.Substring(m_data.IndexOf("-CONDITIONS:")+TYPE_NUMBER,
+		string conditionsData=m_data.Substring(m_data.IndexOf("-CONDITIONS:")+12,
 										(m_data.IndexOf("-ACTIONS:"))-
-										(m_data.IndexOf("-CONDITIONS:")+TYPE_NUMBER));
+										(m_data.IndexOf("-CONDITIONS:")+12));
 		//split the conditions data
 		string[] newStringsConditions=conditionsData.Split(new char[]{'.'});
 		//fill the conditions
@@ -620,9 +620,9 @@ public class ActionGame{
 								aux.y=int.Parse(coordinates[1]);
 								aux.z=int.Parse(coordinates[2]);
 								// The second argument differs between object tracking (1) and
-								// position tracking (99996); positions are taken raw, without
+								// position tracking (SUPER_STATE_GO); positions are taken raw, without
 								// FactorScale.
-								_actor.SetTarget(aux, 99996);
+								_actor.SetTarget(aux, Actor.SUPER_STATE_GO);
 								break;
 						}
 					}
@@ -747,9 +747,9 @@ public class ActionGame{
 					
 					m_isCompleted=true;
 					string[] fragmentos=m_data.Split(',');
-					int value1=int.Parse(fragmentos[0]);
-					int value2=int.Parse(fragmentos[1]);
-					WorldEngine.Instance.MyGameBoard.DestroySolidWall(value1, value2);
+					int wallX=int.Parse(fragmentos[0]);
+					int wallZ=int.Parse(fragmentos[1]);
+					WorldEngine.Instance.MyGameBoard.DestroySolidWall(wallX, wallZ);
 				}
 				return -1;
 				
@@ -868,7 +868,7 @@ public class ActionGame{
 					end=getFinalPosition(_actor, end);
 					// The duration is split evenly per waypoint, e.g. 2000 ms over 4 waypoints
 					// gives 500 ms each; the last waypoint is held until the list-end check.
-					float fraccion=((float)m_time)/((float)m_waypoints.Count);
+					float fraccion=((float)m_time)/m_waypoints.Count;
 					m_timeAcumFraction+=Time.deltaTime*1000;
 					if(m_timeAcumFraction>=fraccion){
 					
@@ -909,7 +909,7 @@ public class ActionGame{
 				
 				float distanceToGo=0;
 				if(m_waypoints!=null)
-					distanceToGo=(_time-m_timeAcumWaypoint)*(m_totalDistanceWaypoint)/(((float)m_time)/((float)m_waypoints.Count));
+					distanceToGo=(_time-m_timeAcumWaypoint)*(m_totalDistanceWaypoint)/(((float)m_time)/m_waypoints.Count);
 				else{
 				
 					start=new Vector3(_pos.x, _pos.y, _pos.z);

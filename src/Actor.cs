@@ -73,9 +73,9 @@ public class Actor : StateManager
     protected Vector3 m_previousDirection;
 
     //BOOLEANS
-    protected bool m_collidesWithEnvirontment = true;
+    protected bool m_collidesWithEnvironment = true;
     protected bool m_isTiles = false;
-    protected bool m_applyShorcuts = true;
+    protected bool m_applyShortcuts = true;
     protected bool m_isSpeedModifier = false;
     protected bool m_badShortCut = false;
     protected float m_factorSpeedModifier = 1.0f;
@@ -99,7 +99,7 @@ public class Actor : StateManager
 
     protected Vector3 m_lastPos = Vector3.zero; 
     protected bool m_thereIsLastPos = false;
-    protected bool m_notInitedYet = false;
+    protected bool m_lastPosInited = false;
     protected Vector3 m_initialPosition;
 
     //ANIMATION
@@ -147,8 +147,8 @@ public class Actor : StateManager
 
     protected int m_lengthOfLineRenderer = 4;
     private float m_thetaScale = 0.01f;
-    protected Color m_c1 = Color.yellow;
-    protected Color m_c2 = Color.red;
+    protected Color m_colorStart = Color.yellow;
+    protected Color m_colorEnd = Color.red;
     private LineRenderer m_circleVisionLine;
     protected LineRenderer m_lineRenderer;
     protected LineRenderer m_lineRendererOverlap;
@@ -494,15 +494,15 @@ public class Actor : StateManager
         }
     }
 
-    public bool ApplyShorcuts
+    public bool ApplyShortcuts
     {
         get
         {
-            return m_applyShorcuts;
+            return m_applyShortcuts;
         }
         set
         {
-            m_applyShorcuts = value;
+            m_applyShortcuts = value;
         }
     }
 
@@ -551,16 +551,16 @@ public class Actor : StateManager
         }
     }
 
-    public bool CollidesWithEnvirontment
+    public bool CollidesWithEnvironment
     {
         get
         {
-            return m_collidesWithEnvirontment;
+            return m_collidesWithEnvironment;
         }
 
         set
         {
-            m_collidesWithEnvirontment = value;
+            m_collidesWithEnvironment = value;
         }
     }
 
@@ -614,8 +614,7 @@ public class Actor : StateManager
         m_id = _id;
         m_type = _type;
         InitStates(_states);
-        // Life starts at the transport speed constant's value, 100.
-        m_life = SPEED_TRANSPORT;
+        m_life = 100;
         m_speedX = _speed;
         m_position = new Vector3(_pos.x, _pos.y, _pos.z);
         m_positionOrigin = new Vector3(_pos.x, _pos.y, _pos.z);
@@ -702,7 +701,7 @@ public class Actor : StateManager
             ActionGame action = new ActionGame(this, null);
             action.Init(this, node, _yFixed);
 
-            if (action.Type == 0)
+            if (action.Type == ActionGame.TYPE_REFERENCE)
             {
                 statestring = action.Data;
                 index = m_states.IndexOf(statestring);
@@ -876,20 +875,20 @@ public class Actor : StateManager
             //VISION
             m_lineRenderer = Character.AddComponent<LineRenderer>();
             m_lineRenderer.material = WorldEngine.Instance.MaterialWhite;
-            Color c3 = new Color(1, 1, 1, 0.2f);
+            Color colorVision = new Color(1, 1, 1, 0.2f);
             switch (GameLevelManager.Instance.Theme)
             {
                 case 0:
-                    c3 = new Color(1, 1, 1, 0.2f);
+                    colorVision = new Color(1, 1, 1, 0.2f);
                 break;
                 case 3:
-                    c3 = new Color(1, 1, 1, 0.15f);
+                    colorVision = new Color(1, 1, 1, 0.15f);
                     break;
                 default:
-                    c3 = new Color(1, 1, 1, 0.08f);
+                    colorVision = new Color(1, 1, 1, 0.08f);
                     break;
             }
-            m_lineRenderer.SetColors(c3, c3);
+            m_lineRenderer.SetColors(colorVision, colorVision);
             m_lineRenderer.SetWidth(width * GameLevelManager.Instance.FactorScale, width * GameLevelManager.Instance.FactorScale);
             m_lineRenderer.SetVertexCount(m_sizeTotalPoints);
 
@@ -897,16 +896,16 @@ public class Actor : StateManager
             GameObject redLine = NGUITools.AddChild(Character, WorldEngine.Instance.objectNothing);
             m_lineRendererOverlap = redLine.AddComponent<LineRenderer>();            
             m_lineRendererOverlap.material = WorldEngine.Instance.MaterialRed;
-            Color c3ol;
+            Color colorOverlap;
             if(m_isWolf)
             {
-                c3ol = new Color(1, 0, 0, 0.014f);
+                colorOverlap = new Color(1, 0, 0, 0.014f);
             }
             else
             {
-                c3ol = new Color(1, 0, 0, 0.055f);
+                colorOverlap = new Color(1, 0, 0, 0.055f);
             }
-            m_lineRendererOverlap.SetColors(c3ol, c3ol);
+            m_lineRendererOverlap.SetColors(colorOverlap, colorOverlap);
             m_lineRendererOverlap.SetWidth(width * GameLevelManager.Instance.FactorScale, width * GameLevelManager.Instance.FactorScale);
             m_lineRendererOverlap.SetVertexCount(m_sizeTotalPoints);
         }
@@ -918,7 +917,7 @@ public class Actor : StateManager
         {
             m_lineRenderer = this.gameObject.AddComponent<LineRenderer>();
             m_lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
-            m_lineRenderer.SetColors(m_c1, m_c2);
+            m_lineRenderer.SetColors(m_colorStart, m_colorEnd);
             m_lineRenderer.SetWidth(10 * GameLevelManager.Instance.FactorScale, 10 * GameLevelManager.Instance.FactorScale);
             m_lineRenderer.SetVertexCount(4);
         }
@@ -999,8 +998,8 @@ public class Actor : StateManager
                 //NORMAL BEHAVIOUR
                 if (m_enableCollisionVision)
                 {
-                    Vector3 temp = Global.GetCollisionPoint(startInit, Character.transform.position, new int[]{_layerMask});
-                    if (!temp.Equals(Vector3.zero))
+                    Vector3 hitStart = Global.GetCollisionPoint(startInit, Character.transform.position, new int[]{_layerMask});
+                    if (!hitStart.Equals(Vector3.zero))
                     {
 
                         SetLinePosition(_line, iteratorPoint, startInit);
@@ -1014,10 +1013,10 @@ public class Actor : StateManager
 
                         Vector3 end = posfinal + Character.transform.position;
                         end.y = _yPos;                        
-                        Vector3 temp2 = Global.GetCollisionPoint(end, Character.transform.position, new int[]{_layerMask});
-                        if (!temp2.Equals(Vector3.zero))
+                        Vector3 hitEnd = Global.GetCollisionPoint(end, Character.transform.position, new int[]{_layerMask});
+                        if (!hitEnd.Equals(Vector3.zero))
                         {
-                            end = temp2;
+                            end = hitEnd;
                         }
                         end.y = _yPos;
                         SetLinePosition(_line, iteratorPoint + 1, end);
@@ -1202,9 +1201,9 @@ public class Actor : StateManager
                 m_completeActions++;
                 ConsumeActions();
             }
-            else if(!m_thereIsLastPos && !m_notInitedYet)
+            else if(!m_thereIsLastPos && !m_lastPosInited)
             {
-                m_notInitedYet = true;
+                m_lastPosInited = true;
                 m_thereIsLastPos = true;
                 m_lastPos = new Vector3(m_initialPosition.x, m_initialPosition.y, m_initialPosition.z);
             }
@@ -1354,7 +1353,7 @@ public class Actor : StateManager
     /// </summary>
     public bool ReachableTarget(Vector3 _posGoal)
     {
-        if (m_collidesWithEnvirontment == false)
+        if (m_collidesWithEnvironment == false)
         {
             return true;
         }
@@ -1541,7 +1540,7 @@ public class Actor : StateManager
         
         {
             bool collidesinwaypoints = false;
-            if ((m_waypoints == null && m_collidesWithEnvirontment) || m_recalculatePathfinding)
+            if ((m_waypoints == null && m_collidesWithEnvironment) || m_recalculatePathfinding)
             {
                 int i1 = (int)((posFinal.x) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
                 int j1 = (int)((posFinal.y) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
@@ -1572,7 +1571,7 @@ public class Actor : StateManager
                     {
                         m_waypoints = new List<Vector3>();
                         
-                        PathFindingMatrix.Instance.SearchAStar(i2, k2, j2, i1, k1, j1, m_waypoints, true, m_collisionTypes, m_applyShorcuts, WorldEngine.Instance.LayerMaskSwitchNumber);
+                        PathFindingMatrix.Instance.SearchAStar(i2, k2, j2, i1, k1, j1, m_waypoints, true, m_collisionTypes, m_applyShortcuts, WorldEngine.Instance.LayerMaskSwitchNumber);
 
                         m_currentWaypoint = 0;
                         m_isAligned = false;
@@ -1707,7 +1706,7 @@ public class Actor : StateManager
                     float yawTargetInit = (float)(Math.Atan2((_target.z - Character.transform.position.z), (_target.x - Character.transform.position.x)) * Mathf.Rad2Deg);
                     // Random.Range(0, 100) yields 0..99, so -30 is chosen for 51..99 and +30
                     // otherwise.
-                    m_yawTarget = yawTargetInit + (UnityEngine.Random.Range(0, SPEED_TRANSPORT) > 50 ? -30 : 30);
+                    m_yawTarget = yawTargetInit + (UnityEngine.Random.Range(0, 100) > 50 ? -30 : 30);
                     m_iteratorAlerted++;
                 }
 
@@ -1802,7 +1801,7 @@ public class Actor : StateManager
 
         {
             bool collidesinwaypoints = false;
-            if ((m_waypoints == null && m_collidesWithEnvirontment) || m_recalculatePathfinding)
+            if ((m_waypoints == null && m_collidesWithEnvironment) || m_recalculatePathfinding)
             {
                 int i1 = (int)((posFinal.x) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
                 int j1 = (int)((posFinal.y) / (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
@@ -1994,7 +1993,7 @@ public class Actor : StateManager
 
 
                     //CHECK IF THE TARGET CAN BE REACHED
-                    if (m_currentAction.isGoAction() && m_collidesWithEnvirontment)
+                    if (m_currentAction.isGoAction() && m_collidesWithEnvironment)
                     {
                         if (m_currentAction.Waypoints == null && !CheckFreePathLayer(m_currentAction.getFinalPosition(this), WorldEngine.Instance.LayerMaskSwitchNumber))
                         {
@@ -2056,7 +2055,7 @@ public class Actor : StateManager
     }//END RUNTIME
 
     /// <summary>
-    /// Runs every action at once with zero elapsed time, skipping types 10 and 13, and removes
+    /// Runs every action at once with zero elapsed time, skipping CAMERA and MESSAGE, and removes
     /// consumed ones in place.
     /// </summary>
     public void RunActionsByRequest()
@@ -2067,7 +2066,7 @@ public class Actor : StateManager
             {
                 ActionGame action = m_currentListActions[i];
                 //DO NOT APPLY GENERIC ACTION AT THIS POINT
-                if (action.Type != 10 && action.Type != 13)
+                if (action.Type != ActionGame.TYPE_CAMERA && action.Type != ActionGame.TYPE_MESSAGE)
                 {
                     action.Run(this, 0, Vector3.zero, false, m_collisionTypes);
                  
@@ -2084,7 +2083,7 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Removes every action of type 13 from the current list.
+    /// Removes every MESSAGE action from the current list.
     /// </summary>
     public void RemoveMessagesDoor()
     {
@@ -2093,7 +2092,7 @@ public class Actor : StateManager
             for (int i = 0; i < m_currentListActions.Count; i++)
             {
                 ActionGame action = m_currentListActions[i];
-                if (action.Type == 13)
+                if (action.Type == ActionGame.TYPE_MESSAGE)
                 {
                     m_currentListActions.RemoveAt(i);
                     //SUBSTration OF THE ARRAY
@@ -2437,16 +2436,16 @@ public class Actor : StateManager
 
         switch (m_directionTransport)
         {
-            case 1:
+            case Global.DIRECTION_LEFT:
                 direction = new Vector2(1.0f, 0.0f);
                 break;
-            case 2:
+            case Global.DIRECTION_RIGHT:
                 direction = new Vector2(-1.0f, 0.0f);
                 break;
-            case 100:
+            case Global.DIRECTION_UP:
                 direction = new Vector2(0.0f, -1.0f);
                 break;
-            case 200:
+            case Global.DIRECTION_DOWN:
                 direction = new Vector2(0.0f, 1.0f);
                 break;
         }
@@ -2480,7 +2479,7 @@ public class Actor : StateManager
         float currentSpeed = SPEED_TRANSPORT * m_factorSpeedTransport * GameLevelManager.Instance.FactorScale;
 
         Vector3 posTarget = new Vector3(m_positionTarget.x, 0.0f, m_positionTarget.z);
-        Global.MoveActorToTarget(this, posTarget, (float)(currentSpeed));
+        Global.MoveActorToTarget(this, posTarget, currentSpeed);
     }
     #endregion 
 
@@ -2704,21 +2703,21 @@ public class Actor : StateManager
     }
 
     /// <summary>
-    /// Type 2 uses the cracker marker and 3 the bomb marker, each created once; other types reuse
+    /// SKILL_CRACKERS uses the cracker marker and SKILL_GRANADE the bomb marker, each created once; other types reuse
     /// whichever marker was last chosen.
     /// </summary>
     public void DrawAreaItem(Vector3 _position, float _radius, int _type, bool _enable)
     {
         switch(_type)
         {
-            case 2:
+            case Skill.SKILL_CRACKERS:
                 if (m_shadowCracker == null)
                 {                    
                     m_shadowCracker = (GameObject)UnityEngine.Object.Instantiate(WorldEngine.Instance.ShadowCracker, Vector3.zero, new Quaternion(0, 0, 0, 0));
                 }
                 m_shadowReferenceItem = m_shadowCracker;
                 break;
-            case 3:
+            case Skill.SKILL_GRANADE:
                 if (m_shadowBomb == null)
                 {                    
                     m_shadowBomb = (GameObject)UnityEngine.Object.Instantiate(WorldEngine.Instance.ShadowBomb, Vector3.zero, new Quaternion(0, 0, 0, 0));

@@ -31,7 +31,7 @@ public class Block : Actor, IUnit {
 	/// Counts trigger enters minus exits while transported; it is reset to zero each time a
 	/// transport starts.
 	/// </summary>
-	private int m_isCollidingWidthHole;
+	private int m_collisionsWithHole;
 
 	#region Properties
 	public bool OneMovement{
@@ -68,7 +68,7 @@ public class Block : Actor, IUnit {
 		m_isAlignable = false;
 		m_checkCollisionView = false;
 
-		m_collidesWithEnvirontment = false;
+		m_collidesWithEnvironment = false;
 
 		m_isBurning = false;
 
@@ -140,7 +140,7 @@ public class Block : Actor, IUnit {
 		// Only cell content 0, 6 or 9 lets the push start. An out-of-bounds cell also passes, so
 		// the block can slide off the board.
 		int valueCheck = PathFindingMatrix.Instance.GetCellContent((int)posMatrixNextToPlayer.x, (int)posMatrixNextToPlayer.y, 0);
-		if (valueCheck!=0 && valueCheck!=6 && valueCheck!=9 &&
+		if (valueCheck!=PathFindingMatrix.CELL_EMPTY && valueCheck!=PathFindingMatrix.CELL_COLLISION_HOLE && valueCheck!=PathFindingMatrix.CELL_COLLISION_TRANSPORT &&
 			!PathFindingMatrix.Instance.OutOfBoundaries((int)posMatrixNextToPlayer.x, (int)posMatrixNextToPlayer.y, 0)){
 			return  false;
 		}
@@ -230,9 +230,9 @@ public class Block : Actor, IUnit {
 			// is no short delay as in the idle and moving states.
 			case STATE_TRANSPORT :
 				if (_isEnter){
-					m_isCollidingWidthHole++;
+					m_collisionsWithHole++;
 				}else{
-					m_isCollidingWidthHole--;
+					m_collisionsWithHole--;
 				}
 
 				switch(_name) {
@@ -334,17 +334,15 @@ public class Block : Actor, IUnit {
 
 	#region Transport
 	public override bool ApplyTransport(Vector3 _position, Vector3 _posmatrix, int _direction, float _factorSpeedTransport){
-		int direction = _direction;
-
 		// Only the first transport call resets the hole counter and enters transport. Calls that
 		// come while the block is transported or falling keep their state.
 		if (m_state!=STATE_TRANSPORT && m_state!=STATE_FALLING && m_state!=STATE_PROCESS_OF_FALLING){
-			m_isCollidingWidthHole = 0;
+			m_collisionsWithHole = 0;
 
 			ChangeState(STATE_TRANSPORT);
 		}
 
-		return base.ApplyTransport(_position, _posmatrix, direction, _factorSpeedTransport);
+		return base.ApplyTransport(_position, _posmatrix, _direction, _factorSpeedTransport);
 	}
 	public override void GoalTransportReached(){
 		base.GoalTransportReached();
@@ -358,8 +356,8 @@ public class Block : Actor, IUnit {
 
 		// At the end of a transport, a hole cell (content 6) gives the short falling delay. A
 		// block already falling gets physics turned on again.
-		if (valueCheck==6 || m_state==STATE_FALLING){
-			if (valueCheck==6){
+		if (valueCheck==PathFindingMatrix.CELL_COLLISION_HOLE || m_state==STATE_FALLING){
+			if (valueCheck==PathFindingMatrix.CELL_COLLISION_HOLE){
 				m_targetBlock = Character.transform.position;
 				ChangeState(STATE_PROCESS_OF_FALLING);
 			}else{

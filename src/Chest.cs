@@ -26,8 +26,8 @@ public class Chest : Actor, IUnit {
 	/// <summary>
 	/// -1 means the level data gave no count.
 	/// </summary>
-	private int m_treausureUnits = -1;
-	public int TreausureUnits{get{return m_treausureUnits;}}
+	private int m_treasureUnits = -1;
+	public int TreasureUnits{get{return m_treasureUnits;}}
 	#endregion
 
 	public Chest(){
@@ -51,7 +51,7 @@ public class Chest : Actor, IUnit {
 			string[] pars = _data.Split(',');
 			m_typeChest = pars[0];
 			if (pars.Length>1){
-				m_treausureUnits = int.Parse(pars[1]);
+				m_treasureUnits = int.Parse(pars[1]);
 			}
 		}
 
@@ -105,7 +105,7 @@ public class Chest : Actor, IUnit {
 		// The y and z cell indices are swapped on purpose, because the matrix takes (x, z, level).
 		Vector3 posMatrix = new Vector3(xPosMatrix, zPosMatrix, yPosMatrix);
 		Debug.Log("Chest::OpenChest::posMatrix=" + posMatrix.ToString());
-		PathFindingMatrix.Instance.SetContentCollisionCell(posMatrix, 1);
+		PathFindingMatrix.Instance.SetContentCollisionCell(posMatrix, PathFindingMatrix.CELL_COLLISION);
 
 		// Retagging makes an opened chest block pushed blocks as a static object rather than as a
 		// CHEST.

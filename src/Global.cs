@@ -423,10 +423,10 @@ public class Global
 	
 	/// <summary>
 	/// Signed distance of a point from the vertical plane through pos that contains the facing
-	/// direction yaw (radians). The sign tells which side of the facing line objetive lies on;
+	/// direction yaw (radians). The sign tells which side of the facing line objective lies on;
 	/// callers turn toward that side.
 	/// </summary>
-	public static float AskDirectionPoint(Vector2 pos, float yaw, Vector2 objetive){
+	public static float AskDirectionPoint(Vector2 pos, float yaw, Vector2 objective){
 		Vector3 pos1 = new Vector3(pos.x, 0, pos.y);
 		Vector3 pos2 = new Vector3(pos.x + Mathf.Cos(yaw), 0, pos.y + Mathf.Sin(yaw));
 		// pos3 is straight above pos, so the plane built from the yaw direction and this up vector
@@ -462,14 +462,14 @@ public class Global
 					
 	    float rad = - (normal.x * pos1.x + normal.y * pos1.y + normal.z * pos1.z);
 
-		// objetive.y is treated as world z, matching the (x, z) layout of pos1.
-		return (objetive.x * normal.x + objetive.y * normal.z + rad);
+		// objective.y is treated as world z, matching the (x, z) layout of pos1.
+		return (objective.x * normal.x + objective.y * normal.z + rad);
 	}
 	
-	public static float GetDistancePlanePoint(Vector2 pos, float yaw, Vector2 objetive){
+	public static float GetDistancePlanePoint(Vector2 pos, float yaw, Vector2 objective){
 		Vector3 pos1 = new Vector3(pos.x, 0, pos.y);
 		// Same as AskDirectionPoint but with the facing turned 90 degrees, so the absolute result
-		// is the distance of objetive ahead of or behind pos along the facing.
+		// is the distance of objective ahead of or behind pos along the facing.
 		Vector3 pos2 = new Vector3(pos.x + Mathf.Cos(yaw + (Mathf.PI*0.5f)), 0, pos.y + Mathf.Sin(yaw + (Mathf.PI*0.5f)));
 		Vector3 pos3 = new Vector3(pos.x, 1, pos.y);
 					
@@ -496,10 +496,10 @@ public class Global
 		}
 					
 	    float rad = - (normal.x * pos1.x + normal.y * pos1.y + normal.z * pos1.z);
-		return Mathf.Abs(objetive.x * normal.x + objetive.y * normal.z + rad);
+		return Mathf.Abs(objective.x * normal.x + objective.y * normal.z + rad);
 	}
 
-	public static void LogicAlineation(Actor target, Vector3 goal, float speedMovement, float speedRotation, bool _ignoreAlineation){ LogicAlineation(target, goal, speedMovement, speedRotation, _ignoreAlineation, Global.DIRECTION_UP); }
+	public static void LogicAlineation(Actor target, Vector3 goal, float speedMovement, float speedRotation, bool _ignoreAlineation){ LogicAlineation(target, goal, speedMovement, speedRotation, _ignoreAlineation, 100); }
 	/// <summary>
 	/// Steers an Actor toward goal, where goal.y holds the world z and goal.z holds the height.
 	/// Callers must pass goal in that swapped layout.
@@ -946,7 +946,7 @@ public class Global
 		
 		// The matrix is indexed as (x, z, y); -1 at the goal cell means it can't be reached, so no
 		// search runs.
-		if (PathFindingMatrix.Instance.GetCellContent(finalPosXMatrix, finalPosZMatrix, finalPosYMatrix) == -1){
+		if (PathFindingMatrix.Instance.GetCellContent(finalPosXMatrix, finalPosZMatrix, finalPosYMatrix) == PathFindingMatrix.CELL_OUT){
 			return false;
 		} else {
 			List<Vector3> myPath = new List<Vector3>();
@@ -1007,15 +1007,15 @@ public class Global
 	public static string GetFormattedTime(long _timestamp){
 		// The long is cut to int, so timestamps beyond int range wrap before formatting.
 		int totalTime = (int)_timestamp;
-		// Despite its name this holds whole minutes: total seconds / 60 with integer division, so
+		// Whole minutes: total seconds / 60 with integer division, so
 		// Floor does nothing. Example: 3725 s gives 62.
-		int currentSeconds = (int)Math.Floor((double)(totalTime/60));
+		int totalMinutes = (int)Math.Floor((double)(totalTime/60));
 		// Whole hours: 62 / 60 = 1. Hours are not wrapped at 24, so 100 hours prints "100".
-		int currentMinutes = (int)Math.Floor((double)(currentSeconds/60));
+		int totalHours = (int)Math.Floor((double)(totalMinutes/60));
 		// Seconds left after whole minutes: 3725 - 62*60 = 5, so 3725 prints "01:02:05". A
 		// negative timestamp gives negative parts and no zero padding works as intended.
-		int normalizedSeconds = totalTime - currentSeconds*60;
-		int normalizedMinutes = currentSeconds - currentMinutes*60;
+		int normalizedSeconds = totalTime - totalMinutes*60;
+		int normalizedMinutes = totalMinutes - totalHours*60;
 
 		string sSeconds;
 		if (normalizedSeconds < 10){
@@ -1032,10 +1032,10 @@ public class Global
 		}
 
 		string sHours;
-		if (currentMinutes < 10){
-			sHours = "0" + currentMinutes;
+		if (totalHours < 10){
+			sHours = "0" + totalHours;
 		} else {
-			sHours = string.Empty + currentMinutes;
+			sHours = string.Empty + totalHours;
 		}
 
 		return sHours +":"+ sMinutes +":"+ sSeconds;

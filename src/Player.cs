@@ -51,7 +51,7 @@ public class Player : Actor, IUnit {
 	protected Vector3 m_targetPosition = Vector3.zero;
 	protected bool m_applyJump;
 	protected int m_doorEntered = -1;
-	protected bool m_hastMoved;
+	protected bool m_hasMoved;
 	protected GameObject m_chestItem;
 	protected float m_timeAnimationItem = 1f;
 	protected VectorLine m_cable;
@@ -120,12 +120,12 @@ public class Player : Actor, IUnit {
 		}
 	}
 
-	public bool HastMoved {
+	public bool HasMoved {
 		get {
-			return this.m_hastMoved;
+			return this.m_hasMoved;
 		}
 		set {
-			this.m_hastMoved = value;
+			this.m_hasMoved = value;
 		}
 	}
 
@@ -365,9 +365,9 @@ public class Player : Actor, IUnit {
 			return;
 		}
 
-		Vector2 matrixAux=new Vector2((int)(_target.x / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)), (int)(_target.z / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)));
+		Vector2 targetCell=new Vector2((int)(_target.x / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)), (int)(_target.z / (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale)));
 
-		if(!CanMoveBlock(matrixAux)){
+		if(!CanMoveBlock(targetCell)){
 			return;
 		}
 
@@ -782,7 +782,7 @@ public class Player : Actor, IUnit {
 		case Player.SUPER_STATE_GO:
 
 			// This is set on any walk, so it records that the player has moved at least once.
-			m_hastMoved=true;
+			m_hasMoved=true;
 			this.GoTarget(WorldEngine.Instance.LayerMaskPlayer);
 			if(m_animation!=Player.ANIMATION_WALK){
 				ChangeAnimation(Player.ANIMATION_WALK,true);
@@ -855,7 +855,7 @@ public class Player : Actor, IUnit {
 
 					//Check teleport only one time, if not teleport
 					if(!GameMapManager.Instance.HasBeenOpened(this.m_chestSelected.Id) && !(m_chestSelected.TypeChest == Chest.ACTOR_SUBTYPE_TELEPORT && GameDataManager.Instance.Teleport==true)) {
-						GameDataManager.Instance.OpenChestData(this.m_chestSelected.TypeChest, this.m_chestSelected.TreausureUnits);
+						GameDataManager.Instance.OpenChestData(this.m_chestSelected.TypeChest, this.m_chestSelected.TreasureUnits);
 					}
 					//if is teleport change by GOLD
 					else {
@@ -882,7 +882,7 @@ public class Player : Actor, IUnit {
 
 			if(m_superIterator==1){
 				
-				((Component)WorldEngine.Instance.MyInterface).gameObject.SetActive(false);
+				WorldEngine.Instance.MyInterface.gameObject.SetActive(false);
 
 				SoundController.Instance.PlaySoundFXGroan();
 				WorldEngine.Instance.BloodEffect.GetComponent<BloodEffect>().Show();

@@ -55,7 +55,7 @@ public class Transport : Actor, IUnit
         base.Init(_id, _pos, _size, _speed, _type, _states, _data);
         m_isAlignable = false;
         m_checkCollisionView = false;
-        m_collidesWithEnvirontment = false;
+        m_collidesWithEnvironment = false;
 
         this.gameObject.GetComponent<Collider>().isTrigger = false;
 
@@ -84,7 +84,7 @@ public class Transport : Actor, IUnit
 
                     // Unknown names such as QUIET are dropped, so with no valid direction the
                     // conveyor never moves anything.
-                    if (_dir != -1)
+                    if (_dir != Global.DIRECTION_NONE)
                     {
                         m_directions.Add(_dir);
                     }
@@ -121,10 +121,10 @@ public class Transport : Actor, IUnit
 
             if (_unitTransform != null)
             {
-                Transform _modelTransormform = _unitTransform.transform.Find("Model");
-                if (_modelTransormform != null)
+                Transform _modelTransform = _unitTransform.transform.Find("Model");
+                if (_modelTransform != null)
                 {
-                    m_units.Add(_modelTransormform);
+                    m_units.Add(_modelTransform);
                 }
             }
 
@@ -164,9 +164,9 @@ public class Transport : Actor, IUnit
             m_positionsTransport.Add(new Vector3(_vector.x + _cornerLeft.x, 0f, _vector.y + _cornerLeft.y));
 
             //X Y SON INVERTIDAS
-            Vector3 _aux = new Vector3(GameLevelManager.Instance.AdaptXCoordinate((_vector.x + _cornerLeft.x) * _cellWidth + _cellWidth / 2f), 
+            Vector3 _positionReal = new Vector3(GameLevelManager.Instance.AdaptXCoordinate((_vector.x + _cornerLeft.x) * _cellWidth + _cellWidth / 2f), 
                 this.Character.transform.position.y, (_vector.y + _cornerLeft.y) * _cellWidth + _cellWidth / 2f);
-            m_positionsReal.Add(_aux);
+            m_positionsReal.Add(_positionReal);
         }
     }
 
@@ -177,19 +177,19 @@ public class Transport : Actor, IUnit
             case TYPE_DIRECTION_LEFT:
                 // Left and right are 1 and 2, up and down 100 and 200; ChangeDirectionAnimation
                 // maps them to 0, 180, 90 and 270 degrees.
-                return 1;
+                return Global.DIRECTION_LEFT;
 
             case TYPE_DIRECTION_RIGHT:
-                return 2;
+                return Global.DIRECTION_RIGHT;
 
             case TYPE_DIRECTION_UP:
-                return 100;
+                return Global.DIRECTION_UP;
 
             case TYPE_DIRECTION_DOWN:
-                return 200;
+                return Global.DIRECTION_DOWN;
 
             default:
-                return -1;
+                return Global.DIRECTION_NONE;
         }
     }
 
@@ -299,19 +299,19 @@ public class Transport : Actor, IUnit
 
         switch (m_directions[m_currentDirection])
         {
-            case 1:
+            case Global.DIRECTION_LEFT:
                 _angleFinal = 0f;
                 break;
 
-            case 2:
+            case Global.DIRECTION_RIGHT:
                 _angleFinal = 180;
                 break;
 
-            case 100:
+            case Global.DIRECTION_UP:
                 _angleFinal = 90;
                 break;
 
-            case 200:
+            case Global.DIRECTION_DOWN:
                 _angleFinal = 270;
                 break;
         }
