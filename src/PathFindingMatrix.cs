@@ -172,11 +172,11 @@ public class PathFindingMatrix : MonoBehaviour
 	public bool CheckOutsideBoard(float _x, float _y, float _z)
 	{
 		// Calcular posicion en el grid
-		float _en_boardX2 = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
+		float cellSize = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
 		// Example: with CellWidthX 10 and FactorScale 2 a cell is 20 units, so x = 45 lands in
 		// column 2. Negative values between -20 and 0 truncate to 0 and count as inside.
-		int posGridX = (int)((_x)/_en_boardX2);
-		int posGridZ = (int)((_z)/_en_boardX2);
+		int posGridX = (int)((_x)/cellSize);
+		int posGridZ = (int)((_z)/cellSize);
 		
 		if(posGridZ < 0)
 		{
@@ -200,9 +200,9 @@ public class PathFindingMatrix : MonoBehaviour
 	public int GetCellContentByRealPosition(float _x, float _y, float _z)
 	{
 		// Calcular posicion en el grid
-		float _en_boardX2 = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
-		int posGridX = (int)((_x)/_en_boardX2);
-		int posGridZ = (int)((_z)/_en_boardX2);
+		float cellSize = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
+		int posGridX = (int)((_x)/cellSize);
+		int posGridZ = (int)((_z)/cellSize);
 		
 		return GetCellContent(posGridX, posGridZ, 0);
 	}
@@ -497,9 +497,9 @@ public class PathFindingMatrix : MonoBehaviour
 	// Siempre es estatico y no lo añadimos a la matriz
 	public void CreateCollider(float _x, float _z)
 	{
-		float _en_boardX2 = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
-		int posGridX = (int)((_x)/_en_boardX2);
-		int posGridZ = (int)((_z)/_en_boardX2);
+		float cellSize = GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale;
+		int posGridX = (int)((_x)/cellSize);
+		int posGridZ = (int)((_z)/cellSize);
 		
 		Vector3 posCollider = new Vector3(posGridX*m_cellWidth+m_cellWidth/2.0f, m_cellWidth/2.0f, posGridZ*m_cellHeight+m_cellWidth/2.0f);
 		GameObject _col = (GameObject)Instantiate(WorldEngine.Instance.emptyCollider, posCollider, new Quaternion(0,0,0,0));
