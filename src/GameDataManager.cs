@@ -916,13 +916,13 @@ public class GameDataManager : StateManager
 	}
 	
 	public void ShowPowerPanel(){
-		((Component)m_powerPanel).gameObject.SetActive(true);
+		m_powerPanel.gameObject.SetActive(true);
 		for ( int i = 0; i < m_habilities.Count; ++i ){
 			Transform t = m_habilities[i];
 			// A negative unit count means locked. The button is disabled, its count and shop
 			// shortcut are hidden, and the icon turns black.
 			if ( m_listActions[ i + 1 ].Units < 0 ){
-				((Behaviour)m_habilities[i].GetComponent<Button>()).enabled = false;
+				m_habilities[i].GetComponent<Button>().enabled = false;
 				m_habilities[i].GetComponent<Button>().interactable = false;
 				m_habilities[i].Find("Circle_Number").transform.gameObject.SetActive(false);
 				m_habilities[i].Find("Circle_Number/Number").GetComponent<Text>().text = "";
@@ -931,7 +931,7 @@ public class GameDataManager : StateManager
 			}
 			else{
 				m_habilities[i].Find("Icon").GetComponent<Image>().color = Color.white;
-				((Behaviour)m_habilities[i].GetComponent<Button>()).enabled = true;
+				m_habilities[i].GetComponent<Button>().enabled = true;
 				m_habilities[i].GetComponent<Button>().interactable = true;
 				m_habilities[i].Find("Circle_Number").transform.gameObject.SetActive(true);
 				m_habilities[i].Find("Circle_Number/Number").GetComponent<Text>().text = m_listActions[i+1].Units.ToString();
@@ -950,7 +950,7 @@ public class GameDataManager : StateManager
 	}
 	
 	public void HidePowerPanel(){
-		( ( Component )m_powerPanel ).gameObject.SetActive(false);
+		m_powerPanel.gameObject.SetActive(false);
 		m_isShowingPowerPanel = false;
 		if ( WorldEngine.Instance.MyInterface != null )
 			WorldEngine.Instance.MyInterface.RecoverButtonYouTube();

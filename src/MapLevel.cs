@@ -448,7 +448,7 @@ public class MapLevel
 			_nX = (int)(_door.Position.x * _size.x / _sizeMapX + _size.z/2);
 			_nZ = (int)(_door.Position.z * _size.y / _sizeMapZ - _size.z/2);
 			
-			Rect _rectDoor = new Rect(_positionX + (float)_size.x - _nX, _positionY + _nZ, 1 * _size.z, 1 * _size.z);
+			Rect _rectDoor = new Rect(_positionX + _size.x - _nX, _positionY + _nZ, 1 * _size.z, 1 * _size.z);
 						
 			// Door Id 0 uses the challenge sprite; every other Id uses the normal door.
 			if(_door.Id == 0)
@@ -484,14 +484,14 @@ public class MapLevel
 		if(GameMapManager.Instance.ScaleMap >= 0.3f && _timeRemaining > 0)
 		{
 			int _widthTime = (int)(2*_size.x/3);
-			int _heightTime = (int)(60);
+			int _heightTime = 60;
 			Rect _rectTime = new Rect(_positionX + (_size.x - _widthTime)/2 , _positionY, _widthTime, _heightTime);
 		}
 		// Sizes of stars and chest follow the map zoom, with 0.4 as the zoom at which they keep
 		// their base size.
 		float _scaleMap = GameMapManager.Instance.ScaleMap/0.4f;
 		//Draw goals
-		int _sizeGoal = (int)(Screen.width / 60);
+		int _sizeGoal = Screen.width / 60;
 		_sizeGoal = (int)(_sizeGoal * _scaleMap);
 		int _positionXGoal = (int)(_rectBorder.x + (_rectBorder.width - (Goals.Count*_sizeGoal))/2);
 		int _positionYGoal;
@@ -516,7 +516,7 @@ public class MapLevel
 		//Draw chest
 		if(_showChest || _timeRemaining > 0)
 		{
-			int _sizeChest = (int)(Screen.width / 30);
+			int _sizeChest = Screen.width / 30;
 			_sizeChest = (int)(_sizeChest * _scaleMap);
 			int _positionXChest = (int)(_rectBorder.x + (_rectBorder.width - _sizeChest)/2);
 			int _positionYChest = _positionYGoal;

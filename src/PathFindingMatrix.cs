@@ -459,7 +459,7 @@ public class PathFindingMatrix : MonoBehaviour
 
 						// InitPos receives (row, col, layer index) so the collider can refer back
 						// to its grid cell.
-						_col.GetComponent<EmptyCollider>().InitPos(new Vector3((float)i, (float)j, (float)(z-1)));
+						_col.GetComponent<EmptyCollider>().InitPos(new Vector3(i, j, z-1));
 						this.m_colliders.Add(_col);
 						
 						Global.SetScale(_col, (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale) / 2.0f, 
@@ -503,7 +503,7 @@ public class PathFindingMatrix : MonoBehaviour
 		
 		Vector3 posCollider = new Vector3(posGridX*m_cellWidth+m_cellWidth/2.0f, m_cellWidth/2.0f, posGridZ*m_cellHeight+m_cellWidth/2.0f);
 		GameObject _col = (GameObject)Instantiate(WorldEngine.Instance.emptyCollider, posCollider, new Quaternion(0,0,0,0));
-		_col.GetComponent<EmptyCollider>().InitPos(new Vector3((float)posGridX, (float)posGridZ, 0));
+		_col.GetComponent<EmptyCollider>().InitPos(new Vector3(posGridX, posGridZ, 0));
 		this.m_colliders.Add(_col);
 		
 		Global.SetScale(_col, (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale) / 2.0f, 
@@ -528,7 +528,7 @@ public class PathFindingMatrix : MonoBehaviour
 				{
 					Vector3 posCollider = new Vector3(i*m_cellWidth+m_cellWidth/2.0f, -(m_cellWidth/2.0f) , j*m_cellHeight+m_cellWidth/2.0f);
 					GameObject _floorCol = (GameObject)Instantiate(WorldEngine.Instance.floorCollider, posCollider, new Quaternion(0,0,0,0));
-					_floorCol.GetComponent<EmptyCollider>().InitFloor(new Vector3((float)i, (float)j, 0));
+					_floorCol.GetComponent<EmptyCollider>().InitFloor(new Vector3(i, j, 0));
 					this.m_floorColliders.Add(_floorCol);
 					Global.SetScale(_floorCol, (GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale) / 2.0f, 
 						(GameLevelManager.Instance.CellWidthX*GameLevelManager.Instance.FactorScale) / 2.0f, 
@@ -548,7 +548,7 @@ public class PathFindingMatrix : MonoBehaviour
 			{
 				for(int j = 0; j < m_cols; j++)
 				{
-					int _content = (int)m_cells[z-1][i*m_cols+j];
+					int _content = m_cells[z-1][i*m_cols+j];
 					
 					Vector3 posCell = new Vector3((i*m_cellWidth -0.5f) + m_cellWidth/2.0f , m_cellWidth/2.0f, (j*m_cellHeight-0.5f)+m_cellWidth/2.0f );
 					
@@ -597,13 +597,13 @@ public class PathFindingMatrix : MonoBehaviour
 	{
 		// _posMatrix.z is used directly as the m_cells layer index, with x as the row and y as the
 		// column.
-		m_cells[(int)_posMatrix.z][(int)(_posMatrix.x*m_cols+_posMatrix.y)] = (int) _content;
+		m_cells[(int)_posMatrix.z][(int)(_posMatrix.x*m_cols+_posMatrix.y)] = _content;
 	}
 	
 	// Actualiza una casilla de la malla
 	public void SetContentCollisionFloor(Vector3 _posMatrix, int _content)
 	{
-		m_floor[(int)(_posMatrix.x*m_cols+_posMatrix.y)] = (int) _content;
+		m_floor[(int)(_posMatrix.x*m_cols+_posMatrix.y)] = _content;
 	}
 
 	// Render debug

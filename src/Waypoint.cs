@@ -13,11 +13,11 @@ public class Waypoint
     {
         Id = int.Parse(waypointXML.Attributes["id"].Value);
 
-        Original = new Vector2((float)int.Parse(waypointXML.Attributes["x"].Value), (float)int.Parse(waypointXML.Attributes["y"].Value));
+        Original = new Vector2(int.Parse(waypointXML.Attributes["x"].Value), int.Parse(waypointXML.Attributes["y"].Value));
 
         // Axes swap: map y becomes world x and map x becomes world z, each shifted by half the
         // level size. With integer division, Height 101 and y 60 give x 10.
-        Position = new Vector3((float)(int.Parse(waypointXML.Attributes["y"].Value) - GameLevelManager.Instance.Height / 2), 0, (float)(int.Parse(waypointXML.Attributes["x"].Value) - GameLevelManager.Instance.Width / 2));
+        Position = new Vector3(int.Parse(waypointXML.Attributes["y"].Value) - GameLevelManager.Instance.Height / 2, 0, int.Parse(waypointXML.Attributes["x"].Value) - GameLevelManager.Instance.Width / 2);
         
         Radius = int.Parse(waypointXML.Attributes["radius"].Value);
     }

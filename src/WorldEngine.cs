@@ -714,7 +714,7 @@ public class WorldEngine : StateManager
 			{
 			case STATE_MAP:
 				GameMapManager.Instance.SetAnchor((int)Input.mousePosition.x, (int)Input.mousePosition.y);
-				if(((cMap)m_map.GetComponent<cMap>()).CheckForbiddenPosition((int)Input.mousePosition.x, (int)Input.mousePosition.y))
+				if(m_map.GetComponent<cMap>().CheckForbiddenPosition((int)Input.mousePosition.x, (int)Input.mousePosition.y))
 				{
 					GameMapManager.Instance.MovedMap = true;
 				}
@@ -807,7 +807,7 @@ public class WorldEngine : StateManager
             }
 		case Skill.SKILL_DASH:
 			{
-				if(!((Player)WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>()).CollidingPlatform)
+				if(!WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform)
 					CheckActionGo();
 				break;
 			}
@@ -991,7 +991,7 @@ public class WorldEngine : StateManager
 		// a door under the platform collider is not a walk target
 		if(!_typeDoor)
 		{
-			if(_typePlatform || ((Player)WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>()).CollidingPlatform)
+			if(_typePlatform || WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform)
 			{
 				PathFindingMatrix.Instance.ClearDotPaths();
 				if(_hit)
