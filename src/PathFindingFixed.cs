@@ -97,15 +97,15 @@ public class PathFindingFixed : MonoBehaviour {
 			
 			foreach(Conexion _conec in arrayConections)
 			{
-				int ac = -1;
+				int indexWaypointSon = -1;
 		
 				if(_conec.WaypointA == current.IndexWaypoint){
-					ac = _conec.WaypointB;
+					indexWaypointSon = _conec.WaypointB;
 				}else{
-					ac = _conec.WaypointA;
+					indexWaypointSon = _conec.WaypointA;
 				}
-                if (TestSonOk(ac,matrixSize) == 1){
-					Waypoint wpSon = GameLevelManager.Instance.GetWaypointByIndex(ac);
+                if (TestSonOk(indexWaypointSon,matrixSize) == 1){
+					Waypoint wpSon = GameLevelManager.Instance.GetWaypointByIndex(indexWaypointSon);
 					Waypoint wpFinal = GameLevelManager.Instance.GetWaypointByIndex(indexWaypointDestination);
 					// The straight distance from the neighbour to the destination is passed as the
 					// new node's cost.
@@ -113,7 +113,7 @@ public class PathFindingFixed : MonoBehaviour {
 						
 					// Each new neighbour takes the next slot.
 					matrixSize++;
-					m_matrix[matrixSize].Setup(ac, current.Waypoints, 1, distanciaHastaFinal, current.Hops + 1);
+					m_matrix[matrixSize].Setup(indexWaypointSon, current.Waypoints, 1, distanciaHastaFinal, current.Hops + 1);
                 }
 			}
 		}//while
