@@ -21,7 +21,7 @@ public class MapLevel
 	
 	public int CompletedLevel;
 	
-	int m_interalIterator;
+	int m_internalIterator;
 	
 	public MapLevel(string _data)
 	{	
@@ -392,9 +392,9 @@ public class MapLevel
 	public void Render(Vector2 _center, float _scale, bool _playerIsInLevel)
 	{	
 		// Counts the first hundred renders and then stops, so the counter never overflows.
-		if(m_interalIterator < 100)
+		if(m_internalIterator < 100)
 		{
-			m_interalIterator++;
+			m_internalIterator++;
 		}
 		
 		float _sizeMapX = Width * (GameLevelManager.Instance.CellSizeProportional * GameLevelManager.Instance.FactorScale);
