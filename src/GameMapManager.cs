@@ -490,16 +490,16 @@ public class GameMapManager : StateManager
                 int borderSelect = -1;
                 // The tolerance is one scaled cell; a door within it of an edge decides which side
                 // the next level attaches to.
-                float two = GameLevelManager.Instance.CellWidthX * ScaleMap;
-                if (doorPos2.x - 1 * two <= 0)
+                float tolerance = GameLevelManager.Instance.CellWidthX * ScaleMap;
+                if (doorPos2.x - 1 * tolerance <= 0)
                     borderSelect = 1;
-                if (doorPos2.x + 1 * two >= levelSize.x)
+                if (doorPos2.x + 1 * tolerance >= levelSize.x)
                     borderSelect = 2;
                 // The checks run in order, so the y edges override the x edges at corners. -1
                 // leaves the result at (0, 0).
-                if (doorPos2.y - 1 * two <= 0)
+                if (doorPos2.y - 1 * tolerance <= 0)
                     borderSelect = 100;
-                if (doorPos2.y + 1 * two >= levelSize.y)
+                if (doorPos2.y + 1 * tolerance >= levelSize.y)
                     borderSelect = 200;
 
                 Vector2 doorPosNext = nextLevel.GetDoorPositionByID(level.Doors[i].NextDoor, ScaleMap);
