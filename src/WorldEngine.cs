@@ -1136,11 +1136,11 @@ public class WorldEngine : StateManager
 
 		        _derivative.Normalize();
 
-		        Vector3 ot = _lastPoint - _derivative * (GameLevelManager.Instance.CellSize / 3f);
+		        Vector3 _endPoint = _lastPoint - _derivative * (GameLevelManager.Instance.CellSize / 3f);
 
-		        _vTarget[_vs.Length - 1] = ot;
+		        _vTarget[_vs.Length - 1] = _endPoint;
 		        if(_theListIsOdd){
-		            _vTarget[_vs.Length - 2] = ot;
+		            _vTarget[_vs.Length - 2] = _endPoint;
 		        }
 		    }
 
