@@ -89,7 +89,7 @@ public class GameBoard : StateManager
 
 	public GameBoard()
     {
-        this.ChangeState(0);
+        this.ChangeState(STATE_LOAD);
     }
 
     #region Add objects
@@ -1384,19 +1384,19 @@ public class GameBoard : StateManager
 
         switch (_id)
         {
-            case 2:
+            case Skill.SKILL_CRACKERS:
 				state = "CRACKER";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemCracker, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 3:
+            case Skill.SKILL_GRANADE:
 				state = "GRANADES";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemGranade, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 5:
+            case Skill.SKILL_SHURIKEN:
 				state = "SHURIKENS";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemShuriken, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 7:
+            case Skill.SKILL_VORTEX:
 				state = "VORTEX";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemVortex, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 //COLLIDER VORTEX
@@ -1404,18 +1404,18 @@ public class GameBoard : StateManager
                 sizeY = (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale) * 2f;
                 sizeZ = (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale) * 2f;
                 break;
-            case 100:
+            case GameDataManager.ENEMY_ID_FIRE:
 				state = "FIREWARLOCK";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemEnemyFireWarlock, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 101:
+            case GameDataManager.ENEMY_ID_WAVE:
                 state = "WAVEORC";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemEnemyOrcWave, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 Global.RotateTo(obj, _origin, _target);
                 sizeX = GameLevelManager.Instance.CellSize * 0.75f;
                 sizeZ = GameLevelManager.Instance.CellSize * 0.75f;
                 break;
-            case 102:
+            case GameDataManager.ENEMY_ID_METEOR:
                 state = "METEORWARLOCK";
                 obj = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.itemEnemyMeteor, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
@@ -1520,17 +1520,17 @@ public class GameBoard : StateManager
         
         switch (_item)
         {
-            case 2:
+            case FxItem.TYPE_EXPLOSION:
                 fxItem = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.fxCracker, _position, new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 3:
+            case Skill.SKILL_GRANADE:
                 fxItem = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.fxGranade, _position, new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 5:
+            case Skill.SKILL_SHURIKEN:
                 fxItem = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.fxShuriken, _position, new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
-            case 100:
-            case 102:
+            case FxItem.TYPE_FIREWARLOCK:
+            case FxItem.TYPE_FIREBOSS:
                 fxItem = ((GameObject)MonoBehaviour.Instantiate(WorldEngine.Instance.fxFireWarlock, _position, new Quaternion(0.0f, 0.0f, 0.0f, 0)));
                 break;
         }
