@@ -1317,7 +1317,7 @@ public class WorldEngine : StateManager
 
     void RunActionGo()
     {
-		if (MyGameBoard.MyPlayer.SuperState == 99998)
+		if (MyGameBoard.MyPlayer.SuperState == Actor.SUPER_STATE_TRANSPORT)
 			return;
 
         if (m_waypoints.Count > 0)
@@ -1750,7 +1750,7 @@ public class WorldEngine : StateManager
 				if(!Global.UNLOCK_ALL_LEVELS)
 				{
 					m_camera.Goal = m_gameboard.MyPlayer.Character.transform;
-					m_camera.Mode = 0;
+					m_camera.Mode = CCamera.MODE_FIXED;
 					
 					Physics.gravity = new Vector3(0,-50, 0);
 					RenderSettings.ambientLight = new Color(1, 1, 1, 1);
@@ -2033,7 +2033,7 @@ public class WorldEngine : StateManager
 			if(m_camera.IsZoomFinished)
 			{
 				m_gameboard.MyPlayer.RecoverFromChest();
-				m_camera.ChangeState(1);
+				m_camera.ChangeState(CCamera.STATE_IDLE);
 				ChangeState(STATE_RUN);
 			}			
 			break;
