@@ -186,7 +186,7 @@ public class GameMapManager : StateManager
             MapLevel level = m_mapLevels[i];
             if (level.Id == _level)
             {
-                return level; ;
+                return level;
             }
         }
         return null;
@@ -263,7 +263,7 @@ public class GameMapManager : StateManager
             string data = level.Pack();
             // Each level is stored under its own key. Pack is called twice; the data variable is
             // not used.
-            PlayerPrefs.SetString("STEALHEzLevel" + level.Id, level.Pack());
+            PlayerPrefs.SetString(MapLevel.LEVEL_KEY + level.Id, level.Pack());
         }
     }
 

@@ -366,7 +366,7 @@ public class MapLevel
 			GoalData _goal = Goals[i];
 			// Only the first goal of type "TROLLS" receives the troll; later ones are never
 			// reached.
-			if(_goal.Type == "TROLLS")
+			if(_goal.Type == GoalData.TROLLS)
 			{
 				return _goal.AddTroll(_id, _type);
 			}
@@ -380,7 +380,7 @@ public class MapLevel
 		for (int i = 0; i < Goals.Count; i++)
 		{
 			GoalData _goal = Goals[i];
-			if(_goal.Type == "TROLLS")
+			if(_goal.Type == GoalData.TROLLS)
 			{
 				return _goal.Copy();
 			}
