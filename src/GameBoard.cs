@@ -1020,15 +1020,14 @@ public class GameBoard : StateManager
                 size.y = size.y * 0.9f;
 			}
 
-            float tempHeight = _height;
-            Global.SetScale(obj.transform, size.x, tempHeight, size.y);
+            Global.SetScale(obj.transform, size.x, _height, size.y);
 
             dimension = new Vector2(posMin.x * (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale), posMin.y * (GameLevelManager.Instance.CellWidthX * GameLevelManager.Instance.FactorScale));
             dimension.x += size.x / 2;
             dimension.y += size.y / 2;
 
             // Non-tiled objects are centred, so half their height sits below their centre.
-            distY = tempHeight / 2;
+            distY = _height / 2;
             cX = GameLevelManager.Instance.AdaptXCoordinate(dimension.x + distX);
         }
         else

@@ -260,9 +260,7 @@ public class GameMapManager : StateManager
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             MapLevel level = m_mapLevels[i];
-            string data = level.Pack();
-            // Each level is stored under its own key. Pack is called twice; the data variable is
-            // not used.
+            // Each level is stored under its own key.
             PlayerPrefs.SetString(MapLevel.LEVEL_KEY + level.Id, level.Pack());
         }
     }
@@ -338,7 +336,6 @@ public class GameMapManager : StateManager
 
     public List<GoalData> GetGoals(string _id)
     {
-        List<GoalData> goals = new List<GoalData>();
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             if (m_mapLevels[i].Id == _id)
@@ -363,7 +360,6 @@ public class GameMapManager : StateManager
 
     public GoalData GetTrolls(string _id)
     {
-        List<GoalData> goals = new List<GoalData>();
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             if (m_mapLevels[i].Id == _id)

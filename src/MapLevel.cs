@@ -359,8 +359,6 @@ public class MapLevel
 	
 	public bool AddTroll(string _id, int _type)
 	{
-		List<GoalData> _doneGoals = new List<GoalData>();
-		
 		for (int i = 0; i < Goals.Count; i++)
 		{
 			GoalData _goal = Goals[i];

@@ -1342,7 +1342,6 @@ public class WorldEngine : StateManager
 			{
 				if(m_pinching)
 				{
-					float _gap = gesture.Gap;
 					float _z = gesture.Delta / 150f;
 					
 					GameMapManager.Instance.ScaleMap += _z;
@@ -1365,7 +1364,6 @@ public class WorldEngine : StateManager
 
 	private void UpdateTotalTime()
 	{
-		int _time = TotalTime;
 		TotalTime = TotalTime - (int)(Time.deltaTime * 1000);
 	}
 
