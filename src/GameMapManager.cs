@@ -478,7 +478,7 @@ public class GameMapManager : StateManager
             {
 
                 Vector2 doorPos = level.GetDoorPosition(i, ScaleMap, _center);
-                Vector2 doorPos2 = level.GetDoorPosition(i, ScaleMap);
+                Vector2 doorOffset = level.GetDoorPosition(i, ScaleMap);
                 Vector2 levelSizeSecond = nextLevel.GetSize(ScaleMap);
                 // Computed but not used.
                 Vector2 c = new Vector2(_center.x + levelSize.x / 2, (_center.y + levelSize.y / 2));
@@ -487,15 +487,15 @@ public class GameMapManager : StateManager
                 // The tolerance is one scaled cell; a door within it of an edge decides which side
                 // the next level attaches to.
                 float tolerance = GameLevelManager.Instance.CellWidthX * ScaleMap;
-                if (doorPos2.x - 1 * tolerance <= 0)
+                if (doorOffset.x - 1 * tolerance <= 0)
                     borderSelect = 1;
-                if (doorPos2.x + 1 * tolerance >= levelSize.x)
+                if (doorOffset.x + 1 * tolerance >= levelSize.x)
                     borderSelect = 2;
                 // The checks run in order, so the y edges override the x edges at corners. -1
                 // leaves the result at (0, 0).
-                if (doorPos2.y - 1 * tolerance <= 0)
+                if (doorOffset.y - 1 * tolerance <= 0)
                     borderSelect = 100;
-                if (doorPos2.y + 1 * tolerance >= levelSize.y)
+                if (doorOffset.y + 1 * tolerance >= levelSize.y)
                     borderSelect = 200;
 
                 Vector2 doorPosNext = nextLevel.GetDoorPositionByID(level.Doors[i].NextDoor, ScaleMap);
