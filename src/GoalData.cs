@@ -190,7 +190,7 @@ public class GoalData
         }
         return description;
     }
-    public string GetDescriptionCallenge()
+    public string GetDescriptionChallenge()
     {
         string description = "NO DESCRIPTION";
         switch (Type)

@@ -164,7 +164,7 @@ public class cChallenges : StateManager
 
 
 
-                challengeSlot.Find("Text_Challenge").GetComponent<Text>().text  =  goalData.GetDescriptionCallenge();
+                challengeSlot.Find("Text_Challenge").GetComponent<Text>().text  =  goalData.GetDescriptionChallenge();
 
                 // The star is shown only for completed goals.
                 challengeSlot.Find("Icon_Challenge_Star").GetComponent<Image>().enabled  =  goalData.Done;
