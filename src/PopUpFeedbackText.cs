@@ -53,7 +53,7 @@ public class PopUpFeedbackText : StateManager
 			m_okButton = null;
 		}
 
-		WorldEngine.Instance.DestroyFeebackScreen();
+		WorldEngine.Instance.DestroyFeedbackScreen();
 	}
  
 	// show text of 

@@ -1588,7 +1588,7 @@ public class WorldEngine : StateManager
 		ChangeState(WorldEngine.STATE_QUIET);
 	}
 	
-	public void DestroyFeebackScreen()
+	public void DestroyFeedbackScreen()
 	{
 		m_interaction = true;
 		if(m_screenFeedback != null)
@@ -2181,7 +2181,7 @@ public class WorldEngine : StateManager
 					m_canvasBloodEffect = null;
 				}
 				DestroyMessageScreen();
-				DestroyFeebackScreen();
+				DestroyFeedbackScreen();
 				DestroyPresentationTheme();
 				
 				MyGameBoard.Destroy();
