@@ -425,14 +425,14 @@ public class GameLevelManager : StateManager
     {
         // The starting distance of 1e6 means waypoints farther than that are never chosen; an
         // empty list returns -1.
-        float minimunDistance = 1000000;
+        float minimumDistance = 1000000;
         int index = -1;
         foreach (Waypoint w in m_waypoints)
         {
             float distance = w.Distance(position);
-            if (distance < minimunDistance)
+            if (distance < minimumDistance)
             {
-                minimunDistance = distance;
+                minimumDistance = distance;
                 // This returns the waypoint's Id, not its position in the list, so
                 // GetWaypointByIndex only matches when the Ids equal the list order.
                 index = w.Id;
@@ -443,17 +443,17 @@ public class GameLevelManager : StateManager
 
     public int GetWaypointIndexByPosition(Vector2 position, float range)
     {
-        float minimunDistance = 1000000;
+        float minimumDistance = 1000000;
         int index = -1;
         foreach (Waypoint w in m_waypoints)
         {
             float distance = w.Distance(position);
-            if (distance < minimunDistance)
+            if (distance < minimumDistance)
             {
-                minimunDistance = distance;
+                minimumDistance = distance;
                 // Only the nearest waypoint overall is considered, and it is returned only if it
                 // lies within range; otherwise the result is -1.
-                if (minimunDistance <= range)
+                if (minimumDistance <= range)
                     index = w.Id;
             }
         }
