@@ -186,7 +186,7 @@ public class GameMapManager : StateManager
             MapLevel level = m_mapLevels[i];
             if (level.Id == _level)
             {
-                return level; ;
+                return level;
             }
         }
         return null;
@@ -260,10 +260,8 @@ public class GameMapManager : StateManager
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             MapLevel level = m_mapLevels[i];
-            string data = level.Pack();
-            // Each level is stored under its own key. Pack is called twice; the data variable is
-            // not used.
-            PlayerPrefs.SetString("STEALHEzLevel" + level.Id, level.Pack());
+            // Each level is stored under its own key.
+            PlayerPrefs.SetString(MapLevel.LEVEL_KEY + level.Id, level.Pack());
         }
     }
 
@@ -338,7 +336,6 @@ public class GameMapManager : StateManager
 
     public List<GoalData> GetGoals(string _id)
     {
-        List<GoalData> goals = new List<GoalData>();
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             if (m_mapLevels[i].Id == _id)
@@ -363,7 +360,6 @@ public class GameMapManager : StateManager
 
     public GoalData GetTrolls(string _id)
     {
-        List<GoalData> goals = new List<GoalData>();
         for (int i = 0; i < m_mapLevels.Count; i++)
         {
             if (m_mapLevels[i].Id == _id)
@@ -482,7 +478,7 @@ public class GameMapManager : StateManager
             {
 
                 Vector2 doorPos = level.GetDoorPosition(i, ScaleMap, _center);
-                Vector2 doorPos2 = level.GetDoorPosition(i, ScaleMap);
+                Vector2 doorOffset = level.GetDoorPosition(i, ScaleMap);
                 Vector2 levelSizeSecond = nextLevel.GetSize(ScaleMap);
                 // Computed but not used.
                 Vector2 c = new Vector2(_center.x + levelSize.x / 2, (_center.y + levelSize.y / 2));
@@ -490,16 +486,16 @@ public class GameMapManager : StateManager
                 int borderSelect = -1;
                 // The tolerance is one scaled cell; a door within it of an edge decides which side
                 // the next level attaches to.
-                float two = GameLevelManager.Instance.CellWidthX * ScaleMap;
-                if (doorPos2.x - 1 * two <= 0)
+                float tolerance = GameLevelManager.Instance.CellWidthX * ScaleMap;
+                if (doorOffset.x - 1 * tolerance <= 0)
                     borderSelect = 1;
-                if (doorPos2.x + 1 * two >= levelSize.x)
+                if (doorOffset.x + 1 * tolerance >= levelSize.x)
                     borderSelect = 2;
                 // The checks run in order, so the y edges override the x edges at corners. -1
                 // leaves the result at (0, 0).
-                if (doorPos2.y - 1 * two <= 0)
+                if (doorOffset.y - 1 * tolerance <= 0)
                     borderSelect = 100;
-                if (doorPos2.y + 1 * two >= levelSize.y)
+                if (doorOffset.y + 1 * tolerance >= levelSize.y)
                     borderSelect = 200;
 
                 Vector2 doorPosNext = nextLevel.GetDoorPositionByID(level.Doors[i].NextDoor, ScaleMap);

@@ -714,7 +714,7 @@ public class WorldEngine : StateManager
 			{
 			case STATE_MAP:
 				GameMapManager.Instance.SetAnchor((int)Input.mousePosition.x, (int)Input.mousePosition.y);
-				if(((cMap)m_map.GetComponent<cMap>()).CheckForbiddenPosition((int)Input.mousePosition.x, (int)Input.mousePosition.y))
+				if(m_map.GetComponent<cMap>().CheckForbiddenPosition((int)Input.mousePosition.x, (int)Input.mousePosition.y))
 				{
 					GameMapManager.Instance.MovedMap = true;
 				}
@@ -807,7 +807,7 @@ public class WorldEngine : StateManager
             }
 		case Skill.SKILL_DASH:
 			{
-				if(!((Player)WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>()).CollidingPlatform)
+				if(!WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform)
 					CheckActionGo();
 				break;
 			}
@@ -991,7 +991,7 @@ public class WorldEngine : StateManager
 		// a door under the platform collider is not a walk target
 		if(!_typeDoor)
 		{
-			if(_typePlatform || ((Player)WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>()).CollidingPlatform)
+			if(_typePlatform || WorldEngine.Instance.MyGameBoard.MyPlayer.GetComponent<Player>().CollidingPlatform)
 			{
 				PathFindingMatrix.Instance.ClearDotPaths();
 				if(_hit)
@@ -1136,11 +1136,11 @@ public class WorldEngine : StateManager
 
 		        _derivative.Normalize();
 
-		        Vector3 ot = _lastPoint - _derivative * (GameLevelManager.Instance.CellSize / 3f);
+		        Vector3 _endPoint = _lastPoint - _derivative * (GameLevelManager.Instance.CellSize / 3f);
 
-		        _vTarget[_vs.Length - 1] = ot;
+		        _vTarget[_vs.Length - 1] = _endPoint;
 		        if(_theListIsOdd){
-		            _vTarget[_vs.Length - 2] = ot;
+		            _vTarget[_vs.Length - 2] = _endPoint;
 		        }
 		    }
 
@@ -1317,7 +1317,7 @@ public class WorldEngine : StateManager
 
     void RunActionGo()
     {
-		if (MyGameBoard.MyPlayer.SuperState == 99998)
+		if (MyGameBoard.MyPlayer.SuperState == Actor.SUPER_STATE_TRANSPORT)
 			return;
 
         if (m_waypoints.Count > 0)
@@ -1342,7 +1342,6 @@ public class WorldEngine : StateManager
 			{
 				if(m_pinching)
 				{
-					float _gap = gesture.Gap;
 					float _z = gesture.Delta / 150f;
 					
 					GameMapManager.Instance.ScaleMap += _z;
@@ -1365,7 +1364,6 @@ public class WorldEngine : StateManager
 
 	private void UpdateTotalTime()
 	{
-		int _time = TotalTime;
 		TotalTime = TotalTime - (int)(Time.deltaTime * 1000);
 	}
 
@@ -1590,7 +1588,7 @@ public class WorldEngine : StateManager
 		ChangeState(WorldEngine.STATE_QUIET);
 	}
 	
-	public void DestroyFeebackScreen()
+	public void DestroyFeedbackScreen()
 	{
 		m_interaction = true;
 		if(m_screenFeedback != null)
@@ -1750,7 +1748,7 @@ public class WorldEngine : StateManager
 				if(!Global.UNLOCK_ALL_LEVELS)
 				{
 					m_camera.Goal = m_gameboard.MyPlayer.Character.transform;
-					m_camera.Mode = 0;
+					m_camera.Mode = CCamera.MODE_FIXED;
 					
 					Physics.gravity = new Vector3(0,-50, 0);
 					RenderSettings.ambientLight = new Color(1, 1, 1, 1);
@@ -2033,7 +2031,7 @@ public class WorldEngine : StateManager
 			if(m_camera.IsZoomFinished)
 			{
 				m_gameboard.MyPlayer.RecoverFromChest();
-				m_camera.ChangeState(1);
+				m_camera.ChangeState(CCamera.STATE_IDLE);
 				ChangeState(STATE_RUN);
 			}			
 			break;
@@ -2183,7 +2181,7 @@ public class WorldEngine : StateManager
 					m_canvasBloodEffect = null;
 				}
 				DestroyMessageScreen();
-				DestroyFeebackScreen();
+				DestroyFeedbackScreen();
 				DestroyPresentationTheme();
 				
 				MyGameBoard.Destroy();
