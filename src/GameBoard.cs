@@ -697,6 +697,7 @@ public class GameBoard : StateManager
         Vector3 target = Vector3.zero;
         int counter = 0;
 		int max = 25;
+        bool reachable;
         do
         {
             // Random.Range with ints excludes the upper bound, so x runs from 1 to Width - 3.
@@ -708,8 +709,9 @@ public class GameBoard : StateManager
                 _origin.y,
                 posZ * GameLevelManager.Instance.CellSize + GameLevelManager.Instance.CellSize / 2);
             counter++;
-        } while (Global.CheckIsTherePathfinding(_origin, target, _collisionTypes) == false && counter < max);
-        if (counter >= max && Global.CheckIsTherePathfinding(_origin, target, _collisionTypes) == false)
+            reachable = Global.CheckIsTherePathfinding(_origin, target, _collisionTypes);
+        } while (reachable == false && counter < max);
+        if (reachable == false)
         {
             target = Global.ClonePoint(_origin);
         }
